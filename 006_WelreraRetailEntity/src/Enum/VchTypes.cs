@@ -1,0 +1,31 @@
+using System;
+
+namespace Welrera.Retail.Entity.Enum
+{
+    /// <summary>
+    /// 单据类型
+    /// </summary>
+    public enum VchTypes
+    {
+        /// <summary>
+        /// 零售单
+        /// </summary>
+        RetailBill = 12,
+        /// <summary>
+        /// 零售退单
+        /// </summary>
+        RetailBackBill = 13,
+        /// <summary>
+        /// 全部
+        /// </summary>
+        AllBill = 0,
+        /// <summary>
+        /// 销售换单
+        /// </summary>
+        RetailChangeBill=142,
+        /// <summary>
+        /// 配货单
+        /// </summary>
+        RetailPurchaseGoods = 62
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Welrera.Retail.Services.Core.Queue
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class BFQueue
+    {
+    }
+}

@@ -1,0 +1,77 @@
+using Welrera.Retail.Entity;
+using Welrera.Retail.Services.Core.Interface;
+using Welrera.Retail.Services.Core.Utils;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Welrera.Retail.Services.Core.Syncs
+{
+    public class SyncOrderCont : ISync
+    {
+        /// <summary>
+        /// Callbacks keyed by name; written and read without locking while this sync runs on its
+        /// own thread.
+        /// </summary>
+        public static Dictionary<string, Action<object>> noticeActionList = null;
+
+        /// <summary>
+        /// Adding with a key that already exists replaces the old callback.
+        /// </summary>
+        public static void AddAction(string key, Action<object> ac)
+        {
+            if (noticeActionList == null)
+            {
+                noticeActionList = new Dictionary<string, Action<object>>();
+            }
+            if (noticeActionList.ContainsKey(key))
+            {
+                noticeActionList.Remove(key);
+            }
+            noticeActionList.Add(key, ac);
+        }
+        
+        public void IncrementSync()
+        {
+            // Makes its own cached check, even though the thread loop already checked the stored
+            // status.
+            if (!ClientUtils.ServerConnected())
+            {
+                return;
+            }
+
+            NoticesOrderCountEntity e = new NoticesOrderCountEntity();
+            // Every callback gets the same JSON of a newly built entity.
+            string newjson = Newtonsoft.Json.JsonConvert.SerializeObject(e);
+
+            if (noticeActionList != null && noticeActionList.Any())
+            {
+                foreach (var noticeItem in noticeActionList)
+                {
+                    noticeItem.Value.Invoke(newjson);
+                }
+            }
+        }
+
+        public void Sync()
+        {
+            throw new NotImplementedException();
+        }
+
+        public int TimeSencond
+        {
+            // Interval in seconds: a setting of 2 gives 120.
+            get { return 60 * Impl.Syncs.SyncConfigHelper.SyncTime_OrderCount; }
+        }
+
+        public int TimeOut
+        {
+            get { return 1000; }
+        }
+
+        public SyncType Type
+        {
+            get { return SyncType.SyncOrderCont; }
+        }
+    }
+}

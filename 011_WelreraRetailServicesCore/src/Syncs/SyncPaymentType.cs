@@ -1,0 +1,39 @@
+using System;
+using Welrera.Retail.Services.Core.Interface;
+using Welrera.Retail.Services.Core.Biz;
+
+namespace Welrera.Retail.Services.Core.Syncs
+{
+    /// <summary>
+    /// Pulls payment types.
+    /// </summary>
+    public class SyncPaymentType : ISync
+    {
+        public void IncrementSync()
+        {
+            SyncFactory fac = new SyncFactory();
+            fac.SyncData(new PaymentTypeBiz(fac.companyId, fac.authToken));
+        }
+
+        public void Sync()
+        {
+            throw new NotImplementedException();
+        }
+
+        public int TimeSencond
+        {
+            // A setting of 3 gives 180 seconds between runs.
+            get { return 60 * Impl.Syncs.SyncConfigHelper.SyncTime_PaymentType; }
+        }
+
+        public int TimeOut
+        {
+            get { return 1000; }
+        }
+
+        public SyncType Type
+        {
+            get { return SyncType.PaymetType; }
+        }
+    }
+}

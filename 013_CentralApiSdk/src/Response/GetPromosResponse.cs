@@ -1,0 +1,21 @@
+using CentralApiSdk.Domain;
+using System.Collections.Generic;
+
+namespace CentralApiSdk.Response
+{
+    /// <summary>
+    /// 获取促销单响应
+    /// </summary>
+    public class GetPromosResponse : WelreraResponse
+    {
+        /// <summary>
+        /// 促销列表
+        /// </summary>
+        public IList<PromotionNdxEntity> Promos { get; set; }
+
+        /// <summary>
+        /// 总数
+        /// </summary>
+        public int TotalResults { get; set; }
+    }
+}

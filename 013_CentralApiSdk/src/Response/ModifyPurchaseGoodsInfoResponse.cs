@@ -1,0 +1,22 @@
+namespace CentralApiSdk.Response
+{
+    /// <summary>
+    /// Reply to modifying a purchase; Status carries the outcome and ResultMsg the text.
+    /// </summary>
+    public class ModifyPurchaseGoodsInfoResponse : WelreraResponse
+    {
+        public bool Status { get; set; }
+
+        public string ResultMsg { get; set; }
+
+        /// <summary>
+        /// 采购单据号
+        /// </summary>
+        public ulong Vchcode { get; set; }
+
+        /// <summary>
+        /// 总记录数
+        /// </summary>
+        public int TotalResults { get; set; }
+    }
+}
