@@ -17,6 +17,7 @@ namespace Welrera.Retail.BillPlugin.View
     {
         public BatchSelector(PtypeShowEntity pmodel,bool visiCout,Action<IList<GoodsStockBatchShowEntity>> callback)
         {
+            InitializeComponent();
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Welrera.Retail.BillPlugin.View
     /// <summary>
     /// RefundNew.xaml 的交互逻辑
     /// </summary>
-    public partial class RefundNew
+    public partial class RefundNew : UserControl
     {
         private System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
         private DateTime time;
