@@ -1,4 +1,3 @@
-using Welrera.CentralApi.Sdk.OrderEntities.Promotions.Entities;
 using Dapper.Contrib.Extensions;
 using System.Collections.Generic;
 

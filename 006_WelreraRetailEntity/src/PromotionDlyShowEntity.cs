@@ -1,4 +1,3 @@
-using Welrera.CentralApi.Sdk.OrderEntities.Promotions.Entities;
 using System;
 
 namespace Welrera.Retail.Entity

@@ -20,7 +20,7 @@ namespace Welrera.Retail.BillPlugin.DB
             {
                 // There is no company filter, so the store id alone picks the row; the first match
                 // wins.
-                string sql = "select storepass from BF_Store where storeid=@storeid";
+                string sql = "select storepass from BF_Store where id=@storeid";
                 return conn.Query<string>(sql, new { storeid = storeId }).FirstOrDefault();
             }
         }

@@ -145,9 +145,8 @@ namespace Welrera.Retail.Client.DB
         {
             using (var conn = DbCreator.GetOpenConn())
             {
-                // Here the company is matched against profileId rather than CompanyID. Both sale
-                // order types are passed as a list, which Dapper expands into the IN clause.
-                string sql = @"Select * From BF_Orders Where workId = @WorkId And profileId = @ProfileId And OrderType in @OrderType And IsDraft=0";
+                // Both sale order types are passed as a list, which Dapper expands into the IN clause.
+                string sql = @"Select * From BF_Orders Where workId = @WorkId And CompanyID = @ProfileId And OrderType in @OrderType And IsDraft=0";
                 return
                     conn.Query<OrderEntity>(
                         sql,

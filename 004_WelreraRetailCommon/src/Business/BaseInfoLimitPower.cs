@@ -111,7 +111,7 @@ namespace Welrera.Retail.Common.Business
             {
                 if (xtype == BaseInfoType.Btype)
                 {
-                    string sql = "select isbtypelimit from Bf_employee where companyid=@companyid and etypeid=@etypeid and isbtypelimit=1";
+                    string sql = "select isbtypelimit from Bf_employee where companyid=@companyid and id=@etypeid and isbtypelimit=1";
 
                     return conn.Query(sql, new { etypeid = userid, companyid = companyid }, null, true, null, null).ToList().Count > 0;
                 }
