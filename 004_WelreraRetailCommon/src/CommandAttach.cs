@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Welrera.Retail.Common.Business;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 
 namespace Welrera.Retail.Common {
     /// <summary>

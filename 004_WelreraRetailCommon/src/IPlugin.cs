@@ -11,7 +11,14 @@ namespace Welrera.Retail.Common
     public enum BusinessPluginType
     {
         Main,
-        Sub
+        Sub,
+        MAIN,
+        F2Help,
+        ComboPromoFactory,
+        Promo,
+        Engin,
+        OfferPlugins,
+        Promotion
     }
     /// <summary>
     /// 流程插件，例如退货流程，零售流程
@@ -24,7 +31,7 @@ namespace Welrera.Retail.Common
         /// </summary>
         string Name { get; }
         BusinessPluginType Type { get; }
-        void Init(MvvmLight.ViewModelBase viewModel);
+        void Init(GalaSoft.MvvmLight.ViewModelBase viewModel);
     }
 
     /// <summary>
@@ -54,6 +61,26 @@ namespace Welrera.Retail.Common
         /// 弹出功能
         /// </summary>
         Pop,
+        /// <summary>
+        /// 开单插件，即主界面
+        /// </summary>
+        BILL = Main,
+        /// <summary>
+        /// 只提供视图
+        /// </summary>
+        View = 3,
+        /// <summary>
+        /// 工具插件
+        /// </summary>
+        Tool = 4,
+        /// <summary>
+        /// 扩展插件
+        /// </summary>
+        ExtendedPlugIn = 5,
+        /// <summary>
+        /// 系统设置插件
+        /// </summary>
+        SysPlugin = 6,
     }
     public enum ViewType
     {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Welrera.Retail.Common.PluginHelper;
 
 namespace Welrera.Retail.Common {
     /// <summary>

@@ -16,6 +16,7 @@ namespace Welrera.Retail.Common.Business
         Employee,
         Btype,
         Ptype,
-        Store
+        Store,
+        VipUserCard
     }
 }

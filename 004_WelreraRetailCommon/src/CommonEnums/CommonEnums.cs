@@ -14,6 +14,8 @@ namespace Welrera.Retail.Common.CommonEnums
         Fail=2,
         //警告信息——黄色
         Warn=4,
+        Error=5,
+        Failure=6,
     }
     /// <summary>
     /// 消息传递类型标示
@@ -30,7 +32,21 @@ namespace Welrera.Retail.Common.CommonEnums
         //工作环境数据已加载完成 通知视图获取需要的数据
         WorkDataLoaded=1005,
         ScreenOut=2001,
-        AnimationUse = 2002
+        AnimationUse = 2002,
+        MainMessengerEnum = 2003,
+        SysMessageChanged = 2004,
+        ClearPlugins = 2005,
+        CusScreen = 2006,
+        Advert_Publish = 2007,
+        MainStatusChanged = 2008,
+        BillViewFocused = 2009,
+        ShowPtypeAddView = 2010,
+        ShowMoneyOnScreen = 2011,
+        SetFocusMainPageBarCode = 2012,
+        SetFocus = 2013,
+        UpdateSystem = 2014,
+        SteeConfigSetting = 2015,
+        SUBJECT_ADDCLIENTID = 2016
     }
     /// <summary>
     /// 使用第三方会员平台类型
@@ -70,6 +86,15 @@ namespace Welrera.Retail.Common.CommonEnums
         NeedReset = 201,
         //需要重建
         NeedRebuild = 202,
+        LoginSuccess = 301,
+        NeedSelectStore = 302,
+        NeedInitData = 303,
+        InvalidStaff = 304,
+        NetOff = 305,
+        NoStore = 306,
+        Faild = 307,
+        InitStoreFaild = 308,
+        OpenFaild = 309,
     }
 
     /// <summary>
@@ -97,5 +122,19 @@ namespace Welrera.Retail.Common.CommonEnums
         /// </summary>
     [System.ComponentModel.Description("横向翻转")]
         XReverse = 4,
+    }
+
+    /// <summary>
+    /// 开单时修改单价、折扣的权限码，取自 Welrera.Retail.Entity.Enum.PermissionsType
+    /// </summary>
+    public enum OperatorPermissionCode
+    {
+        修改单价 = 2159,
+        修改折扣 = 2167,
+        修改退货单价 = 2189,
+        修改退货折扣 = 2162,
+        // 红冲单按退货的权限判断
+        红冲单修改单价 = 2189,
+        红冲单修改折扣 = 2162,
     }
 }

@@ -20,7 +20,7 @@ namespace Welrera.Retail.Common.Controls
 
         private void CalcApp_Loaded(object sender, RoutedEventArgs e)
         {
-            Keyboard.Focus(txtNumber);
+            System.Windows.Input.Keyboard.Focus(txtNumber);
         }
 
         /// <summary>

@@ -33,14 +33,14 @@ namespace Welrera.Retail.Common.Controls
             switch (type)
             {
                 case PtypeModifyType.Price: //单价
-                case PtypeModifyType.Number://数量
+                case PtypeModifyType.Count://数量
                 case PtypeModifyType.Discount: //手动折扣
                     txtNumber.SelectAll();
-                    Keyboard.Focus(txtNumber);
+                    System.Windows.Input.Keyboard.Focus(txtNumber);
                     break;
                 case PtypeModifyType.PriceAfterDiscount://折后单价
                     txtDisPrice.SelectAll();
-                    Keyboard.Focus(txtDisPrice);
+                    System.Windows.Input.Keyboard.Focus(txtDisPrice);
                     break;
             }
 
@@ -54,7 +54,7 @@ namespace Welrera.Retail.Common.Controls
             switch (tmpType)
             {
                 case "数量":
-                    return PtypeModifyType.Number;
+                    return PtypeModifyType.Count;
                 case "折扣":
                     return PtypeModifyType.Discount;
                 case "折后单价":

@@ -11,7 +11,7 @@ namespace Welrera.Retail.Common.Controls
     {
         private OrderTipViewModel model;
 
-        public OrderTip(Action callBack)
+        public OrderTip(System.Action callBack)
         {
             InitializeComponent();
             // The callback is kept only by the view model, which becomes the DataContext after the

@@ -8,7 +8,7 @@ namespace Welrera.Retail.Common.Helper
     /// <summary>
     /// 枚举帮助类
     /// </summary>
-    public class EnumHelper
+    public static class EnumHelper
     {
         /// <summary>
         /// 获取描述
@@ -42,7 +42,7 @@ namespace Welrera.Retail.Common.Helper
         /// </summary>
         /// <param name="enumSubitem">枚举项</param>
         /// <returns></returns>
-        public static string GetEnumDescription(object enumSubitem)
+        public static string GetEnumDescription(this object enumSubitem)
         {
             // The cast throws InvalidCastException for a non-enum argument; the variable keeps
             // type object.

@@ -7,7 +7,12 @@ namespace Welrera.Retail.Common.Helper
         //支付宝
         AliPay = 1,
         //微信
-        WxPay = 2
+        WxPay = 2,
+        //无效的付款码
+        None = -1,
+        无效 = None,
+        WeixinPay = WxPay,
+        微信 = WxPay
     }
     /// <summary>
     /// 快捷键的值

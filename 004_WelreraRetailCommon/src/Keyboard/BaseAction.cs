@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using GalaSoft.MvvmLight;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.UI;
 
 namespace Welrera.Retail.Common.Keyboard
 {

@@ -1,4 +1,3 @@
-using Welrera.Retail.Common.Utils.Constants;
 using System;
 using System.Linq;
 

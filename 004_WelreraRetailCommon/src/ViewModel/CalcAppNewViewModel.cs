@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using Welrera.Retail.Entity;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 using System.Windows;
 using System.Windows.Controls;
 using System.Text.RegularExpressions;
@@ -231,7 +231,7 @@ namespace Welrera.Retail.Common.ViewModel
             this.InputCount = pModel.Count.ToString();
             this.LightTotal = pModel.LightTotal;
 
-            if (vchType == Entity.Enum.VchTypes.ReturnBill)
+            if (vchType == Entity.Enum.VchTypes.RetailBackBill)
             {
                 PriceStr = "折后(退货)单价";
             }
@@ -308,7 +308,7 @@ namespace Welrera.Retail.Common.ViewModel
                     else
                     {
                         IsTxtEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)CommonEnums.OperatorPermissionCode.修改单价);
-                        if (Entity.Enum.VchTypes.ReturnBill == this.orderType)
+                        if (Entity.Enum.VchTypes.RetailBackBill == this.orderType)
                         {
                             IsTxtEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)CommonEnums.OperatorPermissionCode.修改退货单价);
                         }
@@ -328,7 +328,7 @@ namespace Welrera.Retail.Common.ViewModel
                     else
                     {
                         IsTxtEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)CommonEnums.OperatorPermissionCode.修改折扣);
-                        if (Entity.Enum.VchTypes.ReturnBill == this.orderType)
+                        if (Entity.Enum.VchTypes.RetailBackBill == this.orderType)
                         {
                             IsTxtEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)CommonEnums.OperatorPermissionCode.修改退货折扣);
                         }
@@ -641,7 +641,7 @@ namespace Welrera.Retail.Common.ViewModel
             jPrice = 0;
             // On a sale bill the discount is recomputed even when the count does not parse. On
             // other bills both values need a valid count.
-            if (this.orderType == Entity.Enum.VchTypes.SaleBill)
+            if (this.orderType == Entity.Enum.VchTypes.RetailBill)
             {
                 if (!string.IsNullOrWhiteSpace(InputCount)
                     && decimal.TryParse(InputCount, out newCount)
@@ -832,14 +832,14 @@ namespace Welrera.Retail.Common.ViewModel
             // The minimum-price floor applies only to sale bills, and not when only the count is
             // edited. ptypeModel must actually be a PtypesEntity, or this cast throws.
             if (Convert.ToDecimal(JPrice) < ((PtypesEntity)this.ptypeModel).MinPrice
-                && this.orderType == Entity.Enum.VchTypes.SaleBill
+                && this.orderType == Entity.Enum.VchTypes.RetailBill
                 && this.type != "数量")
             {
                 return String.Format("折后单价不能小于最低售价【{0}】", ((PtypesEntity)this.ptypeModel).MinPrice);
             }
 
             decimal newCount = decimal.Parse(this.InputCount);
-            if (this.ptypeModel.ReNumberOrMoney == CommonEnums.VIPRechargeType.Number)
+            if (this.ptypeModel.ReNumberOrMoney == CommonEnums.VIPRechargeType.RechargeNumber)
             {
                 if (newCount <= 0)
                 {
@@ -852,7 +852,7 @@ namespace Welrera.Retail.Common.ViewModel
                 // line that is marked free.
                 if (newCount <= 0)
                 {
-                    if ((this.ptypeModel.ReNumberOrMoney == CommonEnums.VIPRechargeType.Money && !this.ptypeModel.IsFree))
+                    if ((this.ptypeModel.ReNumberOrMoney == CommonEnums.VIPRechargeType.RechargeMoney && !this.ptypeModel.IsFree))
                     {
                         return "金额必须大于0";
                     }
@@ -871,7 +871,7 @@ namespace Welrera.Retail.Common.ViewModel
             }
 
 
-            if (Entity.Enum.VchTypes.ReturnBill == this.orderType && isBillReturn && newCount > this.ptypeModel.OldCount)
+            if (Entity.Enum.VchTypes.RetailBackBill == this.orderType && isBillReturn && newCount > this.ptypeModel.OldCount)
             {
                 return "调原单退退货数量不能大于原来的数量";
             }

@@ -24,6 +24,10 @@ namespace Welrera.Retail.Entity.Enum
         /// <summary>
         /// 折扣率
         /// </summary>
-        Discount = 3
+        Discount = 3,
+        /// <summary>
+        /// 折后单价
+        /// </summary>
+        PriceAfterDiscount = 4
     }
 }

@@ -26,6 +26,18 @@ namespace Welrera.Retail.Entity.Enum
         /// <summary>
         /// 配货单
         /// </summary>
-        RetailPurchaseGoods = 62
+        RetailPurchaseGoods = 62,
+        /// <summary>
+        /// 暂存单（挂单）
+        /// </summary>
+        BillDraft = 999,
+        /// <summary>
+        /// 红冲单
+        /// </summary>
+        RedWay = 998,
+        /// <summary>
+        /// 无单据类型
+        /// </summary>
+        Null = -1
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Input;
 using Castle.DynamicProxy;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 
 namespace Welrera.Retail.Common.Aop.Interceptors
 {

@@ -97,6 +97,46 @@ namespace Welrera.Retail.Common.Business.Entity
         /// 方法自行调用
         /// </summary>
         [System.ComponentModel.Description("方法自行调用")]
-        CommandInvoke=100
+        CommandInvoke=100,
+        /// <summary>
+        /// 设置会员密码
+        /// </summary>
+        [System.ComponentModel.Description("设置会员密码")]
+        SetVIPPassword=9,
+        /// <summary>
+        /// 存草稿
+        /// </summary>
+        [System.ComponentModel.Description("存草稿")]
+        Draft=10,
+        /// <summary>
+        /// 零售
+        /// </summary>
+        [System.ComponentModel.Description("零售")]
+        Sale=11,
+        /// <summary>
+        /// 零售退货
+        /// </summary>
+        [System.ComponentModel.Description("零售退货")]
+        SalesRefund=12,
+        /// <summary>
+        /// 身份验证
+        /// </summary>
+        [System.ComponentModel.Description("身份验证")]
+        AuthIdentiCation=13,
+        /// <summary>
+        /// 存单打印结算
+        /// </summary>
+        [System.ComponentModel.Description("存单打印结算")]
+        存单打印结算=14,
+        /// <summary>
+        /// 系统重建
+        /// </summary>
+        [System.ComponentModel.Description("系统重建")]
+        系统重建=15,
+        /// <summary>
+        /// 删除本地数据
+        /// </summary>
+        [System.ComponentModel.Description("删除本地数据")]
+        删除本地数据=16
     }
 }

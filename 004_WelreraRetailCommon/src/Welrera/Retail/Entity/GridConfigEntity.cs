@@ -1,5 +1,4 @@
 using System;
-using Welrera.Retail.Entity.CentralEntity;
 using Dapper.Contrib.Extensions;
 
 namespace Welrera.Retail.Entity {

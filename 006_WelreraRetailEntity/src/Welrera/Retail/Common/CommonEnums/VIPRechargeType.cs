@@ -17,6 +17,14 @@ namespace Welrera.Retail.Common.CommonEnums
         /// 无
         /// <para>默认</para>
         /// </summary>
-        None=3
+        None=3,
+        /// <summary>
+        /// 赠送
+        /// </summary>
+        Beenus=4,
+        /// <summary>
+        /// 剩余次数
+        /// </summary>
+        TimesLeft=5
     }
 }
