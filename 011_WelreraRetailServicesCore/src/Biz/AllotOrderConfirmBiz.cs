@@ -1,10 +1,10 @@
+using CentralApiSdk;
 using CentralApiSdk.Domain;
 using CentralApiSdk.Request;
 using CentralApiSdk.Response;
 using System;
 using System.Collections.Generic;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Services.Core.Model;
 using Welrera.Retail.Services.Core.Entity;
 
 namespace Welrera.Retail.Services.Core.Biz

@@ -38,7 +38,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 return null;
             }
 
-            var result = this.ClientExcute<QueryAllotOrderDetailRequest, QueryAllotOrderDetailResponse>(request, userToken);
+            var result = this.ClientExcute(request, userToken);
             if (result == null)
             {
                 return null;

@@ -32,9 +32,9 @@ namespace Welrera.Retail.Services.Core.Biz
             request.StartTime = DateTime.Now.AddMonths(-3);
             request.EndTime = DateTime.Now;
             request.AuditState = 0;
-            request.StordId = Business.CurrentAuthHelper.CurrentUser.StoreID;
+            request.StordId = Common.Business.CurrentAuthHelper.CurrentUser.StoreID;
 
-            var result = this.ClientExcute<QueryAllotOrderRequest, QueryAllotOrderResponse>(request, userToken);
+            var result = this.ClientExcute(request, userToken);
 
             // A failed call reads as zero orders instead of an error.
             if (result == null || result.Response == null)
@@ -78,7 +78,7 @@ namespace Welrera.Retail.Services.Core.Biz
             request.PageNo = pageIndex;
             request.PageSize = pageSize;
 
-            var result = this.ClientExcute<QueryAllotOrderRequest, QueryAllotOrderResponse>(request, userToken);
+            var result = this.ClientExcute(request, userToken);
             if (result == null)
             {
                 return null;

@@ -77,7 +77,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 biz.request.StartTime = startTime.Value;
                 biz.request.EndTime = endTime.Value;
                 biz.request.AuditState = status;
-                biz.request.StordId = Business.CurrentAuthHelper.CurrentUser.StoreID;
+                biz.request.StordId = Common.Business.CurrentAuthHelper.CurrentUser.StoreID;
 
                 // The second argument false is passed as isFullSync.
                 SyncResultEntity result = synFactory.SyncData(biz, false);

@@ -46,7 +46,7 @@ namespace Welrera.Retail.Services.Core.Biz
             List<SyncUploadDataEntity<DlyndxEntity>> lstSyncDatas = new List<SyncUploadDataEntity<DlyndxEntity>>();
 
             var item = new SyncUploadDataEntity<DlyndxEntity>();
-            item.ETypeID = Business.CurrentAuthHelper.CurrentUser.UserID;
+            item.ETypeID = Common.Business.CurrentAuthHelper.CurrentUser.UserID;
             item.Data = new List<DlyndxEntity>();
             item.Data.Add(AllotEntity);
             lstSyncDatas.Add(item);
@@ -80,7 +80,7 @@ namespace Welrera.Retail.Services.Core.Biz
                     userToken = GetAuthData(item.ETypeID);
                     // Only the result of the last call survives the loop, so the checks below
                     // judge only the final upload.
-                    result = this.ClientExcute<AddAllotOrderRequest, AddAllotOrderResponse>(request, userToken);
+                    result = this.ClientExcute(request, userToken);
                 }
 
               

@@ -69,7 +69,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 DeleteAll();
             }
 
-            var result = this.ClientExcute<GetBarCodePtypeRequest, GetBarCodePtypeResponse>(request, userToken);
+            var result = this.ClientExcute(request, userToken);
 
             return result;
         }

@@ -1,7 +1,6 @@
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.Common.Request;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Entity;
 using Welrera.Retail.Services.Core.Utils;

@@ -1,5 +1,6 @@
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
+using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Entity;
 using CentralApiSdk;
 using CentralApiSdk.Response;
@@ -33,6 +34,14 @@ namespace Welrera.Retail.Services.Core.Biz
         /// <param name="pageSize"></param>
         /// <returns></returns>
         public abstract WelreraResult<T> QueryNeedSyncDataByPager(SyncCurrentStatusEntity syncStatusEntity, int pageIndex, int pageSize);
+
+        /// <summary>
+        /// 单次查询即取第一页
+        /// </summary>
+        public override WelreraResult<T> QueryNeedSyncData(SyncCurrentStatusEntity syncStatusEntity)
+        {
+            return QueryNeedSyncDataByPager(syncStatusEntity, 1, QueryPageSize);
+        }
  
         /// <summary>
         /// 限制上传数据分页数量

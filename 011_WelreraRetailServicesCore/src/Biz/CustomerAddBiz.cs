@@ -97,8 +97,8 @@ namespace Welrera.Retail.Services.Core.Biz
                     System.Threading.Thread.Sleep(1000);
                 }
             }
-            // Any failure, duplicates included, makes the whole result PartSuccess.
-            result.ResultType = addFailedList.Count > 0 ? SyncResultType.PartSuccess : SyncResultType.Success;
+            // Any failure, duplicates included, makes the whole result PartSuccessed.
+            result.ResultType = addFailedList.Count > 0 ? SyncResultType.PartSuccessed : SyncResultType.AllSuccessed;
             result.FailedList = addFailedList;
             result.SuccessedList = addSuccessList;
             return result;

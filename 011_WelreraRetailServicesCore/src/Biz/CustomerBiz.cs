@@ -40,7 +40,7 @@ namespace Welrera.Retail.Services.Core.Biz
             return result.TotalResults;
         }
 
-        public CustomerBiz(string companyId, string userToken, Action<int, int> callback)
+        public CustomerBiz(string companyId, string userToken = null, Action<int, int> callback = null)
             : base(companyId, userToken, callback)
         {
         }
@@ -245,7 +245,7 @@ namespace Welrera.Retail.Services.Core.Biz
             using (var conn = DbCreator.GetOpenConn())
             {
                 var sql = @"select count(*) from BF_Customer where companyid=@companyid and NeedUpload=1 and ID=@id";
-                var customer = conn.ExecuteScalar<int>(sql, new { companyid = companyId,ID=ID });
+                var customer = conn.ExecuteScalar<int>(sql, new { companyid = companyId,id=ID });
                 return customer;
             }
         }

@@ -97,7 +97,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 }
             }
 
-            response.ResultType = failedList.Count > 0 ? SyncResultType.PartialSuccess : SyncResultType.Success;
+            response.ResultType = failedList.Count > 0 ? SyncResultType.PartSuccessed : SyncResultType.AllSuccessed;
             response.FailedInfo = failedList;
             List<ulong> failedIds = failedList.Select(p => p.ID).ToList();
             // Success means sent and not named in FailedInfo; for example 10 sent with 2 failed
@@ -112,13 +112,13 @@ namespace Welrera.Retail.Services.Core.Biz
             // Rows retried 5 times drop out of both this query and the count, so they are never
             // picked again. The lowest retry count goes first, then the oldest edit.
             string sql = @"select * from BF_Customer where number<>'' and CustomerID<>'' and companyid=@companyid and needupload=1 and retrycount<5 order by retrycount asc,modifiedtime asc limit @size";
-            List<CustomerEntity> uploadData = conn.Query<CustomerEntity>(sql, new { companyId = companyId, size = size }).ToList();
+            List<CustomerEntity> uploadData = conn.Query<CustomerEntity>(sql, new { companyid = companyId, size = size }).ToList();
             if (uploadData != null && uploadData.Any())
             {
                 string sql2 = @" select storeid from BF_VipUserCard_store where companyid=@companyid and localcusid=@id";
                 foreach (var item in uploadData)
                 {
-                    var storeids = conn.Query<ulong>(sql2, new { companyId = companyId, id = item.ID }).ToList();
+                    var storeids = conn.Query<ulong>(sql2, new { companyid = companyId, id = item.ID }).ToList();
                     item.StoreIds = storeids;
                 }
             }
@@ -131,7 +131,7 @@ namespace Welrera.Retail.Services.Core.Biz
             string sql = @"select count(1) qty from BF_Customer where number<>'' and CustomerID<>'' and companyid=@companyid and needupload=1 and retrycount<5 ";
             return conn.ExecuteScalar<int>(sql, new
             {
-                companyId = companyId
+                companyid = companyId
             });
         }
 
@@ -275,7 +275,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 // These rows have a null or zero customerid, so ulong.Parse(CustomerID) in
                 // SaveData will fail on a null value.
                 string sql = @"select * from BF_Customer where companyid=@companyid and id in @ids and (customerid is null or customerid=0)";
-                List<CustomerEntity> customers = conn.Query<CustomerEntity>(sql, new { companyId = this.companyId, ids = localCustomIDList }).ToList();
+                List<CustomerEntity> customers = conn.Query<CustomerEntity>(sql, new { companyid = this.companyId, ids = localCustomIDList }).ToList();
 
                 List<SyncUploadDataEntity<CustomerEntity>> list = new List<SyncUploadDataEntity<CustomerEntity>>();
                 var model = new SyncUploadDataEntity<CustomerEntity> { ETypeID = userid, Data = customers };
@@ -284,7 +284,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 this.UpdateData(responseEntitys);
 
                 sql = @"select * from BF_Customer where companyid=@companyid and id in @ids and customerid >0";
-                data = conn.Query<CustomerEntity>(sql, new { companyId = this.companyId, ids = localCustomIDList }).ToList();
+                data = conn.Query<CustomerEntity>(sql, new { companyid = this.companyId, ids = localCustomIDList }).ToList();
             }
             return data;
         }

@@ -1,6 +1,5 @@
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.Common.Request;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using CentralApiSdk.Request;
@@ -60,7 +59,7 @@ namespace Welrera.Retail.Services.Core.Biz
             // server's own message and code.
             this.respone = response.Response;
             var user = response.Response;
-            if (user != null && respone.ResultType != CentralApiSdk.Domain.SyncResultType.ResultOk)
+            if (user != null && respone.ResultType != CentralApiSdk.Domain.SyncResultType.AllSuccessed)
             {
                 response.IsError = true;
                 response.ErrorMessage = user.error_msg;

@@ -1,6 +1,5 @@
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Helper;
-using Welrera.Retail.Common.Request;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.ErpPromo;
@@ -36,7 +35,7 @@ namespace Welrera.Retail.Services.Core.Biz
             return result.TotalResults;
         }
 
-        public ErpPromotionBiz(string companyId, string userToken, string storeId, Action<int, int> callback)
+        public ErpPromotionBiz(string companyId, string userToken, string storeId, Action<int, int> callback = null)
             : base(companyId, userToken, callback)
         {
             StoreID = storeId;

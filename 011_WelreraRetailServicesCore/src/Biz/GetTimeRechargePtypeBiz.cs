@@ -1,9 +1,7 @@
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Enums;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Services.Core.Api;
 using Welrera.Retail.Services.Core.Entity;
 using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk;

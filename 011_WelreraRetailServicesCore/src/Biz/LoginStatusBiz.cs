@@ -10,7 +10,6 @@ using Dapper;
 using Dapper.Contrib.Extensions;
 using System.Data;
 using Welrera.Retail.Common.Helper;
-using Welrera.Retail.Services.Core.Message;
 using Welrera.Retail.Common.Message;
 
 namespace Welrera.Retail.Services.Core.Biz

@@ -89,9 +89,9 @@ namespace Welrera.Retail.Services.Core.Biz
                 }
 
             }
-            // A single failed order from any group marks the whole result FAILED. Successes are
+            // A single failed order from any group marks the whole result AllFailed. Successes are
             // still listed, so UpdateData can mark them uploaded.
-            response.ResultType = failedList.Count > 0 ? SyncResultType.FAILED : SyncResultType.OK;
+            response.ResultType = failedList.Count > 0 ? SyncResultType.AllFailed : SyncResultType.AllSuccessed;
             response.FailedList = failedList;
             response.SuccessedIds = successIdList;
             return response;

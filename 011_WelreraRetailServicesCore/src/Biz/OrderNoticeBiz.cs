@@ -47,7 +47,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 para.StoreId = CurrentAuthHelper.CurrentUser.StoreID;
                 // Only unprocessed orders for the current store are counted, whatever the caller
                 // passes in initPara.
-                para.ProcessStatus = EshopDeliveryProcessStatus.NotProcess;
+                para.ProcessStatus = EshopDeliveryProcessStatus.UnSent;
                 para.SendType = -1;
                 
                 // With no caller filter the window is the last seven whole days: run at 15:00 on

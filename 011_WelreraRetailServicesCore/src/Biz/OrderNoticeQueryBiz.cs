@@ -83,7 +83,7 @@ namespace Welrera.Retail.Services.Core.Biz
             // store, unprocessed, all send types, last seven whole days.
             EshopDeliverQueryParam para = new EshopDeliverQueryParam();
             para.StoreId = CurrentAuthHelper.CurrentUser.StoreID;
-            para.ProcessStatus = EshopDeliveryProcessStatus.NotProcess;  //未处理
+            para.ProcessStatus = EshopDeliveryProcessStatus.UnSent;  //未处理
             para.SendType = -1; //单据状态为全部
 
             para.BeginTime = DateTime.Now.AddDays(-7).Date;

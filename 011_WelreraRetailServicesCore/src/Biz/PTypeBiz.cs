@@ -13,6 +13,7 @@ using CentralApiSdk.Request;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Services.Core.Utils;
 using Welrera.Retail.Services.Core.Entity;
+using PTypeUnitSkuEntity = Welrera.Retail.Entity.PTypeUnitSkuEntity;
 
 namespace Welrera.Retail.Services.Core.Biz
 {
@@ -385,7 +386,7 @@ namespace Welrera.Retail.Services.Core.Biz
         private List<PtypesEntity> GetExistsList(IDbConnection conn, IEnumerable<string> cusids)
         {
             var sql = "select id,modifiedtime from BF_PTypes where companyid=@companyid and id in @ids";
-            IList<IList<string>> keysGroup = Welrera.Retail.Common.Utils.UtilCommon.CreateGroup(cusids.ToList());
+            IList<IList<string>> keysGroup = Utils.UtilCommon.CreateGroup(cusids.ToList());
             List<PtypesEntity> list = new List<PtypesEntity>();
             foreach (var keys in keysGroup)
             {
@@ -654,9 +655,9 @@ namespace Welrera.Retail.Services.Core.Biz
                     }
                     var limitscopesql = string.Empty;
                     var limitpower = new BaseInfoLimitPower();
-                    // When the user has a forbidden-scope limit on SKUs, the inner join keeps only
+                    // When the user has a forbidden-scope limit on products, the inner join keeps only
                     // the products listed for that user in BF_ptypelimitscope.
-                    if (limitpower.HaveLimitForbidden(companyId, CurrentAuthHelper.CurrentUser.UserID, BaseInfoType.SKU))
+                    if (limitpower.HaveLimitForbidden(companyId, CurrentAuthHelper.CurrentUser.UserID, BaseInfoType.Ptype))
                     {
                         limitscopesql = " inner join BF_ptypelimitscope l on l.ptypeid=p.id and l.etypeid=@etypeid";
                     }

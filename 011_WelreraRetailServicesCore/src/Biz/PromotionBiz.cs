@@ -321,7 +321,7 @@ namespace Welrera.Retail.Services.Core.Biz
         private List<string> DeletePromoStoreList(IDbConnection conn, IList<string> vchs)
         {
             var sql = "delete from BF_PromotionStores where companyid=@companyid and vchcode in @vchs";
-            return conn.Query<string>(sql, new { companyId, vchs }).ToList();
+            return conn.Query<string>(sql, new { companyid = companyId, vchs }).ToList();
         }
         /// <summary>
         /// 根据促销vchcode查询促销
@@ -332,12 +332,12 @@ namespace Welrera.Retail.Services.Core.Biz
             using (var conn = DbCreator.GetOpenConn())
             {
                 var sql = "select * from BF_Promotionndx where companyId=@companyid and vchcode = @vch";
-                result= conn.QueryFirstOrDefault<PromotionShowEntity>(sql, new { companyId, vch });
+                result= conn.QueryFirstOrDefault<PromotionShowEntity>(sql, new { companyid = companyId, vch });
                 if (result != null)
                 {
                     // Details are loaded only when the header row was found.
                     var sqlDly = "select pd.*  from Bf_PromotionDly  pd where companyId=@companyid and vchcode = @vch";
-                    result.PromoShowDlyList = conn.Query<PromotionDlyShowEntity>(sqlDly, new { companyId, vch }).ToList();
+                    result.PromoShowDlyList = conn.Query<PromotionDlyShowEntity>(sqlDly, new { companyid = companyId, vch }).ToList();
                 }
                 else
                 {

@@ -12,6 +12,7 @@ using Dapper;
 using Dapper.Contrib.Extensions;
 using System.Data;
 using Welrera.Retail.Services.Core.Entity;
+using OperatorEntity = Welrera.Retail.Entity.Business.Entity.OperatorEntity;
 
 namespace Welrera.Retail.Services.Core.Biz
 {

@@ -3,7 +3,6 @@ using CentralApiSdk;
 using CentralApiSdk.Response;
 using CentralApiSdk.Request;
 using Welrera.Retail.Services.Core.Entity;
-using Welrera.Retail.Common.Enums;
 
 namespace Welrera.Retail.Services.Core.Biz
 {

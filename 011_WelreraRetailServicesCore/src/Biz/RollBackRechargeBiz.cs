@@ -1,4 +1,3 @@
-using Welrera.Retail.Common.Enums;
 using Welrera.Retail.Services.Core.Entity;
 using CentralApiSdk;
 using CentralApiSdk.Request;

@@ -4,12 +4,10 @@ using System.Data;
 using System.Threading;
 
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Enums;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Entity;
-using Welrera.Retail.Services.Core.Exceptions;
 using CentralApiSdk.Domain;
 using CentralApiSdk.Request;
 using CentralApiSdk.Response;
@@ -76,8 +74,8 @@ namespace Welrera.Retail.Services.Core.Biz
             }
             // The upload fails as a whole if any bill failed, even when others succeeded.
             resultResponse.ResultType = failList.Count > 0
-                                            ? SyncResultType.Failed
-                                            : SyncResultType.Successed;
+                                            ? SyncResultType.AllFailed
+                                            : SyncResultType.AllSuccessed;
             resultResponse.FailedList = failList;
             resultResponse.SuccessedIds = successUploadBills;
             return resultResponse;

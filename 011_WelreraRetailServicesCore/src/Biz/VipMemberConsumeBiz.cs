@@ -159,7 +159,7 @@ namespace Welrera.Retail.Services.Core.Biz
 
             // Partial failure is still reported as a success type. Callers must inspect failedList
             // to tell the two apart.
-            clientResult.ResultType = failedData.Count > 0 ? SyncResultType.SuccessWithData : SyncResultType.Successful;
+            clientResult.ResultType = failedData.Count > 0 ? SyncResultType.PartSuccessed : SyncResultType.AllSuccessed;
             clientResult.failedList = failedData;
             clientResult.successIdList = successIds;
             return clientResult;

@@ -7,7 +7,6 @@ namespace Welrera.Retail.Services.Core.Biz
     using Welrera.Retail.Common;
     using Welrera.Retail.Common.Business;
     using Welrera.Retail.Common.Utils;
-    using Welrera.Retail.Services.Core.Dal;
     using Welrera.Retail.Services.Core.Utils;
     using Dapper;
     using Dapper.Contrib.Extensions;

@@ -5,7 +5,7 @@ namespace Welrera.Retail.Services.Core.Biz
     using Welrera.Retail.Common.Utils;
     using Welrera.Retail.Entity;
     using Welrera.Retail.Services.Core.Entity;
-    using CentralApiSdk.Api;
+    using CentralApiSdk;
     using CentralApiSdk.Domain;
     using CentralApiSdk.Request;
     using CentralApiSdk.Response;
@@ -96,8 +96,8 @@ namespace Welrera.Retail.Services.Core.Biz
                 }
             }
 
-            // Any failed id marks the whole batch as Partial, even if most succeeded.
-            workShiftResult.ResultType = ret.Count > 0 ? SyncResultType.Partial : SyncResultType.OK;
+            // Any failed id marks the whole batch as PartSuccessed, even if most succeeded.
+            workShiftResult.ResultType = ret.Count > 0 ? SyncResultType.PartSuccessed : SyncResultType.AllSuccessed;
             workShiftResult.FailedList = ret;
             workShiftResult.SuccessedIds = ok;
 

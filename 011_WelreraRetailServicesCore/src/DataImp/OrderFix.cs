@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Welrera.Retail.Common;
+using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Services.Core.Utils;
 using System.Data;
 using Dapper;

@@ -11,7 +11,7 @@ using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Loger;
+using Welrera.Retail.Common;
 using Welrera.Retail.Services.Core.Entity;
 using Newtonsoft.Json;
 

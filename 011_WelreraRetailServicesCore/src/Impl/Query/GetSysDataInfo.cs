@@ -3,7 +3,6 @@ using System.Linq;
 using CentralApiSdk;
 using Welrera.Retail.Services.Core.Utils;
 using Welrera.Retail.Common.Utils;
-using Welrera.Retail.Common.Loger;
 using CentralApiSdk.Request;
 using CentralApiSdk.Response;
 using Welrera.Retail.Common.Business;

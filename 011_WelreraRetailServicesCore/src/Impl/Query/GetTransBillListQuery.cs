@@ -1,4 +1,4 @@
-using Welrera.Retail.Common.Loger;
+using Welrera.Retail.Common;
 using Welrera.Retail.Services.Core.Interface;
 using System.Collections.Generic;
 using CentralApiSdk.Domain;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Welrera.Retail.Services.Core.Interface;
 using CentralApiSdk.Request;
-using Welrera.Retail.Common.Loger;
+using Welrera.Retail.Common;
 using CentralApiSdk;
 using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk.Response;

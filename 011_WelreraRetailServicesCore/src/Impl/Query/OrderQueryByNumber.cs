@@ -11,7 +11,6 @@ using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Common.Business;
 using Dapper;
-using Welrera.Retail.Entity.Response;
 using System.Data;
 using CentralApiSdk.Domain;
 
@@ -61,7 +60,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                 }
                 return result;
             }
-            else if(request.VchType== VchTypes.POSSALE) //必须是正销售单
+            else if(request.VchType== VchTypes.RetailBill) //必须是正销售单
             {
                 if (ClientUtils.ServerConnected())
                 {
@@ -69,7 +68,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                 }
                 else
                 {
-                    // Offline, a POSSALE query returns null without checking the local database.
+                    // Offline, a RetailBill query returns null without checking the local database.
                     return null;
                 }
             }
@@ -259,7 +258,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
         {
             //组装平台查询参数
             GetOrdersRequest orderReq = new GetOrdersRequest();
-            if (request.VchType == VchTypes.POSSALE)
+            if (request.VchType == VchTypes.RetailBill)
             {
                 orderReq.StartDate = request.BeginDate;
                 orderReq.EndDate = request.EndDate;
@@ -569,7 +568,7 @@ a.ReturnType,a.OriginalOrderId,a.UploadStatus,a.UploadTime,a.IntegralExchange,a.
                         // Non-draft offline results are limited to the request's date range and to
                         // orders not saved as drafts.
                         sql += "and  a.IsDraft=0 and a.createtime between @begingtime and @endtime and ordertype =@orderType order by CreateTime desc";
-                        speParams = new { CompanyID = request.CompanyId, Filter = num, BeginGtime = request.BeginDate, EndTime = request.EndDate, OrderType = (int)VchTypes.BillDraft };
+                        speParams = new { CompanyID = request.CompanyId, Filter = num, BeginGtime = request.BeginDate, EndTime = request.EndDate, OrderType = (int)request.VchType };
                     }
                     // Dapper binds the named parameters without regard to case, so CompanyID and
                     // Filter fill @companyid and @filter.

@@ -1,7 +1,6 @@
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Constants;
 using Welrera.Retail.Common.Helper;
-using Welrera.Retail.Common.Loger;
+using Welrera.Retail.Common;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
@@ -118,7 +117,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveCustomer
                 // request.ID is not numeric.
                 result = new AddVipMembersResponse
                 {
-                    ResultType = SyncResultType.ERROR,
+                    ResultType = SyncResultType.AllFailed,
                     FailedList = new List<SyncCustomerFailedEntity>() { new SyncCustomerFailedEntity() {
                             FailedType=1,
                             ID= ulong.Parse(request.ID),
@@ -156,7 +155,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveCustomer
                 // server's outcome either way.
                 customerAddBiz.UpdateData(addvipResult);
 
-                if (addvipResult.ResultType == SyncResultType.SUCCESSED)
+                if (addvipResult.ResultType == SyncResultType.AllSuccessed)
                 {
                     return true;
                 }
@@ -257,7 +256,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveCustomer
                 Loger.WriteErrorLog("更新会员出错,已暂存到本地",ex);
                 result = new ModifyVipMembersResponse
                 {
-                    ResultType = SyncResultType.ERROR,
+                    ResultType = SyncResultType.AllFailed,
                     FailedInfo = new List<SyncCustomerFailedEntity>() { new SyncCustomerFailedEntity() {
                             FailedType=1,
                             ID= ulong.Parse(request.ID),

@@ -10,7 +10,6 @@ using System;
 using System.Linq;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common;
-using CentralApiSdk.Base;
 
 namespace Welrera.Retail.Services.Core.Impl.SaveCustomer
 {
@@ -52,7 +51,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveCustomer
 
             // Reached only when isSuccess was true. The result is still true only for a Success
             // result type.
-            return response.ResultType == SyncResultType.Success;
+            return response.ResultType == SyncResultType.AllSuccessed;
         }
     }
 }

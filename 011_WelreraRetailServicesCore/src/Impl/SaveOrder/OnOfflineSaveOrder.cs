@@ -17,5 +17,10 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
         {
             return true;
         }
+
+        public bool Save(Bill request)
+        {
+            return true;
+        }
     }
 }

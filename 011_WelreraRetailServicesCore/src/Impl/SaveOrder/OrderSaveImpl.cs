@@ -18,6 +18,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Welrera.Retail.Services.Core.Entity;
 using Welrera.Retail.Common;
+using PromotionPlanEntity = Welrera.Retail.Entity.PromotionPlanEntity;
 
 namespace Welrera.Retail.Services.Core.Impl.SaveOrder
 {
@@ -133,7 +134,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
             // a day match the same row.
             DateTime dt = DateTime.Parse(DateTime.Now.ToShortDateString());
             string sql = "SELECT * from BF_SysNumber where companyId=@companyid and TypeID=@ordertype and TodayStr=@nowDate limit 1";
-            var sysnumse = conn.QueryFirstOrDefault<SysNumberEntity>(sql, new { companyid = companyId, ordertype = orderType, nowdate = dt });
+            var sysnumse = conn.QueryFirstOrDefault<SysNumberEntity>(sql, new { companyid = companyId, ordertype = orderType, nowDate = dt });
             if (sysnumse != null)
             {
                 sysnumse.CurNumber += 1;
@@ -174,7 +175,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
                 Loger.WriteErrorLog("保存订单失败", ex);
                 response = new AddOrdersResponse()
                 {
-                    ResultType = SyncResultType.Failed,
+                    ResultType = SyncResultType.AllFailed,
                     FailedList = new List<SyncOrderFailedEntity>() { 
                         new SyncOrderFailedEntity(){
                             FailedType = 1,

@@ -4,7 +4,6 @@ using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Biz;
-using Welrera.Retail.Services.Core.Biz.CustomerBiz;
 using Welrera.Retail.Services.Core.Entity;
 using Welrera.Retail.Services.Core.Interface;
 using Welrera.Retail.Services.Core.Utils;
@@ -64,7 +63,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveWorkShift
                 Loger.WriteErrorLog("班次保存失败,已暂存到本地:", ex);
                 response = new WorkShiftResponse()
                 {
-                    ResultType = CentralApiSdk.Domain.SyncResultType.Failed,
+                    ResultType = CentralApiSdk.Domain.SyncResultType.AllFailed,
                     FailedList = new List<SyncWorkShiftFailedEntity>() { 
                         new SyncWorkShiftFailedEntity(){
                             FailedType = 1,

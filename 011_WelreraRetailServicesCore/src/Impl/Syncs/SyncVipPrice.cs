@@ -1,5 +1,4 @@
 using Welrera.Retail.Services.Core.Biz;
-using Welrera.Retail.Services.Core.Biz.VipPriceBiz;
 using Welrera.Retail.Services.Core.Interface;
 using System;
 
@@ -10,6 +9,11 @@ namespace Welrera.Retail.Services.Core.Impl.Syncs
         public void IncrementSync()
         {
             SyncFactory syncFactory = new SyncFactory();
+        }
+
+        public void Sync()
+        {
+            throw new NotImplementedException();
         }
 
 

@@ -1,0 +1,57 @@
+// Stand-in for the central back-office server's data: the shape of its data file (centraldata.json), using the SDK's domain classes.
+using System.Collections.Generic;
+using CentralApiSdk.Domain;
+using CentralApiSdk.Response;
+
+namespace CentralServerStub
+{
+    /// <summary>
+    /// 替身服务器的数据：一个公司（零售开关、ProfileId、重建标识、签名密钥）、账号和各类基础资料
+    /// </summary>
+    public class ServerData
+    {
+        public string CompanyName { get; set; }
+        public bool HasPos { get; set; }
+        public ulong ProfileId { get; set; }
+        public string RebuildFlag { get; set; }
+        public string SignKey { get; set; }
+
+        /// <summary>token 有效秒数</summary>
+        public double TokenSeconds { get; set; } = 604800;
+
+        /// <summary>刷新码有效秒数</summary>
+        public double RefreshSeconds { get; set; } = 2592000;
+
+        public List<ServerUser> Users { get; set; } = new List<ServerUser>();
+        public List<StorePOS> Stores { get; set; } = new List<StorePOS>();
+        public List<Employee> Employees { get; set; } = new List<Employee>();
+        public List<LoginUserPermissions> Permissions { get; set; } = new List<LoginUserPermissions>();
+        public List<ForbidEntity> Forbids { get; set; } = new List<ForbidEntity>();
+        public List<SysConfigDataEntity> SysConfig { get; set; } = new List<SysConfigDataEntity>();
+        public List<PaymentTypesEntity> PaymentTypes { get; set; } = new List<PaymentTypesEntity>();
+        public RetailRuleResponse RetailRule { get; set; } = new RetailRuleResponse();
+        public GetPointsRuleResponse PointsRule { get; set; } = new GetPointsRuleResponse();
+        public GetMemberPointsPulesResponse MemberRules { get; set; } = new GetMemberPointsPulesResponse();
+        public List<PtypePropEntity> PTypeProps { get; set; } = new List<PtypePropEntity>();
+        public List<PTypePropValueEntity> PTypePropValues { get; set; } = new List<PTypePropValueEntity>();
+        public List<PTypeEntity> PTypes { get; set; } = new List<PTypeEntity>();
+        public List<BarCodeScalePtypesEntity> ScalePTypes { get; set; } = new List<BarCodeScalePtypesEntity>();
+        public List<PtypeLimitScope> LimitScopes { get; set; } = new List<PtypeLimitScope>();
+        public List<Combo> Combos { get; set; } = new List<Combo>();
+        public List<RetailPromotionRule> Promos { get; set; } = new List<RetailPromotionRule>();
+        public List<VipCardType> CardTypes { get; set; } = new List<VipCardType>();
+        public List<VipPriceEntity> VipPrices { get; set; } = new List<VipPriceEntity>();
+        public List<Customer> Members { get; set; } = new List<Customer>();
+    }
+
+    /// <summary>
+    /// 账号：登录名、明文密码、对应职员ID、绑定门店（0 为不限）
+    /// </summary>
+    public class ServerUser
+    {
+        public string Name { get; set; }
+        public string Password { get; set; }
+        public ulong EmployeeId { get; set; }
+        public ulong StoreId { get; set; }
+    }
+}
