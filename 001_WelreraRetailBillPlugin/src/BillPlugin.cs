@@ -3,17 +3,13 @@ using Welrera.Retail.BillPlugin.ViewModel;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls;
-using Welrera.Retail.Common.Enum;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Keyboard;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Model;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Services.Core.Model;
-using Welrera.Retail.Services.Core.Model.Data;
-using Welrera.Retail.Services.Core.Services;
 using Welrera.Retail.Services.Core.Utils;
-using MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +21,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
+using CommonEnums = Welrera.Retail.Common.CommonEnums;
+using Welrera.Retail.BillPlugin.Enums;
 
 namespace Welrera.Retail.BillPlugin
 {
@@ -112,7 +110,7 @@ namespace Welrera.Retail.BillPlugin
                 // The customer screen receives one string of the form "content|type", where type
                 // is the integer value of the 商品汇总 screen-select enum. SetCusScrenInfo must run
                 // first so that SettleContent holds the updated list content.
-                string content = string.Format("{0}|{1}", vm.SettleContent, (int)CommonEnums.ScreenSelectType.商品汇总);
+                string content = string.Format("{0}|{1}", vm.SettleContent, (int)ScreenSelectType.商品汇总);
 
                 Messenger.Default.Send(content, CommonEnums.MessengerEnum.CusScreen);
             }

@@ -5,7 +5,6 @@ namespace Welrera.Retail.BillPlugin.Bussiness
     using System.Linq;
     using System.Windows.Controls;
     using Welrera.Retail.BillPlugin.Model;
-    using Welrera.Retail.BillPlugin.View.ViewModel.Order;
     using Welrera.Retail.Common;
     using Welrera.Retail.Entity;
     using Welrera.Retail.Entity.Enum;

@@ -1,5 +1,4 @@
 using Welrera.Retail.BillPlugin.Model;
-using Welrera.Retail.BillPlugin.View.ViewModel.Order;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 

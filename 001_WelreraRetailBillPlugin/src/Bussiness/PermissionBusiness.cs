@@ -4,6 +4,7 @@ using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
+using CommonEnums = Welrera.Retail.Common.CommonEnums;
 
 namespace Welrera.Retail.BillPlugin.Bussiness
 {
@@ -21,13 +22,13 @@ namespace Welrera.Retail.BillPlugin.Bussiness
         /// </summary>
         public bool HasGiveAwayPermission(VchTypes ordertype)
         {
-            if (ordertype == VchTypes.Give)
+            if (ordertype == VchTypes.RetailChangeBill)
             {
-                return PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID, CommonEnums.SysPermission.Goods_RetailGive_ControlAuth);
+                return PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID, (int)PermissionsType.RetailChangeGiveawayPtypeModify);
             }
             else
             {
-                return PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID, CommonEnums.SysPermission.Goods_RetailSell_ControlAuth);
+                return PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID, (int)PermissionsType.GiveawayPtypeModify);
             }
         }
 
@@ -38,20 +39,20 @@ namespace Welrera.Retail.BillPlugin.Bussiness
         public bool HasDiscountPermission(VchTypes ordertype)
         {
             Boolean hasPermission = false;
-            if (ordertype == VchTypes.Sell)
+            if (ordertype == VchTypes.RetailBill)
             {
                 hasPermission = PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID,
-                                                                 CommonEnums.SysPermission.Goods_SellSingleDiscount_ControlAuth);
+                                                                 (int)PermissionsType.RetailSaleClientDiscount);
             }
-            else if (ordertype == VchTypes.Return)
+            else if (ordertype == VchTypes.RetailBackBill)
             {
                 hasPermission = PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID,
-                                                                 CommonEnums.SysPermission.Goods_RetailBackSingleDiscount_ControlAuth);
+                                                                 (int)PermissionsType.RetailBackClientDiscountPrice);
             }
-            else if (ordertype == VchTypes.Give)
+            else if (ordertype == VchTypes.RetailChangeBill)
             {
                 hasPermission = PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID,
-                                                                 CommonEnums.SysPermission.Goods_RetailGiveSingleDiscount_ControlAuth);
+                                                                 (int)PermissionsType.RetailChangeSaleClientDiscount);
             }
             return hasPermission;
         }
@@ -63,20 +64,20 @@ namespace Welrera.Retail.BillPlugin.Bussiness
         public bool HasBenefitPermission(VchTypes ordertype)
         {
             Boolean hasPermission = false;
-            if (ordertype == VchTypes.Sell)
+            if (ordertype == VchTypes.RetailBill)
             {
                 hasPermission = PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID,
-                                                                 CommonEnums.SysPermission.Goods_EquivalentPriceSell_ControlAuth);
+                                                                 (int)PermissionsType.RetailSaleClientBenefit);
             }
-            else if (ordertype == VchTypes.Return)
+            else if (ordertype == VchTypes.RetailBackBill)
             {
                 hasPermission = PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID,
-                                                                 CommonEnums.SysPermission.Goods_EquivalentPriceBack_ControlAuth);
+                                                                 (int)PermissionsType.RetailBackBenefitClient);
             }
-            else if (ordertype == VchTypes.Give)
+            else if (ordertype == VchTypes.RetailChangeBill)
             {
                 hasPermission = PermissionHelper.IsHasPermission(Common.Business.CurrentAuthHelper.CurrentUser.UserID, Common.Business.CurrentAuthHelper.CurrentUser.CompanyID,
-                                                                 CommonEnums.SysPermission.Goods_EquivalentPriceGive_ControlAuth);
+                                                                 (int)PermissionsType.RetailChangeSaleClientBenefit);
             }
             return hasPermission;
         }

@@ -8,9 +8,9 @@ using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Print;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight;
-using MvvmLight.Messaging;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Threading;
 
 namespace Welrera.Retail.BillPlugin.Bussiness
 {
@@ -53,11 +53,11 @@ namespace Welrera.Retail.BillPlugin.Bussiness
             // The message payload is ignored; the messenger path always reprints a sale receipt.
             Messenger.Default.Register<string>(this, MessengerEnum.PrintLastOrder, (args) =>
                 {
-                    PrintLastOrder(VchTypes.Sell);
+                    PrintLastOrder(VchTypes.RetailBill);
                 });
         }
 
-        public void PrintLastOrder(VchTypes vchtype = VchTypes.Sell)
+        public void PrintLastOrder(VchTypes vchtype = VchTypes.RetailBill)
         {
             try
             {
@@ -98,15 +98,15 @@ namespace Welrera.Retail.BillPlugin.Bussiness
 
         private string GetReportName(VchTypes vchtype)
         {
-            if (vchtype == VchTypes.Sell)
+            if (vchtype == VchTypes.RetailBill)
             {
                 return PrintParameters.ReceiptReportName;
             }
-            else if (vchtype == VchTypes.Return)
+            else if (vchtype == VchTypes.RetailBackBill)
             {
                 return PrintParameters.ReturnReportName;
             }
-            else if (vchtype == VchTypes.Give)
+            else if (vchtype == VchTypes.RetailChangeBill)
             {
                 return PrintParameters.ChangeReportName;
             }

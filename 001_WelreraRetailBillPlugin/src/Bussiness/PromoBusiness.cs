@@ -5,10 +5,7 @@ using Welrera.Retail.Entity;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.ErpPromo.Entity;
 using Welrera.Retail.Entity.ErpPromo;
-using Welrera.Retail.Services.LocalSys.ErpPromo;
 using Welrera.Retail.Services.Core.Biz;
-using Welrera.Retail.Services.Core.Base;
-using Welrera.Retail.Services.LocalSys;
 
 namespace Welrera.Retail.BillPlugin.Bussiness
 {

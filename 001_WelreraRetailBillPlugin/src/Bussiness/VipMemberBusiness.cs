@@ -9,11 +9,12 @@ using Welrera.Retail.Common;
 using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Utils;
-using Welrera.Retail.BillPlugin.Global;
 using Welrera.Retail.BillPlugin.Model;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 using CentralApiSdk.Response;
 using CentralApiSdk.Request;
+using CommonEnums = Welrera.Retail.Common.CommonEnums;
+using CustomerBiz = Welrera.Retail.BillPlugin.Model.CustomerBiz;
 
 namespace Welrera.Retail.BillPlugin.Bussiness
 {
@@ -113,21 +114,21 @@ namespace Welrera.Retail.BillPlugin.Bussiness
                                 {
                                     // Printing happens only when the consume window reports that a
                                     // print is wanted.
-                                    PrintBusiness.Instance.PrintLastOrder(VchTypes.NumberCardConsumeBill);
+                                    PrintBusiness.Instance.PrintLastOrder(VchTypes.RetailBill);
                                 }
                             }), 720, 450, "会员次卡消费",
                             back =>
                             {
                                 // Closing either window sends focus back to the main page barcode
                                 // box so scanning can resume.
-                                MvvmLight.Messaging.Messenger.Default.Send("setfocus", CommonEnums.MessengerEnum.SetFocusMainPageBarCode);
+                                GalaSoft.MvvmLight.Messaging.Messenger.Default.Send("setfocus", CommonEnums.MessengerEnum.SetFocusMainPageBarCode);
                             });
                         }
                     });
 
                 PopWindowHelperNew.PopWindow(uc, 700, 420, "会员选择", arg =>
                 {
-                    MvvmLight.Messaging.Messenger.Default.Send("setfocus", CommonEnums.MessengerEnum.SetFocusMainPageBarCode);
+                    GalaSoft.MvvmLight.Messaging.Messenger.Default.Send("setfocus", CommonEnums.MessengerEnum.SetFocusMainPageBarCode);
                 });
             }
             else
@@ -136,12 +137,12 @@ namespace Welrera.Retail.BillPlugin.Bussiness
                 {
                     if (needprint)
                     {
-                        PrintBusiness.Instance.PrintLastOrder(VchTypes.NumberCardConsumeBill);
+                        PrintBusiness.Instance.PrintLastOrder(VchTypes.RetailBill);
                     }
                 }), 720, 450, "会员次卡消费",
                 back =>
                 {
-                    MvvmLight.Messaging.Messenger.Default.Send("setfocus", CommonEnums.MessengerEnum.SetFocusMainPageBarCode);
+                    GalaSoft.MvvmLight.Messaging.Messenger.Default.Send("setfocus", CommonEnums.MessengerEnum.SetFocusMainPageBarCode);
                 });
             }
         }

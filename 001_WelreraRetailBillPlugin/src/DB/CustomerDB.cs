@@ -9,7 +9,6 @@ using System.Data;
 using Dapper;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Services.Core.Impl.Query;
-using Welrera.Retail.Entity.Eshop;
 using Welrera.Retail.Services.Core;
 using CentralApiSdk.Response;
 using CentralApiSdk;
@@ -57,19 +56,19 @@ namespace Welrera.Retail.BillPlugin.DB
                 if (!string.IsNullOrWhiteSpace(key))
                 {
                     likeKey = StringUtils.GetLikeStr(key);
-                    if (searchType == VipSeachTypeEnum.All)
+                    if (searchType == VipSeachTypeEnum.Default)
                     {
                         filter = " And (CustomerName like @likeKey Or CardNumber like @likeKey Or PhoneNumber like @likeKey )";
                     }
-                    else if (searchType == VipSeachTypeEnum.CustomerName)
+                    else if (searchType == VipSeachTypeEnum.VipName)
                     {
                         filter = " And ( CustomerName like @likeKey )";
                     }
-                    else if (searchType == VipSeachTypeEnum.CardNumber)
+                    else if (searchType == VipSeachTypeEnum.VipCardNo)
                     {
                         filter = " And ( CardNumber like @likeKey )";
                     }
-                    else if (searchType == VipSeachTypeEnum.PhoneNum)
+                    else if (searchType == VipSeachTypeEnum.Phone)
                     {
                         filter = " And ( PhoneNumber like @likeKey )";
                     }
@@ -80,7 +79,7 @@ namespace Welrera.Retail.BillPlugin.DB
                 return
                     conn.Query<CustomerEntity>(sql, new
                     {
-                        CardStatus = CardTypeStatusEnum.Able,
+                        CardStatus = CardTypeStatusEnum.Enable,
                         deleted = false,
                         companyId,
                         storeid = CurrentAuthHelper.CurrentUser.StoreID,
@@ -138,7 +137,7 @@ namespace Welrera.Retail.BillPlugin.DB
                     conn.Query<CustomerEntity>(sql,
                         new
                         {
-                            CardStatus = CardTypeStatusEnum.Able,
+                            CardStatus = CardTypeStatusEnum.Enable,
                             deleted = false,
                             companyId,
                             storeid = CurrentAuthHelper.CurrentUser.StoreID,
@@ -172,7 +171,7 @@ And (vs.storeid=@storeid or vs.storeid is null)
                     conn.QueryFirstOrDefault<CustomerEntity>(sql,
                         new
                         {
-                            CardStatus = CardTypeStatusEnum.Able,
+                            CardStatus = CardTypeStatusEnum.Enable,
                             deleted = false,
                             companyId,
 

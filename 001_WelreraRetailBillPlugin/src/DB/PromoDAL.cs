@@ -11,7 +11,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.BillPlugin.Manager;
 namespace Welrera.Retail.BillPlugin.DB
 {
     public class PromoDAL

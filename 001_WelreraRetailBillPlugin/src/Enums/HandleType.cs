@@ -1,4 +1,3 @@
-using Welrera.Retail.BillPlugin.Strategy;
 
 namespace Welrera.Retail.BillPlugin.Enums
 {

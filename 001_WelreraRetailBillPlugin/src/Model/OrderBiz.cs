@@ -113,17 +113,17 @@ namespace Welrera.Retail.BillPlugin.Model
             int maxnum = dal.GetTodayMaxNumber(orderType);
 
             string mark = "LT-";
-            if (orderType == (int)VchTypes.Presale)
+            if (orderType == (int)VchTypes.RetailBill)
             {
                 mark = "LS-";
             }
-            if (orderType == (int)VchTypes.NetStorages)
+            if (orderType == (int)VchTypes.RetailChangeBill)
             {
                 mark = "LH-";
             }
             // YHD numbers skip store, POS and the random part, e.g. "YHD-20240105-007" for a max
             // number of 7.
-            if (orderType == (int)VchTypes.YHD)
+            if (orderType == (int)VchTypes.RetailPurchaseGoods)
             {
                 mark = "YHD-";
                 return mark + DateTime.Now.ToString("yyyyMMdd") + "-" + maxnum.ToString("000");

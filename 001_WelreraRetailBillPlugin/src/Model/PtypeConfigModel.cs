@@ -3,10 +3,11 @@ using Welrera.Retail.Common.Business;
 using Welrera.Retail.Entity;
 using System.Collections.Generic;
 using System.Windows;
+using GalaSoft.MvvmLight;
 
 namespace Welrera.Retail.BillPlugin.Model
 {
-    public class PtypeConfigModel : NotificationObject
+    public class PtypeConfigModel : ObservableObject
     {
         private string companyId;
 

@@ -4,7 +4,6 @@ using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Services.Core;
 using Welrera.Retail.Services.Core.Biz;
-using Welrera.Retail.Services.Core.Result;
 using CentralApiSdk;
 using CentralApiSdk.Request;
 using CentralApiSdk.Response;
@@ -25,11 +24,11 @@ namespace Welrera.Retail.BillPlugin.Model
         public PtypeShowEntity GetPtypeBySnno(ulong storeId, string snno, VchTypes orderType)
         {
             ulong ptypeId = 0;
-            SnnoTypeEnum snnoType = SnnoTypeEnum.None;
+            SnnoTypeEnum snnoType = SnnoTypeEnum.Unknow;
             string mainSnno = string.Empty;
             string sn1 = string.Empty;
             string sn2 = string.Empty;
-            if (orderType == VchTypes.LSD)
+            if (orderType == VchTypes.RetailBill)
             {
                 GetPtypeBySnnoRequest request = new GetPtypeBySnnoRequest()
                 {
@@ -41,12 +40,12 @@ namespace Welrera.Retail.BillPlugin.Model
                 if (result.IsError || result.Response.Ptype == null || result.Response.Ptype.ID == 0)
                     return null;
                 ptypeId = result.Response.Ptype.ID;
-                snnoType = result.Response.Ptype.SnnoType;
+                snnoType = (SnnoTypeEnum)result.Response.Ptype.SnnoType;
                 mainSnno = result.Response.Ptype.Snno;
                 sn1 = result.Response.Ptype.Sn1;
                 sn2 = result.Response.Ptype.Sn2;
             }
-            else if (orderType == VchTypes.THD)
+            else if (orderType == VchTypes.RetailBackBill)
             {
                 GetRefundPtypeBySnnoRequest request = new GetRefundPtypeBySnnoRequest()
                 {
@@ -58,7 +57,7 @@ namespace Welrera.Retail.BillPlugin.Model
                 if (result.IsError || result.Response.Ptype == null || result.Response.Ptype.ID == 0)
                     return null;
                 ptypeId = result.Response.Ptype.ID;
-                snnoType = result.Response.Ptype.SnnoType;
+                snnoType = (SnnoTypeEnum)result.Response.Ptype.SnnoType;
                 mainSnno = result.Response.Ptype.Snno;
                 sn1 = result.Response.Ptype.Sn1;
                 sn2 = result.Response.Ptype.Sn2;
@@ -95,7 +94,7 @@ namespace Welrera.Retail.BillPlugin.Model
         {
             GetSnnosRequest request = new GetSnnosRequest()
             {
-                VchType = vchTypes,
+                VchType = (CentralApiSdk.Domain.ApiVchTypes)vchTypes,
                 StoreId = storeId,
                 Snnos = snnos
             };

@@ -1,5 +1,4 @@
 using Welrera.Retail.BillPlugin.DB;
-using Welrera.Retail.Common.CommomEnum;
 using Welrera.Retail.Entity;
 using System.Collections.Generic;
 

@@ -7,6 +7,7 @@ using Welrera.Retail.BillPlugin.ViewModel;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Services.Core.Utils;
 using Welrera.Retail.Common.Message;
+using System.Windows.Controls.Primitives;
 
 namespace Welrera.Retail.BillPlugin.View
 {

@@ -8,6 +8,7 @@ using Welrera.Retail.BillPlugin.ViewModel;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Helper;
 using CentralApiSdk.Domain;
+using System.Windows.Controls.Primitives;
 
 namespace Welrera.Retail.BillPlugin.View
 {

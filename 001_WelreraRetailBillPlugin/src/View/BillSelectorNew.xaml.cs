@@ -58,11 +58,11 @@ namespace Welrera.Retail.BillPlugin.View
         private void Bills_OnKeyUp(object sender, KeyEventArgs e)
         {
             BillSelectorViewModel dataContext = null;
-            if (e.Key == Key.F3 && vchtype == VchTypes.CheckBill)
+            if (e.Key == Key.F3 && vchtype == VchTypes.RetailBackBill)
             {
                 SetDatePickerFocus(dpBeginTime);
             }
-            else if (e.Key == Key.F4 && vchtype == VchTypes.CheckBill)
+            else if (e.Key == Key.F4 && vchtype == VchTypes.RetailBackBill)
             {
                 SetDatePickerFocus(dpEndTime);
             }

@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Welrera.Retail.BillPlugin.ViewModel;
+using Welrera.Retail.Common.ViewModel;
 
 namespace Welrera.Retail.BillPlugin.View
 {
@@ -38,13 +39,13 @@ namespace Welrera.Retail.BillPlugin.View
             appBtnConfirm.Focus();
             switch (type)
             {
-                case PtypeModifyType.Unit:
-                case PtypeModifyType.Number:
+                case PtypeModifyType.Price:
+                case PtypeModifyType.Count:
                 case PtypeModifyType.Discount:
                     this.txtNumber.SelectAll();
                     Keyboard.Focus(txtNumber);
                     break;
-                case PtypeModifyType.DiscountPrice:
+                case PtypeModifyType.JPrice:
                     this.txtDisPrice.SelectAll();
                     Keyboard.Focus(txtDisPrice);
                     break;
@@ -56,17 +57,17 @@ namespace Welrera.Retail.BillPlugin.View
             switch (tmpType)
             {
                 case "数量":
-                    return PtypeModifyType.Number;
+                    return PtypeModifyType.Count;
                 case "折扣":
                     return PtypeModifyType.Discount;
                 case "折后单价":
-                    return PtypeModifyType.DiscountPrice;
+                    return PtypeModifyType.JPrice;
                 case "单价":
-                    return PtypeModifyType.Unit;
+                    return PtypeModifyType.Price;
                 case "退货单价":
-                    return PtypeModifyType.Unit;
+                    return PtypeModifyType.Price;
             }
-            return PtypeModifyType.Unit;
+            return PtypeModifyType.Price;
         }
 
         /// <summary>
@@ -75,7 +76,7 @@ namespace Welrera.Retail.BillPlugin.View
         private void txtNumber_KeyUp(object sender, KeyEventArgs e)
         {
             var deci = 4;
-            if (type == PtypeModifyType.Discount || type == PtypeModifyType.DiscountPrice)
+            if (type == PtypeModifyType.Discount || type == PtypeModifyType.JPrice)
             {
                 deci = 3;
             }

@@ -7,7 +7,6 @@ namespace Welrera.Retail.BillPlugin.View {
     using System.Windows.Markup;
     using System.Windows.Threading;
     using Welrera.Retail.Common;
-    using Welrera.Retail.Common.Managers;
     using Welrera.Retail.BillPlugin.ViewModel;
     using Welrera.Retail.Entity;
 

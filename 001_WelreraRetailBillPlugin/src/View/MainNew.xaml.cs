@@ -2,7 +2,7 @@ using Welrera.Retail.Common;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Entity;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
@@ -14,7 +14,7 @@ using System.Windows.Media;
 using System.Collections.ObjectModel;
 using Welrera.Retail.Common.Controls;
 using Welrera.Retail.Common.Business;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 using Welrera.Retail.BillPlugin.Aop;
 using Welrera.Retail.Common.Aop;
 using Castle.DynamicProxy;
@@ -297,7 +297,7 @@ namespace Welrera.Retail.BillPlugin.View {
             } else if (e.Key == Key.F2) {
                 MainViewModel model = DataContext as MainViewModel;
                 if (model == null) return;
-                model.vipSearchType = VipSeachTypeEnum.PhoneNum;
+                model.vipSearchType = VipSeachTypeEnum.Phone;
                 SetTextBoxFocus(sender, "txtUser");
             } else if (e.Key == Key.Up) {
                 // SetFocus returns false when the grid, or its first cell, already has focus, or

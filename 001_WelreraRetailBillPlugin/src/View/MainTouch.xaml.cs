@@ -15,7 +15,7 @@ using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 using Castle.DynamicProxy;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Threading;
 
 using Welrera.Retail.Common.Aop;
 
@@ -633,7 +633,7 @@ namespace Welrera.Retail.BillPlugin.View
             {
                 var viewModel = (this.DataContext) as MainViewModel;
                 if (viewModel == null) return;
-                viewModel.vipSearchType = VipSeachTypeEnum.查询;
+                viewModel.vipSearchType = VipSeachTypeEnum.Default;
                 SetTextBoxFocus(sender, "txtUser");
             }
             else if (e.Key == Key.Up)

@@ -5,8 +5,6 @@ using System.Windows.Input;
 using Welrera.Retail.BillPlugin.ViewModel;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Entity.Business;
-using Welrera.Retail.Entity.Client;
 using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Common.Message;
 

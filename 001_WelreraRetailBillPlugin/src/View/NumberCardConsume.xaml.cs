@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Welrera.Retail.Services.Core;
-using Welrera.Retail.IService;
 using CentralApiSdk.Domain;
 
 namespace Welrera.Retail.BillPlugin.View

@@ -1,7 +1,6 @@
 using Welrera.Retail.BillPlugin.ViewModel;
 using Welrera.Retail.Common.Keyboard;
 using Welrera.Retail.Services.Core;
-using Welrera.Retail.IService;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,11 +11,11 @@ using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Service;
 using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk.Domain;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Controls;
+using System.Windows.Controls.Primitives;
 
 namespace Welrera.Retail.BillPlugin.View
 {

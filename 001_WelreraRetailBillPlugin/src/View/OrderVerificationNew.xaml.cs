@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Welrera.Retail.BillPlugin.ViewModel;
-using Welrera.Retail.Common.UI;
 using CentralApiSdk.Domain;
 using System.Windows.Threading;
 using Welrera.Retail.Entity.Enum;

@@ -1,12 +1,7 @@
-using Welrera.Retail.BillPlugin.Event;
 using Welrera.Retail.BillPlugin.ViewModel;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls;
-using Welrera.Retail.Common.UI;
-using Welrera.Retail.Common.UI.ViewModel;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Entity.DTO.Requests;
-using Welrera.Retail.Service.Bill;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Windows;

@@ -48,7 +48,7 @@ namespace Welrera.Retail.BillPlugin.View
                 PtypeShowEntity ptype = new PtypeShowEntity();
                 // The keypad writes its result into ptype.Count, which is copied into the money
                 // box only when the callback argument is not null.
-                CalcAppNew calcApp = new CalcAppNew(ptype, "数量", VchTypes.Unknown, null, false, arg =>
+                CalcAppNew calcApp = new CalcAppNew(ptype, "数量", VchTypes.AllBill, null, false, arg =>
                 {
                     if (arg != null)
                     {

@@ -8,8 +8,6 @@ using Welrera.Retail.BillPlugin.ViewModel;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Services.Core.Cache;
-using Welrera.Retail.BillPlugin.Interface;
 
 namespace Welrera.Retail.BillPlugin.View
 {

@@ -9,17 +9,14 @@ using System.Windows.Media;
 using Welrera.Retail.BillPlugin.ViewModel;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls;
-using Welrera.Retail.Common.Enums;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Keyboard;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Entity.CrmApi;
 using Welrera.Retail.Entity.Enum;
-using Welrera.Retail.Entity.TypeConverter;
-using Welrera.Retail.Services.Core.ServicesFactory;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Threading;
 using MessageBox = System.Windows.MessageBox;
+using System.Windows.Controls.Primitives;
 
 
 namespace Welrera.Retail.BillPlugin.View
@@ -90,7 +87,7 @@ namespace Welrera.Retail.BillPlugin.View
             {
                 var viewModel = this.DataContext as RefundViewModel;
                 if (viewModel == null) return;
-                viewModel.vipSearchType = VipSeachTypeEnum.电话;
+                viewModel.vipSearchType = VipSeachTypeEnum.Phone;
                 this.SetTextBoxFocus(sender, "txtUser");
             }
             else if (e.Key == Key.Up)

@@ -6,7 +6,7 @@ using Welrera.Retail.Common.Keyboard;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +19,7 @@ using Castle.DynamicProxy;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using Timer = System.Windows.Forms.Timer;
 using TextChangedEventArgs = System.Windows.Controls.TextChangedEventArgs;
+using System.Windows.Controls.Primitives;
 namespace Welrera.Retail.BillPlugin.View
 {
     /// <summary>
@@ -90,7 +91,7 @@ namespace Welrera.Retail.BillPlugin.View
             {
                 var viewModel = DataContext as RefundViewModel;
                 if (viewModel == null) { return; }
-                viewModel.vipSearchType = VipSeachTypeEnum.手机;
+                viewModel.vipSearchType = VipSeachTypeEnum.Phone;
                 SetTextBoxFocus(sender, "txtUser");
             }
             else if (e.Key == Key.Up)

@@ -15,8 +15,6 @@ namespace Welrera.Retail.BillPlugin.View {
     using Welrera.Retail.Common.Business;
     using Welrera.Retail.Common.Helper;
     using System.Linq;
-    using Welrera.Retail.Common.Plugin;
-    using Welrera.Retail.BillPlugin.Home;
     using System.Windows.Controls.Primitives;
     using System.Windows.Media.Effects;
     using Castle.DynamicProxy;

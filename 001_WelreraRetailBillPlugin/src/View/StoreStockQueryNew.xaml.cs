@@ -32,13 +32,13 @@ namespace Welrera.Retail.BillPlugin.View
 
             // The focus commands are set here because they need the named controls, which exist
             // only after InitializeComponent.
-            viewmodel.NameFocusCommand = new MvvmLight.Command.RelayCommand<object>((args =>
+            viewmodel.NameFocusCommand = new GalaSoft.MvvmLight.Command.RelayCommand<object>((args =>
             {
                 txtPtypeNo.Focus();
             }));
 
 
-            viewmodel.PosFocusCommand = new MvvmLight.Command.RelayCommand<object>((args =>
+            viewmodel.PosFocusCommand = new GalaSoft.MvvmLight.Command.RelayCommand<object>((args =>
             {
                 cbPosList.Focus();
                 // Opening the drop-down also makes Enter leave the search alone until the list is
@@ -46,7 +46,7 @@ namespace Welrera.Retail.BillPlugin.View
                 cbPosList.IsDropDownOpen = true;
             }));
 
-            viewmodel.PropFocusCommand = new MvvmLight.Command.RelayCommand<object>((args =>
+            viewmodel.PropFocusCommand = new GalaSoft.MvvmLight.Command.RelayCommand<object>((args =>
             {
                 txtPropName.Focus();
             }));
@@ -54,7 +54,7 @@ namespace Welrera.Retail.BillPlugin.View
 
             // F1 focuses the name box, F2 the property box, F3 the store list, and F5 opens bill
             // selection.
-            viewmodel.ShortcutKeyCommand = new MvvmLight.Command.RelayCommand<KeyEventArgs>((e =>
+            viewmodel.ShortcutKeyCommand = new GalaSoft.MvvmLight.Command.RelayCommand<KeyEventArgs>((e =>
             {
                 if (e.Key ==Key.F1)
                 {

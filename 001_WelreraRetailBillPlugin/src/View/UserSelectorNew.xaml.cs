@@ -17,11 +17,11 @@ namespace Welrera.Retail.BillPlugin.View
     public partial class UserSelectorNew : BaseSelectorWindow
     {
         /// <param name="callback">选中触发 </param>
-        /// <param name="userStr">默认查询文本</param>
-        public UserSelectorNew(Action<CustomerEntity> callback, string userStr, VipSeachTypeEnum seachType = VipSeachTypeEnum.PhoneNo)
+        /// <param name="searchKey">默认查询文本</param>
+        public UserSelectorNew(Action<CustomerEntity> callback, string searchKey = "", VipSeachTypeEnum seachType = VipSeachTypeEnum.Phone)
         {
             InitializeComponent();
-            ViewModel.UserSelectorViewModel model = new ViewModel.UserSelectorViewModel(callback, userStr, seachType);
+            ViewModel.UserSelectorViewModel model = new ViewModel.UserSelectorViewModel(callback, searchKey, seachType);
             // The view model keeps a reference to the search box control itself.
             model.tb = SearchTextBox;
             this.DataContext = model;
@@ -54,19 +54,19 @@ namespace Welrera.Retail.BillPlugin.View
         {
             if (e.Key == Key.F1 )
             {
-                ChangeSearchType(VipSeachTypeEnum.PhoneNo);
+                ChangeSearchType(VipSeachTypeEnum.Phone);
             }
             else if (e.Key == Key.F7 )
             {
-                ChangeSearchType(VipSeachTypeEnum.Name);
+                ChangeSearchType(VipSeachTypeEnum.VipName);
             }
             else if ( e.Key == Key.F8 )
             {
-                ChangeSearchType(VipSeachTypeEnum.NickName);
+                ChangeSearchType(VipSeachTypeEnum.VipName);
             }
             else if (e.Key == Key.F9 )
             {
-                ChangeSearchType(VipSeachTypeEnum.MemCard);
+                ChangeSearchType(VipSeachTypeEnum.VipCardNo);
             }
             else if (e.Key == Key.Up)
             {

@@ -6,9 +6,9 @@ using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Syncs;
 using CentralApiSdk.Domain;
-using MvvmLight;
-using MvvmLight.Command;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -481,9 +481,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             bool  status = (bool)value;
             if (status)
             {
-                return GetAttributeInfo(ConfirmStatusEnum.Confirm);
+                return GetAttributeInfo(ConfirmStatusEnum.Confirmed);
             }
-            return GetAttributeInfo(ConfirmStatusEnum.NOTConfirm);
+            return GetAttributeInfo(ConfirmStatusEnum.Unconfirmed);
         }
 
         /// <summary>
@@ -499,7 +499,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             string orderStatus = (value != null ? value.ToString() : null) ?? "";
             // Any text other than the Confirm description, including empty text, converts back as
             // not confirmed.
-            if (orderStatus!= GetAttributeInfo(ConfirmStatusEnum.Confirm))
+            if (orderStatus!= GetAttributeInfo(ConfirmStatusEnum.Confirmed))
             {
                 return false;
             }

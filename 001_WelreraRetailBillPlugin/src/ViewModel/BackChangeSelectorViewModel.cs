@@ -12,10 +12,10 @@ using Welrera.Retail.Common.Message;
 using Welrera.Retail.BillPlugin.View;
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 using Welrera.Retail.Common.CommonEnums;
 using Welrera.Retail.Common.Helper;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using Welrera.Retail.Common.Business;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
@@ -62,7 +62,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // cleared so the exchange gets a number of its own.
             viewEntity.Message = "--原单号-" + order.LocalNumber;
             order.LocalNumber = string.Empty;
-            order.EtypeEntity = SelectedEmployeeEntity;
+            order.EtypeEntity = RetailBaseViewModel.SelectedEmployeeEntity;
             viewEntity.View = new ReturnBack(order);
             MessagerManager.SendMessage(new MainMessage { Type = MessageType.反向操作, Sender = viewEntity });
         }
@@ -72,7 +72,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         public override void SetQueryParams()
         {
             base.SetQueryParams();
-            QueryParam.VchType = VchTypes.零售;
+            QueryParam.VchType = VchTypes.RetailBill;
         }
 
         private void RegisterMVVMCommand()
@@ -189,7 +189,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                         {
                             changeOrderDetailEntity.Count = arg.Count;
                         }
-                    }, VchTypes.销售);
+                    }, VchTypes.RetailBill);
                     PopWindowHelperNew.PopWindow(modifyQuantity, 418, 348, dialogTitle, (arg) =>
                     {
                     }, false, null);
@@ -309,7 +309,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     if (arg != null)
                     {
                     }
-                }, VchTypes.销售);
+                }, VchTypes.RetailBill);
                 PopWindowHelperNew.PopWindow(modifyQuantity, 418, 348, dialogTitle, (arg) =>
                 {
                 }, false, null);

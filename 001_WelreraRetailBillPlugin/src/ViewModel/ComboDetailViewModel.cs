@@ -6,8 +6,6 @@ using System.Windows;
 using System.Windows.Threading;
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Components;
-using Welrera.Retail.Common.Components.Scanning;
 using Welrera.Retail.Common.Controls;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Helper;
@@ -15,10 +13,8 @@ using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Messaging;
-using Welrera.Retail.BillPlugin.Component;
-using MvvmLight.Command;
-using Welrera.Retail.Common.Singleton;
+using GalaSoft.MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Command;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 
@@ -45,7 +41,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         /// Static, so every instance shares it and each constructor call overwrites it with the
         /// latest order type.
         /// </summary>
-        static VchTypes orderType = VchTypes.NoFoundOut;
+        static VchTypes orderType = VchTypes.AllBill;
 
         //构造函数
         public ComboDetailViewModel(ComboShowEntity showEntity, VchTypes vchType, Action<ComboShowEntity> callback)

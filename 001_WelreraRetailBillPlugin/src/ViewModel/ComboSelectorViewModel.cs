@@ -3,19 +3,14 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Components;
-using Welrera.Retail.Common.Components.Scanning;
 using Welrera.Retail.Common.Controls;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Messaging;
-using TextBox = ComPos.TextBox;
-using MvvmLight.Command;
-using Welrera.Retail.Common.Singleton;
-using ScanValidator = Welrera.Retail.Common.Components.Scanning.ScanValidator;
+using GalaSoft.MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Command;
 
 
 namespace Welrera.Retail.BillPlugin.ViewModel

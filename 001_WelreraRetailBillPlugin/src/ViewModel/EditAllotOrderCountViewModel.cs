@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using CentralApiSdk.Domain;
-using MvvmLight.Command;
-using MvvmLight.Messaging;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Threading;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
@@ -16,7 +16,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
     /// View model for the keypad used to edit a transfer quantity; the confirmed text is handed to
     /// the callback.
     /// </summary>
-    public class EditAllotOrderCountViewModel : MvvmLight.ViewModelBase
+    public class EditAllotOrderCountViewModel : GalaSoft.MvvmLight.ViewModelBase
     {
         #region 按钮事件
         /// <summary>
@@ -137,7 +137,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 }
                 else if (text == "0")
                 {
-                    MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                    GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
                         TipMessageManager.ShowMessage("数量必须大于0");
                     });

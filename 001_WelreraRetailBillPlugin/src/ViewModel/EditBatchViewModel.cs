@@ -1,7 +1,7 @@
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using System;
 using System.Collections.Generic;
 using System.Windows;

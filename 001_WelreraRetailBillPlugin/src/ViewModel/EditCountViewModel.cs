@@ -6,11 +6,12 @@ using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Welrera.Retail.Common.CommonEnums;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -103,39 +104,39 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             this.UnitPriceEnable = !isCombo;//套餐成员不能修改单价
             if (this.UnitPriceEnable)
             {
-                this.UnitPriceEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorRight.单价);
+                this.UnitPriceEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorPermissionCode.修改单价);
                 // This result overwrites the one above, so on a return only the return-price right
                 // counts.
-                if (VchTypes.销售退货 == this.orderType)
+                if (VchTypes.RetailBackBill == this.orderType)
                 {
-                    this.UnitPriceEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorRight.退货单价);
+                    this.UnitPriceEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorPermissionCode.修改退货单价);
                 }
             }
             //操作折扣权限
             this.DisCountEnable = !isCombo;
             if (this.DisCountEnable)
             {
-                this.DisCountEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorRight.折扣);
-                if (VchTypes.销售退货 == this.orderType)
+                this.DisCountEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorPermissionCode.修改折扣);
+                if (VchTypes.RetailBackBill == this.orderType)
                 {
-                    this.DisCountEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorRight.修改退价折扣);
+                    this.DisCountEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorPermissionCode.修改退货折扣);
                 }
             }
 
-            this.PriceStr = vchType == VchTypes.销售退货 ? "折后(退货)单价" : "折后单价";
+            this.PriceStr = vchType == VchTypes.RetailBackBill ? "折后(退货)单价" : "折后单价";
 
             // On a sales order this depends on the discount right; on every other order type it
             // depends on the return price/discount right.
             this.IsReEnable = !isCombo;//套餐成员不能修改折扣
             if (this.IsReEnable)
             {
-                if (this.orderType == VchTypes.销售开单)
+                if (this.orderType == VchTypes.RetailBill)
                 {
-                    this.IsReEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorRight.折扣);
+                    this.IsReEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorPermissionCode.修改折扣);
                 }
                 else
                 {
-                    this.IsReEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorRight.修改退价折扣);
+                    this.IsReEnable = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorPermissionCode.修改退货折扣);
                 }
             }
 
@@ -343,7 +344,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // On a sales order the discount is recalculated even when the quantity does not parse.
             // On other order types nothing changes unless both the discounted price and the
             // quantity parse.
-            if (orderType == VchTypes.销售开单)
+            if (orderType == VchTypes.RetailBill)
             {
                 if (!string.IsNullOrWhiteSpace(InputCount) && decimal.TryParse(InputCount, out count) && !string.IsNullOrWhiteSpace(JPrice) && decimal.TryParse(JPrice, out jprice))
                 {
@@ -466,7 +467,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             if (string.IsNullOrWhiteSpace(InputDiscount)) { return "请输入折扣"; }
             if (string.IsNullOrWhiteSpace(JPrice)) { return string.Format("请输入{0}", PriceStr); }
             // The minimum selling price only applies to sales orders; returns can go below it.
-            if (Convert.ToDecimal(JPrice) < ptypeShowEntity.MinPrice && orderType == VchTypes.销售开单) { return string.Format("折后单价不能小于最低售价【{0}】", ptypeShowEntity.MinPrice); }
+            if (Convert.ToDecimal(JPrice) < ptypeShowEntity.MinPrice && orderType == VchTypes.RetailBill) { return string.Format("折后单价不能小于最低售价【{0}】", ptypeShowEntity.MinPrice); }
             decimal count1 = decimal.Parse(InputCount);
             if (count1 <= 0) { return "数量必须大于0"; }
 

@@ -5,9 +5,10 @@ using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using System;
 using System.Windows.Controls;
+using Welrera.Retail.Common.CommonEnums;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -30,13 +31,13 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             lightTotal = pModel.LightTotal;
             // On sales orders editing needs the unit-price right; on any other order type it needs
             // the return price/discount right.
-            if (orderType == VchTypes.销售开单)
+            if (orderType == VchTypes.RetailBill)
             {
-                EnableCount = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorRight.单价);
+                EnableCount = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorPermissionCode.修改单价);
             }
             else
             {
-                EnableCount = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorRight.修改退价折扣);
+                EnableCount = PermissionHelper.IsHasPermission(CurrentAuthHelper.CurrentUser.UserID, CurrentAuthHelper.CurrentUser.CompanyID, (int)OperatorPermissionCode.修改退货折扣);
             }
             RegisterMVVMCommand();
             this.PriceStr = "折后单价";

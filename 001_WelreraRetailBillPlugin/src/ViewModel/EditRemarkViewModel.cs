@@ -1,7 +1,7 @@
 using Welrera.Retail.Common.Helper;
 using System;
 using Welrera.Retail.Common.Controls.ViewModel;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using System.Windows.Threading;
 using Welrera.Retail.Common.Utils;
 using System.Windows;

@@ -1,5 +1,5 @@
 using System;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using Welrera.Retail.Common.CommonEnums;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Common.Controls.ViewModel;

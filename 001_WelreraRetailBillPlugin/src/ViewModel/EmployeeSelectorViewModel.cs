@@ -1,5 +1,4 @@
 using Welrera.Retail.BillPlugin.Model;
-using Welrera.Retail.BillPlugin.Resources;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.CommonEnums;
@@ -7,11 +6,10 @@ using Welrera.Retail.Common.Controls;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.Common.Plugin;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Command;
-using MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
 

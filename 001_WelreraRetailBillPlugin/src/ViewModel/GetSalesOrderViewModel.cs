@@ -5,23 +5,22 @@ using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Common;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Services.Core.Biz.PrintBiz;
 using Welrera.Retail.Services.Core.Biz;
 
 
 
-using Welrera.Retail.BillPlugin.Service;
 using Welrera.Retail.BillPlugin.DB;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Print;
 using Welrera.Retail.Common.Controls;
 using System.Collections.Generic;
 using Welrera.Retail.Services.Core.Utils;
-using MvvmLight.Command;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Linq;
+using Welrera.Retail.Entity.Enum;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -128,7 +127,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // The report layout follows the order type: return, exchange, or otherwise the sale
             // receipt. The data is loaded on the calling thread, and only the print itself runs in
             // the background.
-            if (lastPrintOrderModel.OrderType == (int)OrderType.Return)
+            if (lastPrintOrderModel.OrderType == (int)VchTypes.RetailBackBill)
             {
 
 
@@ -141,7 +140,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
 
                 });
             }
-            else if (lastPrintOrderModel.OrderType == (int)OrderType.VchChange)
+            else if (lastPrintOrderModel.OrderType == (int)VchTypes.RetailChangeBill)
             {
                 bill.UpdatePosData(bill.GetDataJson(PrintParameters.ChangeReportName, lastPrintOrderModel));
                 Task.Factory.StartNew(() =>
@@ -188,7 +187,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             var sysconfig = new SysConfigBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken).GetConfigEntityBiz();
             // Bundles are merged only for sale orders and only when the config is absent or "0".
             // Returns and exchanges always print line by line.
-            if ((sysconfig == null || sysconfig.ConfigValue == "0") && SelectItem.OrderType == (int)OrderType.Sale)
+            if ((sysconfig == null || sysconfig.ConfigValue == "0") && SelectItem.OrderType == (int)VchTypes.RetailBill)
             {
                 ComboDAL com = new ComboDAL(companyId);
                 List<GoodsDataModel> reditem = new List<GoodsDataModel>();

@@ -1,6 +1,6 @@
 using System;
 using Welrera.Retail.Common.Controls.ViewModel;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using Welrera.Retail.Entity;
 
 namespace Welrera.Retail.BillPlugin.ViewModel

@@ -1,12 +1,11 @@
 using Welrera.Retail.BillPlugin.DB;
 using Welrera.Retail.BillPlugin.Model;
-using Welrera.Retail.BillPlugin.Resources;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using System;
 using System.Runtime.InteropServices.ComTypes;
 

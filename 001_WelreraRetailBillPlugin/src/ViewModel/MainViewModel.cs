@@ -3,11 +3,10 @@ using Welrera.Retail.BillPlugin.View;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.CommonEnums;
 using Welrera.Retail.Common.Controls.ViewModel;
-using Welrera.Retail.Common.FileServer;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -19,10 +18,10 @@ namespace Welrera.Retail.BillPlugin.ViewModel
 
         public MainViewModel()
         {
-            orderType = VchTypes.销售;
+            orderType = VchTypes.RetailBill;
             //注册消息
-            MvvmLight.Messaging.Messenger.Default.Unregister(MessengerEnum.Advert_Publish);
-            MvvmLight.Messaging.Messenger.Default.Register<string>(MessengerEnum.Advert_Publish, arg =>
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister(MessengerEnum.Advert_Publish);
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<string>(MessengerEnum.Advert_Publish, arg =>
             {
                 SetCusScrenInfo("list");
             });

@@ -1,6 +1,6 @@
 using Welrera.Retail.Common.Helper;
-using MvvmLight;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
 using System;
 using System.Linq;
 using System.Text;

@@ -14,9 +14,9 @@ using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Entity;
 using Welrera.Retail.Services.Core.Impl.Query;
 using Welrera.Retail.Services.Core.Utils;
-using MvvmLight.Command;
-using MvvmLight.Messaging;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -651,7 +651,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 // Focus goes back to the grid after editing, so dataGrid must be set by the view
                 // before any cell is double-clicked.
                 dataGrid.Focus();
-            }, VchTypes.OrderInOutDetail, true);
+            }, VchTypes.AllBill, true);
             PopWindowHelperNew.PopWindow(win, 418d, 348d, title, (arg) =>
             {
                 dataGrid.Focus();
@@ -723,7 +723,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                         return;
                     }
                     var response = SaveTransBill();
-                    if (response.ResultType != CentralApiSdk.Domain.SyncResultType.OK)
+                    if (response.ResultType != CentralApiSdk.Domain.SyncResultType.AllSuccessed)
                     {
                         // On a failed result the first entry of FailedList is shown, so a non-OK
                         // response is expected to carry at least one failure entry.

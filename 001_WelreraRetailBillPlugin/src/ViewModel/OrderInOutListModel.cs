@@ -6,8 +6,8 @@ using Welrera.Retail.Services.Core.Impl.Query;
 using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk.Domain;
 using CentralApiSdk.Request;
-using MvvmLight.Command;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -26,7 +26,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
     /// queries the server, so creating it while offline only shows the offline tip and leaves
     /// OrderList null.
     /// </summary>
-    public class OrderInOutListModel : MvvmLight.ViewModelBase
+    public class OrderInOutListModel : GalaSoft.MvvmLight.ViewModelBase
     {
         public bool checkAllFlag = false;
         private string tmpStartTime = string.Empty;

@@ -12,9 +12,9 @@ using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Syncs;
 using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk.Domain;
-using MvvmLight;
-using MvvmLight.Command;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -216,9 +216,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 {
                     para = new EshopDeliverQueryParam();
                     para.StoreId = CurrentAuthHelper.CurrentUser.StoreID;
-                    para.ProcessStatus = EshopDeliveryProcessStatus.未处理;
+                    para.ProcessStatus = EshopDeliveryProcessStatus.UnSent;
                     para.SendType = 7;
-                    para.QueryType = EshopDeliveryQueryType.创建时间;
+                    para.QueryType = EshopDeliveryQueryType.Mobile;
                     para.BeginTime = DateTime.Now.AddDays(-7).Date;
                     para.EndTime = DateTime.Now;
                     // The date texts are kept here and written back to the date pickers in
@@ -280,7 +280,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             }
             else
             {
-                OrderSendCount = lstOrderEntity.Where(p => p.ProcessStatus == EshopDeliveryProcessStatus.未处理).Select(p => p).Count();
+                OrderSendCount = lstOrderEntity.Where(p => p.ProcessStatus == EshopDeliveryProcessStatus.UnSent).Select(p => p).Count();
                 // The default status value means "no filter", so all returned orders are shown.
                 if (_lstOrderStatus != default(EshopDeliveryProcessStatus))
                 {
@@ -356,7 +356,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 // The same rule as in CheckOrders: 2 months for unprocessed orders and 1 month
                 // otherwise.
                 int moth = 2;
-                if (SelectedOrderStatus.ID != (int)EshopDeliveryProcessStatus.未处理)
+                if (SelectedOrderStatus.ID != (int)EshopDeliveryProcessStatus.UnSent)
                     moth = 1;
                 IsHeaderChecked = false;
                 if (CheckTimeSpan(moth))
@@ -849,7 +849,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             bool isContinue = false;
             this.DeliverBtnTxt = "正在配送...";
             IsEnableBtn = false;
-            var lstTempOrders = lstSelectedEntities.Where(m => m.ProcessStatus == EshopDeliveryProcessStatus.未处理 && m.SendType == 8).ToList();
+            var lstTempOrders = lstSelectedEntities.Where(m => m.ProcessStatus == EshopDeliveryProcessStatus.UnSent && m.SendType == 8).ToList();
             // No ticked row qualified. The selected row is used if it is still unprocessed. Every
             // early return here restores the button text and enables the button.
             if (lstTempOrders == null || !lstTempOrders.Any())
@@ -860,7 +860,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     IsEnableBtn = true;
                     return;
                 }
-                if (OrderSelectedItem.ProcessStatus != EshopDeliveryProcessStatus.未处理)
+                if (OrderSelectedItem.ProcessStatus != EshopDeliveryProcessStatus.UnSent)
                 {
                     TipMessageManager.ShowMessage("该订单已发货");
                     DeliverBtnTxt = "配送发货(F4)";
@@ -915,7 +915,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 TipMessageManager.ShowMessage("请选择一条订单!");
                 return;
             }
-            if (OrderSelectedItem.ProcessStatus != EshopDeliveryProcessStatus.未处理)
+            if (OrderSelectedItem.ProcessStatus != EshopDeliveryProcessStatus.UnSent)
             {
                 TipMessageManager.ShowMessage("该订单已发货");
                 return;
@@ -942,7 +942,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 TipMessageManager.ShowMessage("请选择一条订单!");
                 return;
             }
-            if (OrderSelectedItem.ProcessStatus != EshopDeliveryProcessStatus.未处理)
+            if (OrderSelectedItem.ProcessStatus != EshopDeliveryProcessStatus.UnSent)
             {
                 TipMessageManager.ShowMessage("该订单已发货");
                 return;
@@ -1002,7 +1002,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 TipMessageManager.ShowMessage("请选择一条订单!");
                 return false;
             }
-            if (OrderSelectedItem.ProcessStatus != EshopDeliveryProcessStatus.未处理)
+            if (OrderSelectedItem.ProcessStatus != EshopDeliveryProcessStatus.UnSent)
             {
                 TipMessageManager.ShowMessage("选择的订单已发货!");
                 return false;
@@ -1071,7 +1071,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 // The end picker can then only offer dates from the start date up to 2 months less
                 // a day for unprocessed orders, or 1 month less a day otherwise.
                 this.endDatePicker.DisplayDateStart = startDate;
-                if (SelectedOrderStatus.ID == (int)EshopDeliveryProcessStatus.未处理)
+                if (SelectedOrderStatus.ID == (int)EshopDeliveryProcessStatus.UnSent)
                 {
                     this.endDatePicker.DisplayDateEnd = startDate.AddMonths(2).AddDays(-1);
                 }
@@ -1190,7 +1190,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 EshopDeliverSendParam para = null;
                 foreach (var entity in lstSelectedEntities)
                 {
-                    if (entity.ProcessStatus != EshopDeliveryProcessStatus.未处理 || entity.SendType != 8)
+                    if (entity.ProcessStatus != EshopDeliveryProcessStatus.UnSent || entity.SendType != 8)
                     {
                         //不是未处理或不是配送的订单不操作
                         continue;
@@ -1232,7 +1232,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // Unprocessed orders may span 2 months. Any other status may span 1 month. This
             // matches the limits in SelectedDateChanged and SendStatusSelectCommand.
             int mState = 2;
-            if (key != (int)EshopDeliveryProcessStatus.未处理)
+            if (key != (int)EshopDeliveryProcessStatus.UnSent)
             {
                 mState = 1;
             }
@@ -1255,13 +1255,13 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             switch (this.SelectedSearchType.ID)
             {
                 case 0:
-                    para.QueryType = EshopDeliveryQueryType.配送时间;
+                    para.QueryType = EshopDeliveryQueryType.TradeId;
                     break;
                 case 1:
-                    para.QueryType = EshopDeliveryQueryType.创建时间;
+                    para.QueryType = EshopDeliveryQueryType.Mobile;
                     break;
                 case 2:
-                    para.QueryType = EshopDeliveryQueryType.发货时间;
+                    para.QueryType = EshopDeliveryQueryType.BuyerName;
                     break;
             }
             try

@@ -354,7 +354,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
                         var tip = "单据不存在或超过三个月，请到后台进行查询";
-                        if (queryParam.VchType == VchTypes.SaleOrder)
+                        if (queryParam.VchType == VchTypes.RetailBill)
                         {
                             tip = "单据不存在或是不在当前时间段内，请到后台进行查询";
                         }
@@ -394,16 +394,16 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     decimal orderTypeCount = 0;
                     switch (orderBillEntity.OrderType)
                     {
-                        case (int)VchTypes.SaleOrder:
+                        case (int)VchTypes.RetailBill:
                             orderTypeName = "开单";
                             orderTypeCount = orderBillEntity.SettleTotal;
                             break;
-                        case (int)VchTypes.SaleretOrder:
+                        case (int)VchTypes.RetailBackBill:
                             orderTypeName = "退货";
                             // Returns are shown as negative amounts, e.g. 35.50 becomes -35.50.
                             orderTypeCount = -1 * orderBillEntity.SettleTotal;
                             break;
-                        case (int)VchTypes.ReplBill:
+                        case (int)VchTypes.RetailChangeBill:
                             orderTypeName = "换货";
                             orderTypeCount = orderBillEntity.SettleTotal;
                             break;

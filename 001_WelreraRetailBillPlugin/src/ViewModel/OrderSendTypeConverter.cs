@@ -18,9 +18,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             int switchOn = (int)value;
             switch (switchOn)
             {
-                case (int)OrderSendType.SelfRraising:
+                case (int)OrderTypeEnum.StorePickedUp:
                     return "自提";
-                case (int)OrderSendType.HomeDelivery:
+                case (int)OrderTypeEnum.StoreSend:
                     return "配送 ";
             }
             // Any value outside the two known send types falls through to this error label instead
@@ -33,9 +33,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             switch ((value != null ? value.ToString() : null) ?? "")
             {
                 case "自提":
-                    return (int)OrderSendType.SelfRraising;
+                    return (int)OrderTypeEnum.StorePickedUp;
                 case "配送":
-                    return (int)OrderSendType.HomeDelivery;
+                    return (int)OrderTypeEnum.StoreSend;
             }
             // Unrecognised text, including null, converts back to 0.
             return 0;
@@ -55,9 +55,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             int switchOn = (int)value;
             switch (switchOn)
             {
-                case (int)OrderProcessStatus.New:
+                case (int)OrderNoticeEnum.NoDelivered:
                     return "待发货";
-                case (int)OrderProcessStatus.Sent:
+                case (int)OrderNoticeEnum.Delivered:
                     return "已发货";
             }
             return string.Empty;
@@ -69,9 +69,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             switch ((value != null ? value.ToString() : null) ?? "")
             {
                 case "未发货":
-                    return (int)OrderProcessStatus.New;
+                    return (int)OrderNoticeEnum.NoDelivered;
                 case "已发货":
-                    return (int)OrderProcessStatus.Sent;
+                    return (int)OrderNoticeEnum.Delivered;
             }
             return 0;
         }

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls.ViewModel;
-using Welrera.Retail.Common.Interface;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;

@@ -11,12 +11,12 @@ using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.ErpPromo;
 using Welrera.Retail.ErpPromo;
 using Welrera.Retail.ErpPromo.Entity;
-using MvvmLight.Command;
-using MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
-    public class PromoCheckViewModel : MvvmLight.ViewModelBase
+    public class PromoCheckViewModel : GalaSoft.MvvmLight.ViewModelBase
     {
         private readonly Action<PromoResultAll> callback;
 

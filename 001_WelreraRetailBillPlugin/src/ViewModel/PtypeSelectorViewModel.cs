@@ -17,8 +17,8 @@ using Welrera.Retail.Services.Core.Impl.Query;
 using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk.Request;
 using CentralApiSdk.Response;
-using MvvmLight.Command;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -317,7 +317,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             decimal num = decimal.Zero;
 
                             // The base-unit name is used to label the remainder in the stock text.
-                            string suName = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken).GetUnitSkuEntity(SelectItem.Id, SelectItem.SkuId).UName; //基本单位
+                            string suName = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken, null).GetUnitSkuEntity(SelectItem.Id, SelectItem.SkuId).UName; //基本单位
 
                             // The server's StockNum is in base units and UnitRate is the number of
                             // base units in one sale unit. Stock is split into whole sale units

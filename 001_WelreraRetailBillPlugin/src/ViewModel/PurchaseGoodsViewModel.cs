@@ -9,13 +9,12 @@ using System.Windows.Threading;
 using CentralApiSdk.Domain;
 using Welrera.Retail.BillPlugin.View;
 using Welrera.Retail.BillPlugin.ViewModel;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using Welrera.Retail.Services.Core.Impl.Query;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Services.Core.Utils;
-using Welrera.Retail.Services.Core.Impl;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Threading;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Utils;
@@ -113,7 +112,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             var today = DateTime.Today;
             // BeginDate is midnight and EndDate is the current time, so the default range covers
             // everything from the start of today.
-            this.QueryParam = new QueryOrderBillParam(VchTypes.要货单保存) { BeginDate = today, EndDate = DateTime.Now };
+            this.QueryParam = new QueryOrderBillParam(VchTypes.RetailPurchaseGoods) { BeginDate = today, EndDate = DateTime.Now };
             var priviliageHelper = new GetSysDataInfo();
             // 判读是否开启审核界面
             allowShowAudit = priviliageHelper.GetSysDataList();
@@ -598,7 +597,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         {
             ColumnConfiguration = new RelayCommand<object>((args) =>
                 {
-                    this.ColumnConfig(args);
+                    ColumnConfig(args);
                 });
             this.CreateCommand = new RelayCommand<object>((args) =>
             {

@@ -11,8 +11,8 @@ using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.ErpPromo;
 using Welrera.Retail.Services.Core.Syncs;
 using Welrera.Retail.Services.Core.Utils;
-using MvvmLight.Command;
-using MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,7 +66,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             GetAllShortut();            
             RegisterCommand();
             GetBillCombos = new List<ComboShowEntity>();
-            orderType = VchTypes.RetailBack;
+            orderType = VchTypes.RetailBackBill;
             // The keyboard manager calls this back when key bindings change, so the shortcut
             // captions are rebuilt without reopening the screen.
             KeyboardManager.Instance.RefundUpdateKeyAction = new Action(() => { GetAllShortut(); });
@@ -160,7 +160,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     RefundLoadPoints = StringUtils.GetDecimalFormat(billModel.BonusPoints, 4);
                     AddPoints = StringUtils.GetDecimalFormat(billModel.BonusPoints, 4);
                 }
-                else SetAddPoints(VchTypes.RetailBack);
+                else SetAddPoints(VchTypes.RetailBackBill);
 
                 // A recalled bill is locked against free editing, and that locked state (CanEnable
                 // false) is what later makes SetOrderCombos copy the bill's combos.
@@ -216,7 +216,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 // looked up by ID, skipping blank or "0".
                 if (!string.IsNullOrEmpty(((OrderBillEntity)arg).ID)) //线下交易单据
                 {
-                    bill = orderBiz.GetOrderBillDetail(((OrderBillEntity)arg).ID, VchTypes.RetailBack);
+                    bill = orderBiz.GetOrderBillDetail(((OrderBillEntity)arg).ID, VchTypes.RetailBackBill);
                 }
                 else //线上交易单据
                 {
@@ -250,7 +250,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 BillChanged = false;
                 IsGetBill = false;
 
-            }, VchTypes.RetailBack);                        
+            }, VchTypes.RetailBackBill);                        
             PopWindowHelperNew.PopWindow(billSelector, 780, 500, "选择单据", (bool arg) => { if (!arg) { txtPtypeBox.Focus(); } },false, typeUI);            
         }
 
@@ -325,9 +325,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             model.Preference = preference;
             model.InputPreference = preference;
             model.Discount = string.IsNullOrWhiteSpace(InputDiscount) ? 1 : decimal.Parse(InputDiscount);
-            model.OrderType = (int)VchTypes.RetailBack;
+            model.OrderType = (int)VchTypes.RetailBackBill;
             model.ReturnType = !string.IsNullOrEmpty(orderid) ? 1 : 2;
-            model.UploadStatus = (int)DataChangeStatus.Nochange;
+            model.UploadStatus = (int)UploadStatusEnum.UnUpload;
             model.OriginalOrderID = orderid;
             model.BonusPoints = decimal.Parse(AddPoints.ToString());
             // Points redeemed on the original sale are not carried into the return order, even
@@ -374,7 +374,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             }
             // Draft returns hold negative quantities, so Qty is negated, only negative lines are
             // summed, and the price is made positive.
-            if (orderType == VchTypes.DraftRefund)
+            if (orderType == VchTypes.RetailBackBill)
             {
                 foreach (var item in GetBillCombos)
                 {

@@ -3,7 +3,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using MvvmLight.Command;
+    using GalaSoft.MvvmLight.Command;
     using System.Windows;
     using System.Windows.Controls;
     using Welrera.Retail.Entity;
@@ -14,35 +14,24 @@ namespace Welrera.Retail.BillPlugin.ViewModel
     using Welrera.Retail.Services.Core.Utils;
     using Newtonsoft.Json;
     using Welrera.Retail.Common.Business;
-    using Welrera.Retail.Common.Http;
     using Welrera.Retail.Common.Keyboard;
-    using Welrera.Retail.BillPlugin.ViewModel.Entity;
-    using Welrera.Retail.BillPlugin.Common;
     using Welrera.Retail.BillPlugin.Model;
     using Welrera.Retail.BillPlugin.View;
     using Welrera.Retail.Common.Message;
-    using Welrera.Retail.Common.UserController;
     using Welrera.Retail.BillPlugin.Bussiness;
     using Welrera.Retail.BillPlugin.Enums;
-    using Welrera.Retail.CommonPage.CommonView;
     using Welrera.Retail.Common.CommonEnums;
 using System.Windows.Controls.Primitives;
     using Welrera.Retail.BillPlugin.Attrbutes;
     using Welrera.Retail.Entity.Enum;
-    using Welrera.Retail.Entity.KeyboardEntity;
     using Welrera.Retail.Promo;
-    using Welrera.Retail.BillPlugin.View.Dialog;
     using Welrera.Retail.Combo;
     using Welrera.Retail.Entity.ErpPromo;
-    using Welrera.Retail.BillPlugin.ViewModel.Fac;
     using CentralApiSdk;
-    using Castle.Core.Interceptor;
-    using Welrera.Retail.BillPlugin.ViewModel.Interceptor;
-    using Welrera.Retail.Entity.KeyBoard;
+    using Castle.DynamicProxy;
+    using CustomerBiz = Welrera.Retail.BillPlugin.Model.CustomerBiz;
     using Welrera.Retail.Services.Core.Biz;
 using ComPos.SteelYards;
-    using Welrera.Retail.BillPlugin.View.PayDistribution;
-    using Welrera.Retail.Entity.PayPlatform;
 
     public partial class RetailBaseViewModel : OrderQueryViewModel.PtypeShowViewModelBase
     {
@@ -153,7 +142,7 @@ using ComPos.SteelYards;
             CreateSteelYard();
             // This tells the main window the status has changed. The "0|2" payload is read by the
             // receiver.
-            MvvmLight.Messaging.Messenger.Default.Send<string>("0|2", MessengerEnum.MainStatusChanged);
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<string>("0|2", MessengerEnum.MainStatusChanged);
         }
 
         #region 命令注册
@@ -223,7 +212,7 @@ using ComPos.SteelYards;
 
             ChangeSnnoCommand = new RelayCommand<object>(ars => AlterSnno());
 
-            PrintLastOrderCommand = new RelayCommand<object>(ars => PrintBusiness.Instance.PrintLastOrder(VchTypes.Retail));
+            PrintLastOrderCommand = new RelayCommand<object>(ars => PrintBusiness.Instance.PrintLastOrder(VchTypes.RetailBill));
 
             ViewComboDetailCommand = new RelayCommand<object>(args =>
             {
@@ -291,7 +280,7 @@ using ComPos.SteelYards;
             }
 
             //序列号商品不能修改数量
-            if (IsEnableSerialNo() && SelectItem.SnEnabled != (int)BySnnoEnum.No)
+            if (IsEnableSerialNo() && SelectItem.SnEnabled != (int)SnEnableTypeEnum.UnEnable)
             {
                 TipMessageManager.ShowMessage("序列号商品不能修改数量");
                 this.txtPtypeBox.Focus();
@@ -306,7 +295,7 @@ using ComPos.SteelYards;
             decimal oldCount = tem.Count;
             // A return against an original bill (CanEnable false) may not take back more than was
             // sold. With OldCount 3, the fourth press is refused.
-            if (this.orderType == VchTypes.VIP_RETAILRETURN && orderTypeMode)
+            if (this.orderType == VchTypes.RetailBackBill && orderTypeMode)
             {
                 //超出原单数量,则不能添加
                 if (count > tem.OldCount)
@@ -334,7 +323,7 @@ using ComPos.SteelYards;
             }
             else
             {
-                PromoBiz promoBiz = new PromoBiz(this.companyId);
+                PromoBiz promoBiz = new PromoBiz(companyId);
 
                 int index = tem.Index;
                 PtypeShowEntity tempentity = tem.CloneEntity();
@@ -360,7 +349,7 @@ using ComPos.SteelYards;
         /// <returns></returns>
         public virtual bool DecideStock()
         {
-            if (orderType == VchTypes.VIP_RETAILRETURN)
+            if (orderType == VchTypes.RetailBackBill)
             {
                 return true;
             }
@@ -443,7 +432,7 @@ using ComPos.SteelYards;
         /// <returns></returns>
         public virtual bool CheckStockPrice()
         {
-            if (orderType == VchTypes.VIP_RETAILRETURN)
+            if (orderType == VchTypes.RetailBackBill)
             {
                 return true;
             }
@@ -544,7 +533,7 @@ using ComPos.SteelYards;
         public void EditSnno()
         {
             // Items without serial numbers exit silently, with no message, before the null check.
-            if (SelectItem != null && SelectItem.SnEnabled == (int)BySnnoEnum.No) return;
+            if (SelectItem != null && SelectItem.SnEnabled == (int)SnEnableTypeEnum.UnEnable) return;
             if (SelectItem == null)
             {
                 TipMessageManager.ShowMessage("请选择需要编辑序列号的商品");
@@ -597,8 +586,8 @@ using ComPos.SteelYards;
         {
             // Unregister before registering, so a new instance of this view model does not add a
             // second focus handler on top of an old one.
-            MvvmLight.Messaging.Messenger.Default.Unregister(MessengerEnum.BillViewFocused);
-            MvvmLight.Messaging.Messenger.Default.Register<string>(this, MessengerEnum.BillViewFocused, arg =>
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister(MessengerEnum.BillViewFocused);
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<string>(this, MessengerEnum.BillViewFocused, arg =>
             {
 
                 this.txtPtypeBox.Focus();
@@ -613,7 +602,7 @@ using ComPos.SteelYards;
                 {
                     // An exchange keeps the member of the original bill, so choosing a new member
                     // is refused.
-                    if (this.orderType == VchTypes.Exchange)
+                    if (this.orderType == VchTypes.RetailChangeBill)
                     {
                         TipMessageManager.ShowMessage("换货不能重新选择会员！");
                         return;
@@ -684,7 +673,7 @@ using ComPos.SteelYards;
 
                     NowPoints = this.VipMemberBusiness.VipMemberEntity == null ? 0 : Welrera.Retail.Common.Utils.StringUtils.GetDecimalFormat(this.VipMemberBusiness.VipMemberEntity.Points, 4);
 
-                    SetCusScrenInfo();
+                    SetCusScrenInfo("other");
                     
                 });
 

@@ -1,19 +1,12 @@
 using Welrera.Retail.BillPlugin.Attrbutes;
 using Welrera.Retail.BillPlugin.Enums;
-using Welrera.Retail.BillPlugin.Helper;
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Enums;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.CommonPage.Views;
-using Welrera.Retail.CommonPage.Views.Settle;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Entity.CentralApi;
 using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Entity.ErpPromo;
-using Welrera.Retail.Entity.Request;
-using Welrera.Retail.ErpPromo.Request;
 using Welrera.Retail.Promo;
 using Welrera.Retail.Services.Core.Impl.Query;
 using System;
@@ -23,20 +16,14 @@ using System.Windows;
 using ComPos;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.BillPlugin.DB;
-using Welrera.Retail.Services.Core.ApiClient;
 using Welrera.Retail.Services.Core.Utils;
 using System.Windows.Controls;
 using Welrera.Retail.BillPlugin.View;
 using Welrera.Retail.Common.Controls;
-using Welrera.Retail.Common.Controls.Settlement;
-using Welrera.Retail.Services.Core.Impl.Print;
-using CAPI.Net.Core;
+using CalcAppNew = Welrera.Retail.Common.Controls.CalcAppNew;
 using Welrera.Retail.BillPlugin.Bussiness;
 using System.Threading;
-using Welrera.Retail.Common.Message.Pay;
-using Welrera.Retail.Services.Core.Impl;
 using System.Collections.ObjectModel;
-using Welrera.Retail.Common.Constants;
 using Welrera.Retail.Combo;
 using System.Windows.Threading;
 
@@ -103,7 +90,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     }
                 }
                 InitIndex();
-                if (orderType == VchTypes.VchStorageCheckin)
+                if (orderType == VchTypes.RetailBackBill)
                 {
                     // Storage check-in orders are merged again after every add, so the list shows
                     // one row per merged key.
@@ -737,7 +724,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             PromoList = new PromoBiz(companyId).GetAllErpPromoModels();
             // Promotions run on every order type except storage check-in, where they run only for
             // home-textile users.
-            if (orderType != VchTypes.VchStorageCheckin || CurrentAuthHelper.CurrentUser.IsHomeTextile)
+            if (orderType != VchTypes.RetailBackBill || CurrentAuthHelper.CurrentUser.IsHomeTextile)
             {
                 ExecutePromo(null, null);
             }
@@ -757,7 +744,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // The promotion list is reloaded after each add, so ExecutePromo sees current
             // promotion data.
             PromoList = new PromoBiz(companyId).GetAllErpPromoModels();
-            if (orderType != VchTypes.VchStorageCheckin || CurrentAuthHelper.CurrentUser.IsHomeTextile)
+            if (orderType != VchTypes.RetailBackBill || CurrentAuthHelper.CurrentUser.IsHomeTextile)
             {
                 ExecutePromo(null, ptype);
                 SortPtypeList();
@@ -908,7 +895,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         private PromotionShowEntity GetCombo(Dictionary<SearchEnums, object> resultDic)
         {
             PromotionShowEntity comboModel = new PromotionShowEntity();
-            if (orderType != VchTypes.VchStorageCheckin || CurrentAuthHelper.CurrentUser.IsHomeTextile)
+            if (orderType != VchTypes.RetailBackBill || CurrentAuthHelper.CurrentUser.IsHomeTextile)
             {
                 PromoBiz biz2 = new PromoBiz(companyId);
                 comboModel = biz2.GetPromoModelByMcode(this.PtypeStr);//条形码促销
@@ -928,7 +915,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 ThirdPayType payDo = ThirdPayHelper.CheckThirdPay(this.PtypeStr);
                 // Payment codes act only on retail sales orders. On other order types the text
                 // falls through to the member lookup.
-                if (payDo != ThirdPayType.None && orderType == VchTypes.VchRetailSales)
+                if (payDo != ThirdPayType.None && orderType == VchTypes.RetailBill)
                 {
                     bool isAliPay = (payDo == ThirdPayType.AliPay && this.CanUseAliPay);
                     bool isWeixinPay = (payDo == ThirdPayType.WeixinPay && this.CanUseWechat);

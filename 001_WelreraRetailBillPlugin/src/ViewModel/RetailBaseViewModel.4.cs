@@ -1,39 +1,19 @@
 using Welrera.Retail.BillPlugin.Attrbutes;
 using Welrera.Retail.BillPlugin.Enums;
-using Welrera.Retail.BillPlugin.Interface;
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Business.Entity;
 using Welrera.Retail.Common.Controls;
 using Welrera.Retail.Common.Controls.ViewModel;
-using Welrera.Retail.Common.Dto;
-using Welrera.Retail.Common.Function;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Keyboard;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.Common.Plugin;
-using Welrera.Retail.Common.Services;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Entity.Common;
-using Welrera.Retail.Entity.Dto;
 using Welrera.Retail.Entity.Enum;
-using Welrera.Retail.Entity.Extensions;
-using Welrera.Retail.ErpPromo.Common.CustomerMsg;
-using Welrera.Retail.ErpPromo.Common.Request;
-using Welrera.Retail.ErpPromo.Common.Request.ErpPromo;
-using Welrera.Retail.Promo.Service;
-using Welrera.Retail.Promo.Service.Impl;
 using Welrera.Retail.Services.Core;
-using Welrera.Retail.Services.Core.Impl.Biz;
-using Welrera.Retail.Services.Core.Impl.Biz.Combo;
-using Welrera.Retail.Services.Core.Impl.Biz.Log;
-using Welrera.Retail.Services.Core.Impl.ModelService;
-using Welrera.Retail.Services.Core.Impl.Order;
-using Welrera.Retail.Services.Core.Impl.Promotion;
 using Welrera.Retail.Services.Core.Impl.Query;
 using ComPos;
-using MvvmLight.Extras;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -110,7 +90,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             {
                 // A quote is checked for raises only: a discount or price above its old value.
                 // Merged lines are left out of the price check.
-                if (this.orderType == VchTypes.Quote)   //整单打折
+                if (this.orderType == VchTypes.RetailBill)   //整单打折
                 {
 
                     if (PTypeModelList.Any(item => item.OldDiscount < item.Discount))
@@ -130,7 +110,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                         notHasChangePreP = PermissionHelper.IsNeedPassword(creatorId, companyId, 2191);
                     }
                 }
-                else if (this.orderType == VchTypes.BackChange)    //换货
+                else if (this.orderType == VchTypes.RetailChangeBill)    //换货
                 {
                     // For an exchange only plain lines are checked: selected lines, gifts, promo
                     // lines and combo lines are left out. The same set is used for both the price
@@ -560,7 +540,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 }
                 return null;
             }
-            if (orderType == VchTypes.BackChange)
+            if (orderType == VchTypes.RetailChangeBill)
             {
                 if (!PTypeModelList.Any(x => x.IsSelected))
                 {

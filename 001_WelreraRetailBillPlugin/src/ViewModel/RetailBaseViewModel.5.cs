@@ -6,6 +6,7 @@ using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Business.Entity;
 using Welrera.Retail.Common.Controls;
+using CalcAppNew = Welrera.Retail.Common.Controls.CalcAppNew;
 using Welrera.Retail.Common.Controls.Action;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Helper;
@@ -17,13 +18,14 @@ using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk;
 using CentralApiSdk.Response;
 using ComPos;
-using MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Welrera.Retail.BillPlugin.Enums;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -203,7 +205,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             ptype.Count = weight;
                             ptype.IsBarcodeScale = true;
                             //与弹框界面关联
-                            var calcApp = new CalcAppNew(ptype, "数量", VchTypes.零售开单, false, arg =>
+                            var calcApp = new CalcAppNew(ptype, "数量", VchTypes.RetailBill, false, arg =>
                             {
                                 if (arg != null)
                                 {
@@ -242,7 +244,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             ptype.Count = weight;
                             ptype.IsBarcodeScale = true;
                             //与弹框界面关联
-                            var calcApp = new CalcAppNew(ptype, "数量", VchTypes.零售开单, false, arg =>
+                            var calcApp = new CalcAppNew(ptype, "数量", VchTypes.RetailBill, false, arg =>
                             {
                                 // Without live reading, the quantity typed or confirmed in the
                                 // dialog is used as the weight.
@@ -320,7 +322,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             decimal fromInput;
             decimal tempPrefenrence = decimal.TryParse(InputPreference, out fromInput) ? fromInput : decimal.Zero;
             var total = mytotal - tempPrefenrence;
-            var result = total.GetCurrencyDecimalFormat(2);
+            var result = total.GetDecimalFormat(2).ToString("0.00");
             return result;
         }
 
@@ -328,8 +330,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         {
             // Whether the payment dialog treats the bill as a refund is decided by the order type
             // at the moment it opens.
-            orderModel.IsRefund = orderModel.OrderType == (int)VchTypes.零售退货;
-            string hint = orderModel.OrderType == (int)VchTypes.零售退货 ? "退货结算" : "单据结算";
+            orderModel.IsRefund = orderModel.OrderType == (int)VchTypes.RetailBackBill;
+            string hint = orderModel.OrderType == (int)VchTypes.RetailBackBill ? "退货结算" : "单据结算";
             var win = new RetailSaveHintNew(orderModel, orderid, canUseBanlace, VipMemberBusiness.VipMemberEntity,
                 oldorderentity, pointrules != null && pointrules.Response != null ? pointrules : null, canEnable, (arg,MountReceivable,GiveChange) =>
                 {
@@ -579,7 +581,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 {
                     // Only items whose serial-number setting is not the default get a new unique
                     // number.
-                    if (OrderDetails.SnEnabled != (int)SerialNoControl.默认)
+                    if (OrderDetails.SnEnabled != (int)SnEnableTypeEnum.UnEnable)
                     {
                         OrderDetails.UniqueNo = Cuid.NewCuid();
                     }

@@ -3,10 +3,10 @@ using System.Linq;
 using System.Windows;
 using Welrera.Retail.BillPlugin.Bussiness;
 using Welrera.Retail.BillPlugin.Model;
-using Welrera.Retail.BillPlugin.Util;
 using Welrera.Retail.BillPlugin.View;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls;
+using CalcAppNew = Welrera.Retail.Common.Controls.CalcAppNew;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Combo;
@@ -19,19 +19,12 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight.Messaging;
 using Welrera.Retail.Entity.ErpPromo;
-using Welrera.Retail.Services.Core.Services;
-using Welrera.Retail.Promo.Helper;
-using Command.CustomCommand;
 using System;
 using Welrera.Retail.BillPlugin.ViewModel.OrderQueryViewModel;
 using System.Data;
 using System.Net.Sockets;
-using Welrera.Retail.BillPlugin.com.centralapi;
-using CentralApiSdk.Models;
 using CentralApiSdk.Util;
 using ComPos;
-using Welrera.Retail.ErpPromo.Helper;
-using Welrera.Retail.Combo.Helper;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -47,7 +40,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         private string CheckPrice()
         {
             // Present orders skip the minimum-price check entirely.
-            if (orderModel.OrderType == (int)VchTypes.Present)
+            if (orderModel.OrderType == (int)VchTypes.RetailBackBill)
             {
                 return string.Empty;
             }
@@ -136,7 +129,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
 
                     var tempList = PTypeModelList.Where(a => a.SnEnabled != 0).Select(a => a.Snno).ToList();
                     SerialNoBiz serialNoBiz = new SerialNoBiz(companyId);
-                    if (orderType == VchTypes.Purchase)
+                    if (orderType == VchTypes.RetailBill)
                     {
                         var storeSerilalNos = serialNoBiz.GetInStockSnnos(Convert.ToUInt64(CurrentAuthHelper.CurrentUser.StoreID), tempList);
                         // Every serial number must be found in this store's stock. A count
@@ -147,7 +140,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             return false;
                         }
                     }
-                    else if (orderType == VchTypes.Present)
+                    else if (orderType == VchTypes.RetailBackBill)
                     {
                         // Store 0 is passed here. For return-type orders, any serial number
                         // already found in stock blocks checkout.
@@ -158,7 +151,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             return false;
                         }
                     }
-                    else if ((int)orderType == (int)VchTypes.ReplaceSales)
+                    else if ((int)orderType == (int)VchTypes.RetailChangeBill)
                     {
                         //非选中的商品判断是否在本店库存中
                         tempList = PTypeModelList.Where(a => a.SnEnabled != 0 && !a.IsSelected).Select(a => a.Snno).ToList();
@@ -197,7 +190,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     List<string> snnoList = tempList.ToList();
                     //当录入的序列号录商品没有录完整的时候需要验证该序列号是否在库中
                     SerialNoBiz serialNoBiz = new SerialNoBiz(companyId);
-                    if (orderType == VchTypes.Purchase)
+                    if (orderType == VchTypes.RetailBill)
                     {
                         var storeSerilalNos = serialNoBiz.GetInStockSnnos(Convert.ToUInt64(CurrentAuthHelper.CurrentUser.StoreID), snnoList);
                         if (storeSerilalNos == null || snnoList.Count() != storeSerilalNos.Count())
@@ -206,7 +199,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             return false;
                         }
                     }
-                    else if (orderType == VchTypes.Present)
+                    else if (orderType == VchTypes.RetailBackBill)
                     {
                         var serialNos = serialNoBiz.GetInStockSnnos(0, snnoList);
                         if (serialNos != null && serialNos.Any())
@@ -215,7 +208,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             return false;
                         }
                     }
-                    else if ((int)orderType == (int)VchTypes.ReplaceSales)
+                    else if ((int)orderType == (int)VchTypes.RetailChangeBill)
                     {
                         //非选中的商品判断是否在本店库存中
                         tempList = PTypeModelList.Where(a => a.SnEnabled != 0 && !string.IsNullOrWhiteSpace(a.Snno) && !a.IsSelected).Select(a => a.Snno).ToList();
@@ -314,7 +307,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             };
             // Promotions are not run for Present orders. The lines keep their prices, and
             // PromoPrefenrence and UsedPromoList keep their earlier values.
-            if (orderType != VchTypes.Present)
+            if (orderType != VchTypes.RetailBackBill)
             {
                 var promoResult = PromoExecuter.InvokePromo(promoRules, ptypes, vipParam);
                 // ParseResult writes the engine's results back onto the same entities in

@@ -12,36 +12,20 @@ using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Business.Entity;
 using Welrera.Retail.Common.Controls;
 using Welrera.Retail.Common.Controls.ViewModel;
-using Welrera.Retail.Common.Enums;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.Common.UI;
-using Welrera.Retail.CommonOrder.Business;
-using Welrera.Retail.CommonOrder.Entity;
-using Welrera.Retail.CommonPage;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using Welrera.Retail.Entity.Param;
 using Welrera.Retail.Services.Core;
 using Welrera.Retail.Services.Core.Impl.Query;
-using Welrera.Retail.CharUtility;
 
-using Welrera.Retail.BillPlugin.Controls;
-using Welrera.Retail.BillPlugin.Dao;
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.BillPlugin.View;
 using Welrera.Retail.BillPlugin.ViewModel.OrderQueryViewModel;
 using Welrera.Retail.BillPlugin.Bussiness;
-using Welrera.Retail.BillPlugin.ErpPromo;
 using Welrera.Retail.Promo;
-using Welrera.Retail.Promo.Impl;
 using Welrera.Retail.BillPlugin.DB;
-using Welrera.Retail.CharUtils;
-using YControls.Control;
-using Welrera.Retail.Services.Core.Impl.Command.CMDBalance;
-using Welrera.Retail.BillPlugin.ExtendMethod;
 using Welrera.Retail.Combo;
-using Welrera.Retail.SQLofflineActivate;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -364,7 +348,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             {
                 List<ComboShowEntity> comboList = promoModel.GetComboShowEntity(strCombols);
                 // Promotion names are filled from combo data only for retail deliver orders.
-                if (this.orderType == VchTypes.RetailDeliverOrder)
+                if (this.orderType == VchTypes.RetailBill)
                 {
                     billModel.OrderDetails.ForEach(orderDly =>
                     {

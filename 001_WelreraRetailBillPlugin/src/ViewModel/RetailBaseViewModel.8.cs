@@ -340,7 +340,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             txtPtypeBox.Focus();
                         }
                     });
-                PopWindowHelper.PopWindow(
+                PopWindowHelperNew.PopWindow(
                     view,
                     520,
                     200,

@@ -71,7 +71,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         private void PromoSelected(PTypeComboEntity promo)
         {
             // Return orders cannot take bundles, so nothing is added to the order.
-            if(orderType == VchTypes.Thd) {
+            if(orderType == VchTypes.RetailBackBill) {
                 TipMessageManager.ShowMessage("退货暂不支持套餐，请直接选择商品");
                 return;
             }
@@ -80,7 +80,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // The bundle is applied first. Counts, totals, row indexes and sort order are then
             // recomputed from the updated list.
             ExecutePromo(promo);
-            SetAllCountAndJtotal();
+            SetAllCountAndJtotal(null, "list");
             InitIndex();
             SortPtypeList();
             RiseChange();

@@ -1,7 +1,5 @@
 using Welrera.Retail.BillPlugin.Bussiness;
-using Welrera.Retail.BillPlugin.Common.ResponseModel;
 using Welrera.Retail.Combo;
-using Welrera.Retail.CommonPage;
 using Welrera.Retail.Common;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
@@ -16,19 +14,13 @@ using System;
 using System.Windows.Controls;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.Services.Core.Response;
 using System.Windows;
 using System.Linq;
 using Welrera.Retail.Entity.ErpPromo;
-using Welrera.Retail.BillPlugin.Exception;
-using Welrera.Retail.Common.Logger;
+using Welrera.Retail.ErpPromo;
 using Welrera.Retail.BillPlugin.ViewModel.OrderQueryViewModel;
-using Welrera.Retail.BillPlugin.LevelOneView;
-using Welrera.Retail.BillPlugin.ViewModel.DebugMode;
-using Welrera.Retail.BillPlugin.Common.Utils;
-using Welrera.Retail.BillPlugin.WindowView;
-using YControls;
 using System.Windows.Automation.Peers;
+using Welrera.Retail.BillPlugin.Enums;
 
 
 namespace Welrera.Retail.BillPlugin.ViewModel

@@ -1,8 +1,6 @@
-using Welrera.Retail.BillPlugin.Common;
 using Welrera.Retail.BillPlugin.DB;
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.BillPlugin.View;
-using Welrera.Retail.CommonPage.Helper;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Business.Entity;
@@ -10,35 +8,19 @@ using Welrera.Retail.Common.Controls;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.Common.Models;
-using Welrera.Retail.Common.Storages;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using Welrera.Retail.Entity.Report;
-using Welrera.Retail.Entity.SearchParam;
-using Welrera.Retail.ErpPromo.Implements;
-using Welrera.Retail.LabelPrint;
-using Welrera.Retail.LabelPrint.DB;
-using Welrera.Retail.LabelPrint.Model;
-using Welrera.Retail.LabelPrint.Print;
-using Welrera.Retail.Promo.Model;
-using Welrera.Retail.Promo.View;
-using Welrera.Retail.Services.Core.Helper;
 using Welrera.Retail.Services.Core.Syncs;
 using Welrera.Retail.Services.Core.Utils;
-using MvvmLight.Command;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using BillPlugin.Model;
-using BillPlugin.DB;
-using Welrera.Retail.LabelPrint.Common;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
-using Welrera.Retail.Entity.Report.ParamCriteria;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -68,7 +50,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 }
                 var orderBiz = new OrderBiz(companyId);
                 OrderBillEntity orderEntity = null;
-                orderEntity = orderBiz.GetOrderBillDetail(queryResult.ID, VchTypes.Consume);
+                orderEntity = orderBiz.GetOrderBillDetail(queryResult.ID, VchTypes.RetailBill);
                 // If the full detail cannot be read, the selector result is used instead. That
                 // needs at least one detail line, otherwise nothing is loaded.
                 if (orderEntity == null)
@@ -91,7 +73,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 SettleContent = orderEntity.SettleTotal.ToString();
                 if (orderEntity.VipMemerEntity != null && !string.IsNullOrEmpty(orderEntity.VipMemerEntity.CustomerID))
                 {
-                    if (orderType == VchTypes.Refund)
+                    if (orderType == VchTypes.RetailBackBill)
                     {
                         canUseBanlace = true;
                     }
@@ -147,7 +129,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 IsGetBill = false;
                 RiseChange();
                 SetCusScrenInfo("list");
-            }, VchTypes.Consume);
+            }, VchTypes.BillDraft);
             PopWindowHelperNew.PopWindow(frmSelector, 780, 500, "选择单据", (arg) =>
             {
                 // On cancel the first row is selected when the cart is not empty, and focus
@@ -380,7 +362,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         public void SetAddPoints(VchTypes vchType)
         {
             //仅当单据和加载后未改变，才应用原单积分计算。
-            if (vchType == VchTypes.Refund && !BillChanged)
+            if (vchType == VchTypes.RetailBackBill && !BillChanged)
             {
                 AddPoints = RefundLoadPoints;
             }
@@ -456,7 +438,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             AddPoints = StringUtils.GetDecimalFormat(decimal.Parse(Math.Round(decAddPoints, 4).ToString()), 4);
                         // Only consume orders are clamped at zero. A refund keeps a negative value
                         // so points can be taken back.
-                        if (AddPoints < 0 && orderType == VchTypes.Consume)
+                        if (AddPoints < 0 && orderType == VchTypes.RetailBill)
                         {
                             AddPoints = 0;
                         }
@@ -477,7 +459,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 SetCusScrenListInfo(vmCus);
             }
             SetCusScrenOtherInfo(vmCus); 
-            if(orderType == VchTypes.Refund)
+            if(orderType == VchTypes.RetailBackBill)
                 vmCus.CusCollectOrRefundTip = "应退总额";
             else 
                 vmCus.CusCollectOrRefundTip = "应付总额";
@@ -607,7 +589,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
 
                 orderDetail.Producedate = item.ProduceDate;
                 orderDetail.Expirationdate = item.ExpirationDate;
-                orderDetail.KTypeId = this.ktypeId;
+                orderDetail.KTypeId = ktypeId;
                 orderDetail.IsCombo = item.IsCombos;
                 orderDetail.OrderComboID = string.IsNullOrEmpty(item.PromoVchCode) ? string.Empty : item.PromoVchCode;
                 orderDetail.IsGift = item.IsGiveaway;
@@ -650,7 +632,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             model.InputPreference = testPrefen;
             // An empty discount means 1, that is, no discount.
             model.Discount = string.IsNullOrWhiteSpace(InputDiscount) ? 1 : decimal.Parse(InputDiscount);
-            model.OrderType = (int)VchTypes.Consume;
+            model.OrderType = (int)VchTypes.RetailBill;
             model.ReturnType = 0;
             model.UploadStatus = 0;
             model.OriginalOrderID = string.Empty;
@@ -674,7 +656,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                         var customerCode = this.VipMemberBusiness.VipMemberEntity != null ? this.VipMemberBusiness.VipMemberEntity.CustomerID : string.Empty;
                         // The current orderid is passed so a recalled bill is saved against its
                         // existing ID.
-                        var saveBillSuccess = orderBiz.SaveBill(model, this.orderid, customerCode, null);
+                        var saveBillSuccess = orderBiz.SaveBill(model, orderid, customerCode, null);
                         if (saveBillSuccess)
                         {
                             TipMessageManager.ShowMessage("挂单成功");

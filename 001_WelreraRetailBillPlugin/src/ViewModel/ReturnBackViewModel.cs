@@ -10,11 +10,10 @@ using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Services.Core;
 using Welrera.Retail.Services.Core.Utils;
 using System;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using System.Linq;
 using System.Collections.Generic;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Extends;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -38,7 +37,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // The inherited shortcut caption is relabelled so this screen's button reads as going
             // back instead of starting a bill or a return.
             this.BillingShortcut = this.BillingShortcut.Replace("开单", "返回").Replace("退货", "返回");
-            this.orderType = VchTypes.调换货_退货;
+            this.orderType = VchTypes.RetailChangeBill;
             this.CanEnable = true;
             RegisterCommand();
             GetAllShortut();
@@ -164,9 +163,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // Amount to settle equals line total minus the bill's discount, for example 120.00 - 5
             // = 115.00.
             this.SettleContent = (Total - billModel.Preference).ToString();
-            SetAllCountAndJtotal();
+            SetAllCountAndJtotal(null, "list");
             //退货调单
-            SetEnable();
+            SetEnable(false);
 
             if (VipMemberBusiness.VipMemberEntity != null && !string.IsNullOrWhiteSpace(VipMemberBusiness.VipMemberEntity.ID))
             {
@@ -256,7 +255,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             model.Preference = p;
             model.InputPreference = p;
             model.Discount = string.IsNullOrWhiteSpace(this.InputDiscount) ? 1 : decimal.Parse(this.InputDiscount);
-            model.OrderType = (int)VchTypes.调换货_退货;
+            model.OrderType = (int)VchTypes.RetailChangeBill;
             model.ReturnType = 0;
             model.UploadStatus = 0;
             model.OriginalOrderID = orderid;

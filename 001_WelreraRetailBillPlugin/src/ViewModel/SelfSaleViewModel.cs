@@ -5,12 +5,8 @@ using Welrera.Retail.Common.Controls;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.Common.Public;
-using Welrera.Retail.Common.Types;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using Welrera.Retail.Entity.ExcelEntity;
-using Welrera.Retail.Entity.JsonEntity;
 using Welrera.Retail.Promo;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Utils;
@@ -18,8 +14,7 @@ using CentralApiSdk.Domain;
 using CentralApiSdk.Request;
 using CentralApiSdk.Response;
 using CentralApiSdk.Util;
-using MvvmLight.Command;
-using MvvmLight.Extras;
+using GalaSoft.MvvmLight.Command;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -27,7 +22,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using YControls.Controls.PopupWindow;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {

@@ -1,6 +1,6 @@
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Entity;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using System;
 using System.Collections.Generic;
 using System.Windows;

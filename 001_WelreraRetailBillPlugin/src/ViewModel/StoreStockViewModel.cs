@@ -1,9 +1,7 @@
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.BillPlugin.View;
-using Welrera.Retail.BillPlugin.View.OrderQuery;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Constant;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
@@ -11,15 +9,16 @@ using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Impl.Query;
 using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk.Domain;
-using MvvmLight;
-using MvvmLight.Command;
-using MvvmLight.Messaging;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Welrera.Retail.Entity.Enum;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -188,7 +187,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         private void SelectBill()
         {
             //校验是否有新增权限
-            if (!PermissionHelper.IsHasPermission(creatorId, companyId, PermissionType.NewAllotOrder))
+            if (!PermissionHelper.IsHasPermission(creatorId, companyId, (int)PermissionsType.ClientGoodsTransBillAdd))
             {
                 TipMessageManager.ShowMessage("您没有新增调拨单的权限！");
                 return;

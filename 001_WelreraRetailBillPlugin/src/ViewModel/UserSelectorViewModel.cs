@@ -1,13 +1,11 @@
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Config;
-using Welrera.Retail.Common.Constant;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -85,7 +83,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         /// </summary>
         /// <param name="callback"></param>
         /// <param name="userStr"></param>
-        public UserSelectorViewModel(Action<CustomerEntity> callback, string userStr, VipSeachTypeEnum seachType = VipSeachTypeEnum.none)
+        public UserSelectorViewModel(Action<CustomerEntity> callback, string userStr, VipSeachTypeEnum seachType = VipSeachTypeEnum.Default)
         {
             this.callback = callback;
             SearchKey = userStr;
@@ -191,7 +189,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 if (stype.ID == i)
                     return setypeEnum;
             }
-            return VipSeachTypeEnum.none;
+            return VipSeachTypeEnum.Default;
         }
         private void InitSearchTypes(VipSeachTypeEnum seachType)
         {
@@ -204,7 +202,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             for (long i = 0; i < allValue.LongLength; i++)
             {
                 VipSeachTypeEnum setypeEnum = (VipSeachTypeEnum)allValue.GetValue(i); //获取指定一个枚举变量的值
-                if (setypeEnum == VipSeachTypeEnum.name)
+                if (setypeEnum == VipSeachTypeEnum.CardType)
                     continue;
                 SearchType searchType = new SearchType();
                 searchType.ID = (int)i;

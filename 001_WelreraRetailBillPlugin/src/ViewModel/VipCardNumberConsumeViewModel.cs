@@ -10,12 +10,11 @@ using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.BillPlugin.View;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using Welrera.Retail.Common.Business.Entity;
 using Welrera.Retail.Common.Controls;
 using Welrera.Retail.Common.Controls.Action;
 using Welrera.Retail.Common.Controls.ViewModel;
-using Welrera.Retail.Common.Entity;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
@@ -858,7 +857,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     SetCusScrenListInfo();
                  
                     dataGrid.Focus();
-                }, VchTypes.VipCardNumberConsume, null);
+                }, VchTypes.AllBill, null);
             PopWindowHelperNew.PopWindow(content, 418, 348, title, arg =>
                 {
                 

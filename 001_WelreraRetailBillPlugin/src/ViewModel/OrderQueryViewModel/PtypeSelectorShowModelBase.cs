@@ -1,6 +1,5 @@
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Constant;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Entity;
 using System.Collections.Generic;

@@ -1,8 +1,7 @@
 using Welrera.Retail.BillPlugin.Model;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Common.Constant;
 using Welrera.Retail.Entity;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 using System.Collections.Generic;
 
 namespace Welrera.Retail.BillPlugin.ViewModel.OrderQueryViewModel
