@@ -120,7 +120,7 @@ namespace MessageCenter.Client
             }
 
             var msg = new MessageCenterEntity();
-            msg.Type = MessageType.RegisterClient;
+            msg.Type = MessageType.Register;
             msg.UniqueId = CurrentAuthHelper.CurrentUser.PosID;
             msg.ProfileId = CurrentAuthHelper.CurrentUser.ProfileID;
             ValidateUtil.GetSign(msg, SystemConfigurationManager.AppKey, SystemConfigurationManager.AppSecretKey);
@@ -201,7 +201,7 @@ namespace MessageCenter.Client
                 return;
             }
             var msg = new MessageCenterEntity();
-            msg.Type = MessageType.DeRegisterClient;
+            msg.Type = MessageType.Deregister;
             msg.UniqueId = CurrentAuthHelper.CurrentUser.PosID;
             msg.ProfileId = CurrentAuthHelper.CurrentUser.ProfileID;
             ValidateUtil.GetSign(msg, SystemConfigurationManager.AppKey, SystemConfigurationManager.AppSecretKey);
@@ -229,8 +229,21 @@ namespace MessageCenter.Client
             Loger.WriteMessageInfoLog("注销客户端完成。");
         }
 
+        /// <summary>
+        /// 从消息中心注销并关闭连接
+        /// </summary>
         public void ConnectDispose()
         {
+            if (connection == null)
+            {
+                return;
+            }
+            DeregisterClient();
+            connection.Stop();
+            connection.Dispose();
+            connection = null;
+            hubProxy = null;
+            connected = false;
         }
 
     }

@@ -21,16 +21,17 @@ namespace MessageCenter.Client
         /// </summary>
         private static void RegisterMessage()
         {
-            MsgLst.TryAdd(MessageType.StopPOS, typeof(StopPOSMessage));
-            MsgLst.TryAdd(MessageType.StopStore, typeof(StopStoreMessage));
-            MsgLst.TryAdd(MessageType.PTypeInsert, typeof(PTypeMessage));
-            MsgLst.TryAdd(MessageType.EmployeeChange, typeof(EmployeeMessage));
-            MsgLst.TryAdd(MessageType.PaymentChange, typeof(PaymentMessage));
-            MsgLst.TryAdd(MessageType.PromotionChange, typeof(PromotionMessage));
-            MsgLst.TryAdd(MessageType.StoreChange, typeof(StoreMessage));
-            MsgLst.TryAdd(MessageType.SysConfigChange, typeof(SystemConfigMessage));
-            MsgLst.TryAdd(MessageType.VipChange, typeof(VipMessage));
-            MsgLst.TryAdd(MessageType.ForbidChange, typeof(PowerForbidMessage));
+            MsgLst.TryAdd(MessageType.StopPosSync, typeof(StopPOSMessage));
+            MsgLst.TryAdd(MessageType.StopStoreSync, typeof(StopStoreMessage));
+            MsgLst.TryAdd(MessageType.PTypeSync, typeof(PTypeMessage));
+            MsgLst.TryAdd(MessageType.EmployeeSync, typeof(EmployeeMessage));
+            MsgLst.TryAdd(MessageType.F2FPaySync, typeof(PaymentMessage));
+            MsgLst.TryAdd(MessageType.PromotionSync, typeof(PromotionMessage));
+            MsgLst.TryAdd(MessageType.StoreSync, typeof(StoreMessage));
+            MsgLst.TryAdd(MessageType.SystemConfigSync, typeof(SystemConfigMessage));
+            MsgLst.TryAdd(MessageType.VipSync, typeof(VipMessage));
+            MsgLst.TryAdd(MessageType.PowerForbidSync, typeof(PowerForbidMessage));
+            MsgLst.TryAdd(MessageType.EShopNewOrder, typeof(EShopOrderMessage));
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace Welrera.Retail.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            server = new CentralServer(port, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "centraldata.json"));
+            server = new CentralServer(port, Path.Combine(Path.GetDirectoryName(typeof(TestDb).Assembly.Location), "centraldata.json"));
             server.Start();
             DbCreator.connString = TestDb.Create();
             AuthParameters.WebAddress = "http://127.0.0.1:" + port + "/api/";

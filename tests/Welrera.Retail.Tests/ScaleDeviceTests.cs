@@ -21,7 +21,7 @@ namespace Welrera.Retail.Tests
         [Fact]
         public void SteelYardReadsTheWeightTheScaleStreams()
         {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(TestDb).Assembly.Location));
             while (!File.Exists(Path.Combine(dir.FullName, "stubs/ScaleDevice/scale-device.sh")))
             {
                 dir = dir.Parent;

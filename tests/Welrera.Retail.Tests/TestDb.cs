@@ -15,7 +15,7 @@ namespace Welrera.Retail.Tests
         /// </summary>
         public static string Create()
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            string dir = Path.GetDirectoryName(typeof(TestDb).Assembly.Location);
             string script = File.ReadAllText(Path.Combine(dir, "BFRetailInit.sql"));
             string file = Path.Combine(Path.GetTempPath(), "BFRetail_" + Guid.NewGuid().ToString("N") + ".db");
             string connString = "Data Source=" + file + ";";

@@ -81,7 +81,7 @@ namespace Welrera.Retail.BillPlugin.DB
                     {
                         CardStatus = CardTypeStatusEnum.Enable,
                         deleted = false,
-                        companyId,
+                        companyid = companyId,
                         storeid = CurrentAuthHelper.CurrentUser.StoreID,
                         ValidDate = DateTime.Now.Date.AddDays(-1).AddDays(1),
                         likeKey
@@ -139,7 +139,7 @@ namespace Welrera.Retail.BillPlugin.DB
                         {
                             CardStatus = CardTypeStatusEnum.Enable,
                             deleted = false,
-                            companyId,
+                            companyid = companyId,
                             storeid = CurrentAuthHelper.CurrentUser.StoreID,
                             ValidDate = DateTime.Now.Date.AddDays(-1).AddDays(1),
                             PhoneNumber = key
@@ -173,7 +173,7 @@ And (vs.storeid=@storeid or vs.storeid is null)
                         {
                             CardStatus = CardTypeStatusEnum.Enable,
                             deleted = false,
-                            companyId,
+                            companyid = companyId,
 
                             ValidDate = DateTime.Now.Date.AddDays(-1).AddDays(1),
                             storeid = CurrentAuthHelper.CurrentUser.StoreID,

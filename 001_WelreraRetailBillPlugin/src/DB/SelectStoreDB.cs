@@ -43,7 +43,7 @@ namespace Welrera.Retail.BillPlugin.DB
                 string sql = @"select ID,StoreName,StoreCode From BF_Store where CompanyId=@CompanyId and isdeleted=0 and isstop=0 
 
                 and id not in (select xtypeid from  BF_BaseInfo_forbid fb where  fb.xtype= 2 and fb.etypeid=@etypeid)";
-                return conn.Query<StoreEntity>(sql, new { CompanyId = companyId, etypeId = etypeId }).ToList();
+                return conn.Query<StoreEntity>(sql, new { CompanyId = companyId, etypeid = etypeId }).ToList();
             }
         }
 
