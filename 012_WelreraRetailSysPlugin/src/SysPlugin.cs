@@ -71,7 +71,7 @@ namespace Welrera.Retail.SysPlugin
                 // opened before ClearAll, so it is already up while data is cleared.
                 var msg = string.Format("{0}|{1}", 0, (int)UpdateMsgType.更新数据库表);
                 //打开启动新增界面
-                MvvmLight.Messaging.Messenger.Default.Send<string>(msg, MessengerEnum.UpdateSystem);
+                GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<string>(msg, MessengerEnum.UpdateSystem);
                 new SysBiz().ClearAll();
             }
             else if (param.ToString() == "sysconfig")//关闭数也清系统配置,初始化
@@ -80,13 +80,13 @@ namespace Welrera.Retail.SysPlugin
             }
             else if (param.ToString() == "steelconfig")
             {
-                MvvmLight.Messaging.Messenger.Default.Send<string>(string.Empty, MessengerEnum.SteeConfigSetting);
+                GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<string>(string.Empty, MessengerEnum.SteeConfigSetting);
             }
             else if (param.ToString() == "update")
             {
                 var msg = string.Format("{0}|{1}", 0, (int)UpdateMsgType.更新数据库表);
                 //打开启动新增界面
-                MvvmLight.Messaging.Messenger.Default.Send<string>(msg, MessengerEnum.UpdateSystem);
+                GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<string>(msg, MessengerEnum.UpdateSystem);
                 //这里需要重启客户端 执行更新程序
                 try
                 {

@@ -44,9 +44,9 @@ namespace Welrera.Retail.Common.Helper
         /// <summary>
         /// 确认消息，有确定和取消按钮
         /// </summary>
-        public static void OpenConfirmMessage(string message, Action<bool> callback)
+        public static void OpenConfirmMessage(string message, Action<bool> callback, Type type = null)
         {
-            Show(new SysInfoNew(message, MessageBoxButton.OKCancel, MainCanvas, callback));
+            Show(new SysInfoNew(message, MessageBoxButton.OKCancel, MainCanvas, callback, type));
         }
 
         /// <summary>

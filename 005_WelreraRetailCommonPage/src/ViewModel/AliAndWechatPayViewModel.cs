@@ -13,7 +13,7 @@ using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Entity.F2fPay;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Utils;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 
 namespace Welrera.Retail.CommonPage.ViewModel
 {

@@ -4,7 +4,7 @@ using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity.Enum;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using Welrera.Retail.Common;
 
 namespace Welrera.Retail.CommonPage.ViewModel

@@ -7,7 +7,6 @@ using Dapper.Contrib.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Welrera.Retail.Entity.DTO;
 
 namespace Welrera.Retail.SysPlugin.DB
 {

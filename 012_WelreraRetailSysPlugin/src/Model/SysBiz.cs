@@ -1,6 +1,5 @@
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Entity;
-using Welrera.Retail.Entity.DTO;
 using System.Collections.Generic;
 using Welrera.Retail.SysPlugin.DB;
 

@@ -37,7 +37,7 @@ namespace Welrera.Retail.SysPlugin.Model
 
                 // Each order row carries CashTotal, the cash part of its payment. An order paid in
                 // cash more than once appears once for each payment row.
-                return conn.Query<OrderEntity>(sql, new { PayId = payId, WorkId = workId, OrderType = (int)VchTypes.SaleOrder, CompanyId = profileId }).ToList();
+                return conn.Query<OrderEntity>(sql, new { PayId = payId, WorkId = workId, OrderType = (int)VchTypes.RetailBill, CompanyId = profileId }).ToList();
             }
         }
 
@@ -49,11 +49,11 @@ namespace Welrera.Retail.SysPlugin.Model
 
                 // Only finished sale orders count. Drafts (IsDraft=1) and other voucher types are
                 // left out.
-                return conn.Query<OrderEntity>(sql, new { WorkId = workId, OrderType = VchTypes.SaleOrder, CompanyId = compnayId }).ToList();
+                return conn.Query<OrderEntity>(sql, new { WorkId = workId, OrderType = VchTypes.RetailBill, CompanyId = compnayId }).ToList();
             }
         }
 
-        public List<OrderPaymentsEntity> GetOrderPaymentsEntities(string companyId, string workId, int orderType = (int)VchTypes.SaleOrder)
+        public List<OrderPaymentsEntity> GetOrderPaymentsEntities(string companyId, string workId, int orderType = (int)VchTypes.RetailBill)
         {
             using (var conn = DbCreator.GetOpenConn())
             {

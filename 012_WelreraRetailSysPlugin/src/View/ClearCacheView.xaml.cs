@@ -12,7 +12,7 @@ using Welrera.Retail.Common.Keyboard;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
 using Welrera.Retail.SysPlugin.Model;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Threading;
 
 namespace Welrera.Retail.SysPlugin.View
 {
@@ -153,7 +153,7 @@ namespace Welrera.Retail.SysPlugin.View
                 return (0);
             }, OperatorEventLogEnum.删除本地数据, null);
 
-            Helper.PopWindowHelper.PopWindow(pass, 540, 220, "店长确认");
+            PopWindowHelperNew.PopWindow(pass, 540, 220, "店长确认");
         }
     }
 }

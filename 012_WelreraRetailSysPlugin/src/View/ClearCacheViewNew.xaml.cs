@@ -11,6 +11,7 @@ using Welrera.Retail.SysPlugin.ViewModel;
 using Welrera.Retail.Common.Business.Entity;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Controls.Action;
+using Welrera.Retail.Common.CommonEnums;
 
 namespace Welrera.Retail.SysPlugin.View
 {
@@ -102,7 +103,7 @@ namespace Welrera.Retail.SysPlugin.View
                     
                     // The rebuild runs on the UI thread. CheckBeginInvokeOnUI runs it at once when
                     // already on that thread, and queues it otherwise.
-                    MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                    GalaSoft.MvvmLight.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
                         Loger.WriteErrorLog("正式开始系统重建:");
 
@@ -114,7 +115,7 @@ namespace Welrera.Retail.SysPlugin.View
                             var msg = string.Format("{0}|{1}", 0, (int)UpdateMsgType.更新数据库表);
                             // The update screen is opened before ClearAll so it is showing during
                             // the rebuild.
-                            MvvmLight.Messaging.Messenger.Default.Send<string>(msg, MessengerEnum.UpdateSystem);
+                            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<string>(msg, MessengerEnum.UpdateSystem);
 
                             //重建数据库
                             SysBiz biz = new SysBiz();

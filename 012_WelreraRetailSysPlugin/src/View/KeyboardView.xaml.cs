@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Message;
-using Welrera.Retail.Common.Message.Controls;
 using Welrera.Retail.Entity;
 using Welrera.Retail.SysPlugin.ViewModel;
 using Welrera.Retail.Common.Keyboard;

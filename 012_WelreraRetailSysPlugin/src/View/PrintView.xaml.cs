@@ -55,7 +55,7 @@ namespace Welrera.Retail.SysPlugin.View
         private static PrintJsonModel GetpropList()
         {
             PTypeBiz biz = new PTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID,
-                CurrentAuthHelper.CurrentUser.AuthToken);
+                CurrentAuthHelper.CurrentUser.AuthToken, null);
 
             IList<PTypePropEntity> list = biz.GetPTypePropEntities();
             PrintJsonModel model = new PrintJsonModel();

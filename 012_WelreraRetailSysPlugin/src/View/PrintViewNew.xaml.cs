@@ -11,7 +11,7 @@ using Welrera.Retail.Common.Print;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.SysPlugin.ViewModel;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Threading;
 
 namespace Welrera.Retail.SysPlugin.View
 {
@@ -64,7 +64,7 @@ namespace Welrera.Retail.SysPlugin.View
         /// </summary>
         private static PrintJsonModel GetpropList()
         {
-            var biz = new PTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken); ;
+            var biz = new PTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken, null); ;
             var propList = biz.GetPTypePropEntities();
             var model = new PrintJsonModel();
             model.LstOrderPayments = SetUserPaymentTypes(model);

@@ -348,7 +348,7 @@ namespace Welrera.Retail.SysPlugin.ViewModel
             Init();
             // Rebuilds the port and option lists when the add-client-id message arrives; the
             // message text is ignored.
-            Messenger.Default.Register<string>(this, CommonEnums.MessengerEnum.SUBJECT_ADDCLIENTID, new Action<string>(InitOreginData));
+            Messenger.Default.Register<string>(this, Common.CommonEnums.MessengerEnum.SUBJECT_ADDCLIENTID, new Action<string>(InitOreginData));
         }
 
         public void Init()

@@ -4,15 +4,15 @@ using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
-using MvvmLight.Command;
-using MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 
 namespace Welrera.Retail.SysPlugin.ViewModel
 {
-    public class SystemConfigModel : MvvmLight.ViewModelBase
+    public class SystemConfigModel : GalaSoft.MvvmLight.ViewModelBase
     {
         public RelayCommand<Object> DoCheckCommand { get; private set; }
 
@@ -103,7 +103,7 @@ namespace Welrera.Retail.SysPlugin.ViewModel
         public void InitOreginData()
         {
             //加载动画列表
-            var maplist = EnumHelper.GetEnumDescription(typeof(CommonEnums.WindowShowStoryEnum));
+            var maplist = EnumHelper.GetEnumDescription(typeof(Common.CommonEnums.WindowShowStoryEnum));
             // Key 99 stands for "no animation" and doubles as the default when nothing is stored,
             // so it must not clash with any value of WindowShowStoryEnum.
             maplist.Add(99, "无");

@@ -6,8 +6,8 @@ using System.Windows.Media.Animation;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Threading;
-using MvvmLight.Messaging;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Threading;
 using Welrera.Retail.Common.CommonEnums;
 using System.Windows.Threading;
 
