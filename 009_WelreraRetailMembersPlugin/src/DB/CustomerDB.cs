@@ -101,23 +101,23 @@ namespace Welrera.Retail.MembersPlugin.DB
                     // The key is wrapped for LIKE matching by StringUtils.GetLikeStr; likeKey
                     // stays null when no key is given, and then no LIKE clause is added.
                     likeKey = StringUtils.GetLikeStr(key);
-                    if (searchType == VipSeachTypeEnum.All)
+                    if (searchType == VipSeachTypeEnum.Default)
                     {
                         cdtn = " And (CustomerName like @likeKey Or CardNumber like @likeKey Or PhoneNumber like @likeKey Or CardName like @likeKey)";
                     }
-                    else if (searchType == VipSeachTypeEnum.CustomerName)
+                    else if (searchType == VipSeachTypeEnum.VipName)
                     {
                         cdtn = " And ( CustomerName like @likeKey )";
                     }
-                    else if (searchType == VipSeachTypeEnum.CardNumber)
+                    else if (searchType == VipSeachTypeEnum.VipCardNo)
                     {
                         cdtn = " And ( CardNumber like @likeKey )";
                     }
-                    else if (searchType == VipSeachTypeEnum.PhoneNumber)
+                    else if (searchType == VipSeachTypeEnum.Phone)
                     {
                         cdtn = " And ( PhoneNumber like @likeKey )";
                     }
-                    else if (searchType == VipSeachTypeEnum.CardName)
+                    else if (searchType == VipSeachTypeEnum.CardType)
                     {
                         cdtn = " And ( CardName like @likeKey )";
                     }
@@ -130,7 +130,7 @@ namespace Welrera.Retail.MembersPlugin.DB
                                                     new
                                                     {
 
-                                                        CardStatus = CardTypeStatusEnum.Available,
+                                                        CardStatus = CardTypeStatusEnum.Enable,
                                                         deleted = false,
                                                         companyid = companyId,
                                                         ValidDate = DateTime.Now.Date.AddDays(-1).AddDays(1),
@@ -192,7 +192,7 @@ namespace Welrera.Retail.MembersPlugin.DB
                 var value = conn.ExecuteScalar(sql,
                                                   new
                                                   {
-                                                      cusId = cusId,
+                                                      cusid = cusId,
                                                       companyid = companyId
                                                   });
                 return Convert.ToInt16(value);
@@ -218,10 +218,10 @@ namespace Welrera.Retail.MembersPlugin.DB
                     var value = conn.ExecuteScalar(sql,
                                                  new
                                                  {
-                                                     cardNumber = cardNumber,
+                                                     CardNumber = cardNumber,
                                                      companyid = companyId,
                                                      deleted = false,
-                                                     cusId = cusId
+                                                     cusid = cusId
                                                  });
 
                     return Convert.ToInt16(value) > 0;
@@ -231,7 +231,7 @@ namespace Welrera.Retail.MembersPlugin.DB
                 var v = conn.ExecuteScalar(sql,
                                                  new
                                                  {
-                                                     cardNumber = cardNumber,
+                                                     CardNumber = cardNumber,
                                                      companyid = companyId,
                                                      deleted = false
                                                  });
@@ -324,11 +324,11 @@ namespace Welrera.Retail.MembersPlugin.DB
                       var value2 = conn.ExecuteScalar(sql,
                                                    new
                                                    {
-                                                       cardNumber=cardNumber,
+                                                       CardNumber=cardNumber,
                                                        phoneNumber = phoneNumber,
                                                        companyid = companyId,
                                                        deleted = false,                                                    
-                                                       cusId = cusId
+                                                       cusid = cusId
                                                    });
                       return Convert.ToInt16(value2) > 0;
                   }
@@ -336,7 +336,7 @@ namespace Welrera.Retail.MembersPlugin.DB
                   var value = conn.ExecuteScalar(sql,
                                                    new
                                                    {
-                                                       cardNumber=cardNumber,
+                                                       CardNumber=cardNumber,
                                                        phoneNumber = phoneNumber,
                                                        companyid = companyId,
                                                        deleted = false                                                       

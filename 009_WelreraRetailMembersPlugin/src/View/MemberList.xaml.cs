@@ -161,7 +161,7 @@ namespace Welrera.Retail.MembersPlugin.View
             }
             if (e.Key == Key.F1)
             {
-                ChangeSearchType(VipSeachTypeEnum.VipCard);
+                ChangeSearchType(VipSeachTypeEnum.VipCardNo);
             }
             else if (e.Key == Key.F2)//表格选中行获取焦点
             {
@@ -214,11 +214,11 @@ namespace Welrera.Retail.MembersPlugin.View
             }
             else if (e.Key == Key.F8)
             {
-                ChangeSearchType(VipSeachTypeEnum.Name);
+                ChangeSearchType(VipSeachTypeEnum.VipName);
             }
             else if (e.Key == Key.F9)
             {
-                ChangeSearchType(VipSeachTypeEnum.VipMaxCash);
+                ChangeSearchType(VipSeachTypeEnum.CardType);
             }
             else if (e.Key == Key.F11)//下载
             {

@@ -6,13 +6,11 @@ using Welrera.Retail.Entity;
 using Welrera.Retail.MembersPlugin.ViewModel;
 using System.Text.RegularExpressions;
 using Welrera.Retail.Common.Controls;
-using Welrera.Retail.Common.Convert;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common;
 using System.Windows.Markup;
-using YControls;
 using Welrera.Retail.Common.Helper;
-using Welrera.Retail.Common.BCL;
+using CommonEnums = Welrera.Retail.Common.CommonEnums;
 
 namespace Welrera.Retail.MembersPlugin.View
 {
@@ -83,14 +81,14 @@ namespace Welrera.Retail.MembersPlugin.View
         private void Txt_CurrentRechargeMoney(object sender, MouseButtonEventArgs e)
         {
             // Recharge box: isFree is false.
-            Txt_SingleClick(sender, e, false, CommonEnums.VIPRechargeType.MONEY);
+            Txt_SingleClick(sender, e, false, CommonEnums.VIPRechargeType.RechargeMoney);
         }
 
 
         private void Txt_CurrentFreeMoney(object sender, MouseButtonEventArgs e)
         {
             // Free-amount box: isFree is true, with the same money type.
-            Txt_SingleClick(sender, e, true, CommonEnums.VIPRechargeType.MONEY);
+            Txt_SingleClick(sender, e, true, CommonEnums.VIPRechargeType.RechargeMoney);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Welrera.Retail.Common.Messenger;
 using Welrera.Retail.Entity;
 using Welrera.Retail.MembersPlugin.ViewModel;
 

@@ -10,7 +10,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using YControls;
 
 namespace Welrera.Retail.MembersPlugin.View
 {
@@ -84,7 +83,7 @@ namespace Welrera.Retail.MembersPlugin.View
             entity.ReNumberOrMoney = vipType;
             // The keypad writes its result into entity.Count, which is copied back into the
             // clicked box only when the callback gets a non-null value.
-            var view = new CalcAppNew(entity, "数量", Welrera.Retail.Entity.Enum.VchTypes.Sale, false, n =>
+            var view = new CalcAppNew(entity, "数量", Welrera.Retail.Entity.Enum.VchTypes.RetailBill, false, n =>
             {
                 if (n != null)
                 {

@@ -1,6 +1,4 @@
-using Welrera.Retail.Api;
 using Welrera.Retail.Common.Controls;
-using Welrera.Retail.Common.MvvmModule;
 using Welrera.Retail.Entity;
 using Welrera.Retail.MembersPlugin.ViewModel;
 using System;

@@ -15,9 +15,10 @@ using Welrera.Retail.MembersPlugin.Model;
 using Welrera.Retail.MembersPlugin.View;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Utils;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using WelreraLoading = Welrera.Retail.Common.Helper.WelreraLoading;
 using CustomerBiz = Welrera.Retail.MembersPlugin.Model.CustomerBiz;
+using CardTypeBiz = Welrera.Retail.Services.Core.Biz.CardTypeBiz;
 using Loger = Welrera.Retail.Common.Loger;
 using PopWindowHelperNew = Welrera.Retail.Common.Helper.PopWindowHelperNew;
 using SoftKeyboard = Welrera.Retail.Common.SoftKeyboard;
@@ -261,8 +262,8 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                 if (stype.ID == i)
                     return em;
             }
-            // An ID that fits no position falls back to Query.
-            return VipSeachTypeEnum.Query;
+            // An ID that fits no position falls back to Default.
+            return VipSeachTypeEnum.Default;
         }
 
         /// <summary>
@@ -306,14 +307,14 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             {
                 // Online-platform members can never be edited here; this check comes before the
                 // offline and permission checks.
-                if (entity.PlatformType == EnumPlatformAccountType.VIP_XianShang)
+                if (entity.PlatformType == (int)Common.CommonEnums.PlatformTypeEnum.OnLineVip)
                 {
                     TipMessageManager.ShowMessage("不允许编辑线上会员");
                     return;
                 }
                 // When offline, only members with an empty CustomerID can be edited; a set
                 // CustomerID means the member was already uploaded.
-                if (!ClientUtils.ImmediatelyServerConnected("", (int)EnumSyncModel.Customer)
+                if (!ClientUtils.ImmediatelyServerConnected("", (int)Services.Core.SyncType.Customer)
                     && !string.IsNullOrWhiteSpace(entity.CustomerID))//新增的会员不受离线影响，编辑的已上传会员受离线影响
                 {
                     TipMessageManager.ShowMessage("离线时不允许编辑已上传的会员");
@@ -618,7 +619,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                     }
                     else
                     {
-                        var cbiz = new CardTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken);
+                        var cbiz = new CardTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken, null);
                         // A missing card type does not block recharge; only a card type with
                         // CanDeposit false does.
                         var ct = cbiz.GetCardTypeEntity(SelectItem.CardTypeID);
@@ -630,7 +631,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                         {
                             TipMessageManager.ShowMessage("离线状态,不能使用充值功能！");
                         }
-                        else if (SelectItem.PlatformType == EnumPlatformAccountType.VIP_XianShang)
+                        else if (SelectItem.PlatformType == (int)Common.CommonEnums.PlatformTypeEnum.OnLineVip)
                         {
                             TipMessageManager.ShowMessage("线上会员卡不能充值");
                         }

@@ -16,6 +16,7 @@ using GalaSoft.MvvmLight.Threading;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Services.Core.Utils;
+using F2fPay = Welrera.Retail.Entity.F2fPay;
 
 namespace Welrera.Retail.MembersPlugin.ViewModel
 {
@@ -420,7 +421,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             ColorWechatStr = "DarkGray";
             this.IsVisiUnion = Visibility.Collapsed;
 
-            PTypeBiz pTypeBiz = new PTypeBiz(current.CompanyID, current.AuthToken);
+            PTypeBiz pTypeBiz = new PTypeBiz(current.CompanyID, current.AuthToken, null);
             var us = pTypeBiz.GetF2FPayEntities();
 
             //获得门店会员支付账户信息，目前只有微信支付宝模式才验证，并非综合支付
@@ -833,7 +834,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                 pos = ChineseToSpell.ConvertToFirstSpell(pos);
             }
 
-            PTypeBiz pTypeBiz = new PTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken);
+            PTypeBiz pTypeBiz = new PTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken, null);
             int max = pTypeBiz.GetTodayMaxNumber(orderType);
             string r = "LS-";
             string s = r + store.ToUpper() + pos.ToUpper() + System.DateTime.Now.ToShortDateString().Replace("-", "").Replace("/", "").Remove(0, 2);
@@ -930,8 +931,8 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             {
                 VchCode = Convert.ToUInt64(vipReturnOrderInfoList.ElementAt(0).ClientId)
             };
-            syncFactory.SyncData(vipRollBackRechargeBiz, isDelete: true);
-            syncFactory.SyncData(vipRollBackReceiptBiz, isDelete: true);
+            syncFactory.SyncData(vipRollBackRechargeBiz, true);
+            syncFactory.SyncData(vipRollBackReceiptBiz, true);
             return true;
         }
 
@@ -992,7 +993,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
              }
             };
             this.customerRechargeBiz.request = new CentralApiSdk.Request.VipMemberRechargeRequest { Body = rechargeEntity };
-            var syncResult = syncFactory.SyncData(this.customerRechargeBiz, isDelete: true);
+            var syncResult = syncFactory.SyncData(this.customerRechargeBiz, true);
             CentralApiSdk.Response.VipMemberRechargeResponse result = this.customerRechargeBiz.respone;
 
             if (syncResult != null && !String.IsNullOrEmpty(syncResult.ResMessage))

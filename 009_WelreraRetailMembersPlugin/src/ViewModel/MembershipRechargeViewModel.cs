@@ -1,19 +1,18 @@
 using System;
 using System.Linq;
 using Welrera.Retail.Common;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Utils;
-using Welrera.Retail.Aop.Logger;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Entity.F2fPay;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.MembersPlugin.Model;
-using MvvmLight.Messaging;
-using Welrera.Retail.Common.Message.MessageBody.MemberExpress;
-using MvvmLight.Threading;
+using CustomerBiz = Welrera.Retail.MembersPlugin.Model.CustomerBiz;
+using GalaSoft.MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Threading;
 
 namespace Welrera.Retail.MembersPlugin.ViewModel
 {
@@ -49,7 +48,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             // PageFlag tells the shared base view which top-up layout to show.
             PageFlag = "StoreValue";
             VipMemberSelected(CurrentCus);
-            PTypeBiz ptyBiz = new PTypeBiz(current.CompanyID, current.AuthToken);
+            PTypeBiz ptyBiz = new PTypeBiz(current.CompanyID, current.AuthToken, null);
             var atypelist = ptyBiz.GetF2FPayEntities();
             // A tenant with no matching name leaves the button hidden and its account id unset.
             var wechatatype = atypelist.FirstOrDefault(p => p.TenantName == AppWechatType);

@@ -11,8 +11,8 @@ using Welrera.Retail.Services.Core.Biz;
 using CentralApiSdk;
 using CentralApiSdk.Domain;
 using CentralApiSdk.Request;
-using MvvmLight.Command;
-using MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -59,7 +59,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             VipNumbersInfoList = ReadRemainderTime();//获取次卡列表
             PageFlag = "Time";
             //绑定支付宝微信
-            PTypeBiz biz = new PTypeBiz(current.CompanyID, current.AuthToken);
+            PTypeBiz biz = new PTypeBiz(current.CompanyID, current.AuthToken, null);
             var atypelist = biz.GetF2FPayEntities();
             var wechatatype = atypelist.FirstOrDefault(p => p.TenantName == AppWechatType);
             var aliatype = atypelist.FirstOrDefault(p => p.TenantName == AppAliPayType);
@@ -83,11 +83,11 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
         /// </summary>
         public List<VipNumbersInfo> ReadRemainderTime()
         {
-            GetTimeRechargePtypeBiz biz = new GetTimeRechargePtypeBiz(base.current.CompanyID, base.current.AuthToken);
+            GetTimeRechargePtypeBiz biz = new GetTimeRechargePtypeBiz(current.CompanyID, current.AuthToken);
             SyncFactory factory = new SyncFactory();
             biz.request = new GetVipMemberNumbersRequest()
             {
-                VipCardId = Convert.ToUInt64(string.IsNullOrEmpty(this.CustomerID) ? "0" : this.CustomerID),
+                VipCardId = Convert.ToUInt64(string.IsNullOrEmpty(CustomerID) ? "0" : CustomerID),
                 Skuid = Skuid,
                 Ptypeid = Convert.ToUInt64(ptypeID ?? "0"),
                 Unit = Unit
@@ -178,7 +178,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                 StoreId = StoreId,
                 Unit = Unit,
                 VipMemberId = Convert.ToUInt64(VipMemberId),
-                VipCardExtId = Convert.ToUInt64(this.CustomerID),
+                VipCardExtId = Convert.ToUInt64(CustomerID),
                 WorkShiftId = Convert.ToUInt64(current.WorkId),
                 IsThirdPay = isThirdPay
             };
@@ -248,7 +248,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             {
                 ClientId = clientId,
                 ClientOrderCode = ordercode,
-                CardExtId = Convert.ToUInt64(this.CustomerID)
+                CardExtId = Convert.ToUInt64(CustomerID)
             };
             RollBackReceiptBiz rbr = new RollBackReceiptBiz(current.CompanyID, current.AuthToken, (arg) =>
             {

@@ -2,7 +2,7 @@ using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Biz;
-using MvvmLight.Command;
+using GalaSoft.MvvmLight.Command;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,7 +65,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                 companyId = _user.CompanyID;
             }
 
-            PTypeBiz ptyBiz = new PTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken);
+            PTypeBiz ptyBiz = new PTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken, null);
             this.AtypeList = ptyBiz.GetPayments(string.Empty);
             // A null list leaves no methods and no shortcuts.
             if (this.AtypeList == null)
@@ -217,7 +217,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
 
             SearchAtypeCommand = new RelayCommand<object>((args) =>
             {
-                PTypeBiz ptyBiz = new PTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken);
+                PTypeBiz ptyBiz = new PTypeBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken, null);
                 if (this.AtypeFilter == null)
                     this.AtypeFilter = "";
                 // A null filter is sent as empty text, which the initial load also uses.

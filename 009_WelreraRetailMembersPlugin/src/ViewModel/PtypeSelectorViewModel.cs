@@ -2,15 +2,14 @@ using System;
 using System.Collections.Generic;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls.ViewModel;
-using Welrera.Retail.Common.Controls.View;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity.Enum;
 using System.Linq;
-using MvvmLight.Command;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
 using Welrera.Retail.Services.Core.Utils;
 using Welrera.Retail.Services.Core.Impl.Query;
 using System.Windows.Controls;
@@ -51,7 +50,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             this.SetProp();
             // CurrentUser is dereferenced here without the null check above, so construction needs
             // a signed-in user.
-            PTypeBiz biz = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken);
+            PTypeBiz biz = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken, null);
             SysConfigEntity isSnEn = biz.GetSysConfigEntity("serialnoenabled");
             this.isSnEnable = isSnEn != null && isSnEn.ConfigValue == "1";
 
@@ -201,7 +200,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
 
         private bool LoadGridData()
         {
-            PTypeBiz biz = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken);
+            PTypeBiz biz = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken, null);
             PtypeList = biz.GetPTypeModels(this.PtypeFilter);
             SortRow();
             return true;
@@ -224,7 +223,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
         /// </summary>
         private void SetProp()
         {
-            PTypeBiz biz = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken);
+            PTypeBiz biz = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken, null);
             IList<PTypePropEntity> PtypeList = biz.GetPTypePropEntities();
             // All three property columns start hidden, so missing or empty property definitions
             // leave them hidden. Only the first three entries are used, in list order, and any
@@ -318,7 +317,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                     decimal num = default(decimal);
                     decimal subNum = default(decimal);
 
-                    var pt = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken);
+                    var pt = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken, null);
                     // The base unit name comes from a separate lookup on the item's Id and SkuId.
                     // A null result from that lookup throws before any stock text is set.
                     string unitname = pt.GetUnitSkuEntity(SelectItem.Id, SelectItem.SkuId).UName;
@@ -374,7 +373,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             //查询商品           
             this.SearchPtypeCommand = new RelayCommand<object>((args) =>
             {
-                PTypeBiz biz = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken);
+                PTypeBiz biz = new PTypeBiz(companyId, CurrentAuthHelper.CurrentUser.AuthToken, null);
                 // A blank property filter is sent as null rather than as whitespace, and other
                 // values are trimmed. The bound text is updated to match.
                 PtypePropertyFilter = string.IsNullOrWhiteSpace(PtypePropertyFilter) ? null : PtypePropertyFilter.Trim();

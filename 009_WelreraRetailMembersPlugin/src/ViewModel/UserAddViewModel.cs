@@ -6,6 +6,7 @@ using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls.Action;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
+using Message = Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;

@@ -1,4 +1,3 @@
-using Welrera.Retail.CommonPage.UserControls.CheckBoxStationManager;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Keyboard;
