@@ -49,6 +49,9 @@ namespace CentralServerStub
         /// <summary>会员消费记录</summary>
         public List<VipMemberConsumeRequestEntity> Consumes { get; } = new List<VipMemberConsumeRequestEntity>();
 
+        /// <summary>次卡剩余次数：按会员卡ID，每卡按商品、SKU、单位各一行</summary>
+        public Dictionary<ulong, List<VipNumbersInfo>> VipNumbers { get; } = new Dictionary<ulong, List<VipNumbersInfo>>();
+
         public CentralServer(int port, string dataFile)
         {
             Data = JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(dataFile));
@@ -91,6 +94,12 @@ namespace CentralServerStub
                 ["central.vipmember.modifyvipmembers"] = ModifyMembers,
                 ["central.vipmember.vipmemberconsume"] = Consume,
                 ["central.vipmember.vipmemberrecharge"] = Recharge,
+                ["central.vipcard.vipmemberrechargenumber"] = RechargeNumber,
+                ["central.vipcard.getvipmembernumbers"] = f => new GetVipMemberNumbersResponse
+                {
+                    VipNumInfo = VipNumbers.Where(c => Id(f, "vipcardid") == 0 || c.Key == Id(f, "vipcardid")).SelectMany(c => c.Value)
+                        .Where(n => (Id(f, "ptypeid") == 0 || n.PTypeId == Id(f, "ptypeid")) && (Id(f, "skuid") == 0 || n.SkuId == Id(f, "skuid")) && (Id(f, "unit") == 0 || n.Unit == (int)Id(f, "unit"))).ToList()
+                },
                 ["central.workshift.addworkshift"] = f =>
                 {
                     var list = JsonConvert.DeserializeObject<List<WorkShiftRequestEntity>>(f["workshifts"]);
@@ -433,6 +442,37 @@ namespace CentralServerStub
             response.ResultType = response.isSuccess ? SyncResultType.AllSuccessed : SyncResultType.AllFailed;
             response.error_msg = response.isSuccess ? "" : "会员不存在";
             return response;
+        }
+
+        /// <summary>
+        /// 次卡充值：会员（vipcardextid 不为 0 时还须是该卡）的该商品、SKU、单位一行加上充值次数与金额，没有该行时新建，回单号
+        /// </summary>
+        private WelreraResponse RechargeNumber(NameValueCollection f)
+        {
+            var member = Data.Members.FirstOrDefault(m => m.VipMemberID == Id(f, "vipmemberid") && (Id(f, "vipcardextid") == 0 || m.VipMemberCardID == Id(f, "vipcardextid")));
+            if (member == null)
+            {
+                return new VipMemberRechargeNumberResponse { isSuccess = false, Message = "会员不存在" };
+            }
+            if (!VipNumbers.ContainsKey(member.VipMemberCardID))
+            {
+                VipNumbers[member.VipMemberCardID] = new List<VipNumbersInfo>();
+            }
+            var line = VipNumbers[member.VipMemberCardID].FirstOrDefault(n => n.PTypeId == Id(f, "ptypeid") && n.SkuId == Id(f, "skuid") && n.Unit == (int)Id(f, "unit"));
+            if (line == null)
+            {
+                line = new VipNumbersInfo { NumberItemId = ++lastId, PTypeId = Id(f, "ptypeid"), SkuId = Id(f, "skuid"), Unit = (int)Id(f, "unit") };
+                VipNumbers[member.VipMemberCardID].Add(line);
+            }
+            decimal total;
+            decimal.TryParse(f["rechargetotal"], out total);
+            line.NowNumbers += (int)Id(f, "rechargenumber");
+            line.NowTotal += total;
+            line.NumberPrice = line.NowNumbers == 0 ? 0 : line.NowTotal / line.NowNumbers;
+            // 替身不记次卡消费，总次数与总金额即当前值
+            var detail = new VipNumberDetail { Ptypeid = line.PTypeId, Skuid = line.SkuId, Unit = line.Unit, NumberPrice = line.NumberPrice, NowNumber = line.NowNumbers, NowTotal = line.NowTotal, AllNumber = line.NowNumbers, AllTotal = line.NowTotal };
+            var id = ++lastId;
+            return new VipMemberRechargeNumberResponse { isSuccess = true, Message = "", VipNumDetail = detail, Ordercode = "CC" + id, ClientId = id.ToString() };
         }
 
         private class Session

@@ -166,5 +166,42 @@ namespace Welrera.Retail.Tests
             Assert.Equal(120m, Local("select Balance from BF_Customer where ID=@ID", new { member.ID }));
             Assert.Equal(100m, Local("select sum(Total) from BF_RechargePayment where WorkID='88'"));
         }
+
+        /// <summary>
+        /// MembershipTimeRechargeViewModel.ReChargeToERP's booking of a times-card recharge, as the view model builds it.
+        /// </summary>
+        private bool TimeRecharge(CustomerEntity member, int number, decimal amount)
+        {
+            var cbiz = new CustomerTimeRechargeBiz("C1", token);
+            cbiz.request = new VipMemberRechargeNumberRequest
+            {
+                AtypeId = 501, OpName = "admin", Ptypeid = 2001, RechargeComment = "会员次卡充值", RechargeNumber = number, RechargeTotal = amount,
+                Skuid = 3001, StoreId = 10, Unit = 1, VipMemberId = Convert.ToUInt64(member.VipMemberId), VipCardExtId = Convert.ToUInt64(member.CustomerID), WorkShiftId = 88
+            };
+            return new SyncFactory().SyncData(cbiz, true).IsSuccessed;
+        }
+
+        [Fact]
+        public void TimesCardRechargeAddsToTheRemainingUsesReadBackForTheCard()
+        {
+            AddMember("赵六", "13912341111", "V1003");
+            CustomerEntity member = new CustomerBiz().GetEntities("V1003", VipSeachTypeEnum.VipCardNo).Single();
+
+            Assert.True(TimeRecharge(member, 5, 50));
+            Assert.True(TimeRecharge(member, 3, 30));
+
+            // ReadRemainderTime at the screen's open: product, SKU and unit still 0, so every line of the card.
+            var biz = new GetTimeRechargePtypeBiz("C1", token);
+            biz.request = new GetVipMemberNumbersRequest { VipCardId = Convert.ToUInt64(member.CustomerID) };
+            new SyncFactory().SyncData(biz, true);
+            VipNumbersInfo line = biz.respone.VipNumInfo.Single();
+            Assert.Equal(8, line.NowNumbers);
+            Assert.Equal(80m, line.NowTotal);
+            Assert.True(line.PTypeId == 2001 && line.SkuId == 3001 && line.Unit == 1);
+
+            // A member the server does not know: the booking fails.
+            member.VipMemberId = "1";
+            Assert.False(TimeRecharge(member, 2, 20));
+        }
     }
 }
