@@ -56,20 +56,20 @@ namespace Welrera.Retail.Client.DB
             using (var conn = DbCreator.GetOpenConn())
             {
                 // Only the latest shift for this company and ETypeID is checked first. If it has
-                // WorkStatus.下班 the method returns null, even when an older row still has
+                // WorkStatusEnum.End the method returns null, even when an older row still has
                 // workstatus 0.
                 var r = conn.Query<WorkShiftsEntity>("Select * from BF_WorkShifts where  CompanyID=@CompanyID and ETypeID=@ETypeID order by StartTime Desc", new { CompanyID = companyId, ETypeID = etypeid }).FirstOrDefault();
                 if (r == null)
                 {
                     return null;
                 }
-                else if (r.WorkStatus == (int)WorkStatus.下班)
+                else if (r.WorkStatus == (int)WorkStatusEnum.End)
                 {
                     return null;
                 }
                 else
                 {
-                    // Reached only when the latest shift is not WorkStatus.下班. It then returns the
+                    // Reached only when the latest shift is not WorkStatusEnum.End. It then returns the
                     // newest row with workstatus 0, which may be null if the latest shift has some
                     // other status.
                     return conn.Query<WorkShiftsEntity>("Select * from BF_WorkShifts where workstatus=0 and CompanyID=@CompanyID and ETypeID=@ETypeID order by StartTime Desc", new { CompanyID = companyId, ETypeID = etypeid }).FirstOrDefault();
@@ -134,7 +134,7 @@ namespace Welrera.Retail.Client.DB
                        {
                            PayId = payId,
                            WorkId = workId,
-                           OrderType = (int)VchTypes.销货单,
+                           OrderType = (int)VchTypes.RetailBill,
                            CompanyID = companyId
                        })
                        .ToList();
@@ -153,7 +153,7 @@ namespace Welrera.Retail.Client.DB
                         new
                         {
                             WorkId = workId,
-                            OrderType = new List<VchTypes>() { VchTypes.销货单, VchTypes.零售单 },
+                            OrderType = new List<VchTypes>() { VchTypes.RetailBill, VchTypes.RetailBill },
                             ProfileId = companyId
 
                         }).ToList();
@@ -161,10 +161,10 @@ namespace Welrera.Retail.Client.DB
         }
 
         /// <summary>
-        /// The default orderType is VchTypes.销货单. Callers can pass another type to total its
+        /// The default orderType is VchTypes.RetailBill. Callers can pass another type to total its
         /// payments instead.
         /// </summary>
-        public List<OrderPaymentsEntity> GetOrderPaymentsEntities(string companyId, string workId, int orderType = (int)VchTypes.销货单)
+        public List<OrderPaymentsEntity> GetOrderPaymentsEntities(string companyId, string workId, int orderType = (int)VchTypes.RetailBill)
         {
             using (var conn = DbCreator.GetOpenConn())
             {

@@ -293,7 +293,7 @@ namespace Welrera.Retail.Client.Model
 
             // The opening float is last stored global cash rounded to 2 decimals, e.g. 12.345
             // gives 12.35; 0 when nothing is stored.
-            model.IniCash = cf == null ? 0 : Math.Round(cf.GlobalMoney, 2);
+            model.IniCash = cf == null ? 0 : Math.Round(cf.GlobalMoney, 2, MidpointRounding.AwayFromZero);
 
             Loger.WriteErrorLog("开始查询数据库班次信息");
 

@@ -3,9 +3,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using MvvmLight;
-using MvvmLight.Command;
-using MvvmLight.Threading;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Threading;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Client.Model;
 using WelreraWpfCommon;
@@ -15,12 +15,9 @@ using System.Web;
 using Welrera.Retail.Common.CommonEnums;
 using Welrera.Retail.Client.DB;
 using System.Collections.Generic;
-using Welrera.Retail.Common.Log;
 using System.Diagnostics;
-using Welrera.Retail.Client.ViewModel.Dialog;
 using Welrera.Retail.Services.Core;
 using Welrera.Retail.Services.Core.Utils;
-using Welrera.Retail.Common.ExternalTool;
 using CentralApiSdk.Response;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Helper;
@@ -31,7 +28,6 @@ using Welrera.Retail.Services.Core.Impl.Query;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common.Keyboard;
 using System.Windows.Data;
-using Welrera.Retail.Client.Behavior;
 
 namespace Welrera.Retail.Client.ViewModel
 {
@@ -406,8 +402,8 @@ namespace Welrera.Retail.Client.ViewModel
 
             // The backup has to succeed before anything is cleared. If the copy fails, the rebuild
             // is abandoned with InitStoreFaild and no local data is touched.
-            string file = Environment.CurrentDirectory + "\\assets\\MiraDex.db";
-            string toFile = Environment.CurrentDirectory + string.Format("\\assets\\MiraDex{0}_bak.db", DateTime.Now.ToString("yyyymmddhhMMss"));
+            string file = Environment.CurrentDirectory + "\\assets\\BFRetail.db";
+            string toFile = Environment.CurrentDirectory + string.Format("\\assets\\BFRetail{0}_bak.db", DateTime.Now.ToString("yyyymmddhhMMss"));
 
             try
             {
@@ -637,8 +633,8 @@ namespace Welrera.Retail.Client.ViewModel
                         }
 
                         #endregion
-                        string beforeCopy = Environment.CurrentDirectory + "\\assets\\MiraDex.db";
-                        string afterCopy = Environment.CurrentDirectory + string.Format("\\assets\\MiraDex{0}_bak.db", DateTime.Now.ToString("yyyymmddhhMMss"));
+                        string beforeCopy = Environment.CurrentDirectory + "\\assets\\BFRetail.db";
+                        string afterCopy = Environment.CurrentDirectory + string.Format("\\assets\\BFRetail{0}_bak.db", DateTime.Now.ToString("yyyymmddhhMMss"));
 
                         try
                         {
@@ -690,7 +686,7 @@ namespace Welrera.Retail.Client.ViewModel
                     // Declining the reset only clears the message. No local data is changed.
                     LogInfo = "";
                 }
-            }, null);
+            });
         }
         private void DoStoreSelect()
         {
@@ -758,7 +754,7 @@ namespace Welrera.Retail.Client.ViewModel
                     throw new Exception(msg);
                 }
                 //没有门店 或者　收银台　需要导入收银台和门店id
-                if (storePosBiz.GetSyncType == SyncType.INIT_STORE_POS)
+                if (storePosBiz.GetSyncType == SyncType.StorePOS)
                 {
                     SyncInitDB syncDB = new SyncInitDB();
                     int effectedRow = syncDB.GetStorePosData(CurrentAuthHelper.CurrentUser.CompanyID);
@@ -772,7 +768,7 @@ namespace Welrera.Retail.Client.ViewModel
                 }
 
                 TipMessageManager.UpdateMessage("正在获取职员权限范围。。。", false);
-                ForbidInfoBiz forbidBiz = new ForbidInfoBiz(syncFactory.companyId, syncFactory.authToken);
+                ForbidInfoBiz forbidBiz = new ForbidInfoBiz(syncFactory.companyId, syncFactory.authToken, (index, pageCount) => { });
                 LoginUserPermissionsBiz loginUserPermissionsBiz = new LoginUserPermissionsBiz(syncFactory.companyId, syncFactory.authToken);
                 //初始化职员权限
                 storePosResult = syncFactory.SyncData(forbidBiz, true);
@@ -795,7 +791,7 @@ namespace Welrera.Retail.Client.ViewModel
         {
             try
             {
-                bool loginSuccess = new LoginBiz().CreateWorkShift();//创建班次
+                new LoginBiz().CreateWorkShift();//创建班次
                 LogInfo = string.Empty;
                 App.LogSuccess();
             }

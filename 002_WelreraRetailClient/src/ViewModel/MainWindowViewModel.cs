@@ -4,24 +4,20 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows.Threading;
-using Welrera.Retail.Business;
 using System.Windows;
 using Welrera.Retail.Client.Model;
-using Welrera.Retail.Client.Initializers;
-using Welrera.Retail.Client.Helper;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Keyboard;
 using Welrera.Retail.Common.Utils;
 using Newtonsoft.Json;
-using Welrera.Retail.Common.DB;
 using Welrera.Retail.Services.Core;
 using Welrera.Retail.Common.CommonEnums;
 using Welrera.Retail.Entity;
+using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Common.Business;
-using Welrera.Retail.Client.Services.Message;
 using System.Windows.Media;
 using CentralApiSdk.Response;
 using CentralApiSdk.Request;
@@ -29,7 +25,6 @@ using Welrera.Retail.Services.Core.Utils;
 using System.Windows.Forms;
 using System.Web;
 using System.Threading.Tasks;
-using Welrera.Retail.Entity.PlatOrderService.Request;
 
 namespace Welrera.Retail.Client.ViewModel
 {
@@ -706,7 +701,7 @@ namespace Welrera.Retail.Client.ViewModel
             {
                 // The permission is checked on every click, so rights changed elsewhere take
                 // effect without reopening the main window.
-                bool isHas = PermissionHelper.IsHasPermission(creatorId, companyId, MenuFunctionEnum.Andriod.FG2200);
+                bool isHas = PermissionHelper.IsHasPermission(creatorId, companyId, (int)PermissionsType.ClientGoodsTransBillView);
                 if (!isHas)
                 {
                     //没有权限则提示
@@ -725,7 +720,7 @@ namespace Welrera.Retail.Client.ViewModel
 
             this.ShowStoreInOutCommand = new RelayCommand<object>((args) =>
             {
-                bool isHas = PermissionHelper.IsHasPermission(creatorId, companyId, MenuFunctionEnum.Andriod.FG2203);
+                bool isHas = PermissionHelper.IsHasPermission(creatorId, companyId, (int)PermissionsType.ClientBusinessDraftView);
                 if (!isHas)
                 {
                     //没有权限则提示
@@ -738,7 +733,7 @@ namespace Welrera.Retail.Client.ViewModel
 
             this.ShowStoreStockCommand = new RelayCommand<object>((args) =>
             {
-                bool isHas = PermissionHelper.IsHasPermission(creatorId, companyId, MenuFunctionEnum.Andriod.FG2205);
+                bool isHas = PermissionHelper.IsHasPermission(creatorId, companyId, (int)PermissionsType.ClientGoodsStocksView);
                 if (!isHas)
                 {
                     //没有权限则提示
@@ -751,7 +746,7 @@ namespace Welrera.Retail.Client.ViewModel
 
             this.GetSalesOrderCommand = new RelayCommand<object>((args) =>
             {
-                bool isHas = PermissionHelper.IsHasPermission(creatorId, companyId, MenuFunctionEnum.Andriod.FG2206);
+                bool isHas = PermissionHelper.IsHasPermission(creatorId, companyId, (int)PermissionsType.ClientSaleBillView);
 
                 if (!isHas)
                 {

@@ -89,12 +89,13 @@ namespace Welrera.Retail.Common.CommonEnums
         LoginSuccess = 301,
         NeedSelectStore = 302,
         NeedInitData = 303,
-        InvalidStaff = 304,
-        NetOff = 305,
-        NoStore = 306,
-        Faild = 307,
-        InitStoreFaild = 308,
-        OpenFaild = 309,
+        // 以下为登录失败（小于100）
+        InvalidStaff = 7,
+        NetOff = 8,
+        NoStore = 9,
+        Faild = 10,
+        InitStoreFaild = 11,
+        OpenFaild = 12,
     }
 
     /// <summary>

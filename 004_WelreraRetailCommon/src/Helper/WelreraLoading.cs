@@ -12,13 +12,16 @@ namespace Welrera.Retail.Common.Helper
     {
         private readonly string message;
         private readonly int delay;
+        private readonly Action completed;
 
         /// <param name="message">加载中的文字</param>
         /// <param name="delay">显示加载中之前等待的毫秒数</param>
-        public WelreraLoading(string message, int delay = 0)
+        /// <param name="completed">操作结束后在当前线程执行，可为 null</param>
+        public WelreraLoading(string message, int delay = 0, Action completed = null)
         {
             this.message = message;
             this.delay = delay;
+            this.completed = completed;
         }
 
         /// <summary>
@@ -39,6 +42,7 @@ namespace Welrera.Retail.Common.Helper
             {
                 Loger.WriteErrorLog(message, task.Exception.InnerException);
             }
+            completed?.Invoke();
         }
 
         /// <summary>

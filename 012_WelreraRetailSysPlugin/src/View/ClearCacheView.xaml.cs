@@ -85,7 +85,7 @@ namespace Welrera.Retail.SysPlugin.View
                     return 0;
                 }
 
-                String sourceFilePath = Environment.CurrentDirectory + @"\assets\MiraDex.db";
+                String sourceFilePath = Environment.CurrentDirectory + @"\assets\BFRetail.db";
                 // The backup is named MiraDex plus a 14-digit yyyyMMddHHmmss stamp plus _bak.db.
                 // File.Copy will not overwrite, so a second backup in the same second fails.
                 String desFilePath = Environment.CurrentDirectory +

@@ -77,7 +77,7 @@ namespace Welrera.Retail.SysPlugin.View
                         return 0;
                     }
                     //确认后
-                    string orgFile = System.Environment.CurrentDirectory + "\\assets\\MiraDex.db";
+                    string orgFile = System.Environment.CurrentDirectory + "\\assets\\BFRetail.db";
                     // The paths use the process working directory. The 14-digit stamp has
                     // one-second resolution; two rebuilds in the same second give the same name,
                     // and File.Copy then throws because it does not overwrite.

@@ -52,7 +52,7 @@ namespace Welrera.Retail.SysPlugin.ViewModel
 
 
             //备份数据库
-            var dbpath = Environment.CurrentDirectory + "\\assets\\MiraDex.db";
+            var dbpath = Environment.CurrentDirectory + "\\assets\\BFRetail.db";
             // The timestamp to the second keeps backup names distinct, for example
             // MiraDex20240101093000_bak.db. File.Copy throws if the target already exists.
             var dbbackpath = Environment.CurrentDirectory + string.Format("\\assets\\MiraDex{0}_bak.db", DateTime.Now.ToString("yyyyMMddHHmmss"));

@@ -39,6 +39,7 @@ namespace Welrera.Retail.Common.Controls.ViewModel
         private int advIndex;
         private DispatcherTimer advTimer;
 
+        private decimal allCount;
         private string settleContent = "0";
         private string memberName = string.Empty;
         private string cusCollectOrRefundTip = "应付总额";
@@ -67,6 +68,15 @@ namespace Welrera.Retail.Common.Controls.ViewModel
         {
             get { return showPTypeList; }
             set { showPTypeList = value; RaisePropertyChanged("ShowPTypeList"); }
+        }
+
+        /// <summary>
+        /// 商品总数
+        /// </summary>
+        public decimal AllCount
+        {
+            get { return allCount; }
+            set { allCount = value; RaisePropertyChanged("AllCount"); }
         }
 
         /// <summary>
@@ -137,9 +147,17 @@ namespace Welrera.Retail.Common.Controls.ViewModel
             ShowPTypeList = new ObservableCollection<ScrenPtypeShowEntity>(PTypeModelList.Take(count).Skip(Math.Max(0, count - MaxShowCount)));
         }
 
-        public void SetCusScrenOtherInfo(string memberName)
+        /// <summary>
+        /// 显示购物车的最后 MaxShowCount 行
+        /// </summary>
+        public void showPtype()
         {
-            MemberName = memberName;
+            showPtype(PTypeModelList.Count);
+        }
+
+        public void SetCusScrenOtherInfo(string CustomerName)
+        {
+            MemberName = CustomerName;
         }
 
         /// <summary>
