@@ -14,7 +14,7 @@ namespace Welrera.Retail.Promo
         public static Boolean VipUseCheck(Boolean hasVip, VipUseType vipUseType, out Boolean vipSum)
         {
             vipSum = false;
-            if (vipUseType==VipUseType.AnyVip)
+            if (vipUseType==VipUseType.All)
             {
                 return true;
             }
@@ -22,7 +22,7 @@ namespace Welrera.Retail.Promo
             {
                 return hasVip;
             }
-            else if (vipUseType == VipUseType.NoVipOnly)
+            else if (vipUseType == VipUseType.VipRemove)
             {
                 return !hasVip;
             }

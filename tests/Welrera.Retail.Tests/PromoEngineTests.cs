@@ -1,7 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Welrera.Retail.ErpPromo;
 using Welrera.Retail.ErpPromo.Entity;
+using Welrera.Retail.Entity;
+using Welrera.Retail.Entity.Enum;
+using Welrera.Retail.Promo;
+using Welrera.Retail.Combo;
+using Welrera.Retail.Common.Utils;
 using Xunit;
 
 namespace Welrera.Retail.Tests
@@ -58,6 +64,127 @@ namespace Welrera.Retail.Tests
             Assert.Empty(all.PromoResult);
             Assert.Equal(0m, all.TotalPrference);
             Assert.DoesNotContain(lines, x => x.IsPromo);
+        }
+    
+        private static PtypeShowEntity Line(string id, decimal price, decimal count, int index)
+        {
+            return new PtypeShowEntity { Id = id, Unit = 1, Price = price, SalePrice = price, OldPrice = price, Count = count, Discount = 1, OldDiscount = 1, JPrice = price, LightTotal = price * count, Index = index };
+        }
+
+        /// <summary>
+        /// Runs one promotion over the sale lines through every engine of PromoFac; each engine takes
+        /// only promotions of its own type. Returns the order preferences (minus amounts).
+        /// </summary>
+        private static Dictionary<string, PromotiondlyEntity> RunPromo(PromotionShowEntity promo, params PtypeShowEntity[] lines)
+        {
+            var prefs = new Dictionary<string, PromotiondlyEntity>();
+            foreach (var engine in new PromoFac().CreatePromoResultList())
+            {
+                engine.OperateOrderPtype(promo, lines, prefs, new CustomerEntity(), null, false, false);
+            }
+            return prefs;
+        }
+
+        private static PromotionShowEntity Promo(PromoType type, PromoResultType result, PromotionDlyShowEntity tier, decimal planPrice = 0)
+        {
+            tier.Vchcode = "20";
+            return new PromotionShowEntity
+            {
+                Vchcode = "20", Name = "P", Type = (int)type, ResultType = (int)result, Limitptypecount = 2,
+                PromoShowPlanList = new List<PromotionPlanShowEntity> { new PromotionPlanShowEntity { PtypeId = "1", Unit = 1, Price = planPrice } },
+                PromoShowDlyList = new List<PromotionDlyShowEntity> { tier }
+            };
+        }
+
+        /// <summary>
+        /// Each promotion kind on product 1 (two pieces at 60 meet it, one piece does not); product 2 is
+        /// never repriced unless it is the gift.
+        /// </summary>
+        [Fact]
+        public void PromoFac_EachPromotionGivesItsRuleOnASaleThatMeetsIt()
+        {
+            var discount = Promo(PromoType.OverTotal, PromoResultType.Discount, new PromotionDlyShowEntity { Total = 100, Discount = 0.8m });
+            PtypeShowEntity a = Line("1", 60, 2, 1), b = Line("2", 50, 1, 2);
+            RunPromo(discount, a, b);
+            Assert.Equal(new[] { 96m, 50m }, new[] { a.LightTotal, b.LightTotal });
+            Assert.Equal("20", a.PromoVchCode);
+
+            var minus = Promo(PromoType.OverTotal, PromoResultType.Minus, new PromotionDlyShowEntity { Total = 100, Preference = 15 });
+            Assert.Equal(15m, RunPromo(minus, Line("1", 60, 2, 1))["20"].Preference);
+            var overNum = Promo(PromoType.OverNum, PromoResultType.Minus, new PromotionDlyShowEntity { Num = 2, Preference = 5 });
+            Assert.Equal(5m, RunPromo(overNum, Line("1", 60, 2, 1))["20"].Preference);
+
+            var special = Promo(PromoType.SPrice, PromoResultType.Discount, new PromotionDlyShowEntity(), 45);
+            a = Line("1", 60, 2, 1);
+            RunPromo(special, a);
+            Assert.Equal(90m, a.LightTotal);
+
+            // Buy 2 of product 1, product 2 goes free.
+            var gift = Promo(PromoType.OverNum, PromoResultType.Giveaway, new PromotionDlyShowEntity { Dlyorder = "1", Num = 2, GiveawayId = "2", GiveawayNum = 1, GiveawayPrice = 0 });
+            a = Line("1", 60, 2, 1);
+            b = Line("2", 50, 1, 2);
+            RunPromo(gift, a, b);
+            Assert.True(b.IsGiveaway);
+            Assert.Equal(new[] { 120m, 0m }, new[] { a.LightTotal, b.LightTotal });
+
+            // One piece falls short of every rule: nothing is repriced and no amount is taken off.
+            foreach (var promo in new[] { discount, minus, overNum, special, gift })
+            {
+                a = Line("1", 60, 1, 1);
+                b = Line("2", 50, 1, 2);
+                Assert.Empty(RunPromo(promo, a, b));
+                Assert.Equal(new[] { 60m, 50m }, new[] { a.LightTotal, b.LightTotal });
+                Assert.False(b.IsGiveaway);
+            }
+        }
+
+        /// <summary>
+        /// A combo (1 of product 1 and 2 of product 2 for 30) made twice from the sale: ComboHelper prices the
+        /// combo line and its parts at the combo's detail prices; the surplus and other lines stay.
+        /// </summary>
+        [Fact]
+        public void ComboFac_CombosArePricedFromTheirParts()
+        {
+            var combo = new PTypeComboEntity
+            {
+                ID = "500", ComboName = "C", ComboCode = "C1", ComboType = (int)PTypeComboTypeEnum.ZH, TotalPrice = 30,
+                Details = new List<PTypeComboDetailEntity>
+                {
+                    new PTypeComboDetailEntity { PTypeID = "1", SkuID = "0", Unit = 1, Qty = 1, Price = 20, Total = 20 },
+                    new PTypeComboDetailEntity { PTypeID = "2", SkuID = "0", Unit = 1, Qty = 2, Price = 5, Total = 10 }
+                }
+            };
+            // Cuid's first use reads the Windows volume serial through kernel32, which Mono lacks: start it as initialised.
+            typeof(Cuid).GetField("inited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            var lines = new List<PtypeShowEntity> { Line("1", 25, 3, 1), Line("2", 6, 4, 2), Line("3", 9, 1, 3) };
+            void RunCombo()
+            {
+                foreach (var executer in new ComboFac().CreateComboExecuteList())
+                {
+                    executer.OperateOrderPtype(combo, lines);
+                }
+            }
+
+            RunCombo();
+            var comboLine = lines.Single(x => x.IsCombos);
+            Assert.Equal(new[] { 2m, 60m }, new[] { comboLine.Count, comboLine.LightTotal });
+            Assert.Equal(new[] { 40m, 20m }, comboLine.ComboEntity.PTypeComboDetailEntities.Select(x => x.LightTotal));
+            Assert.Equal(new[] { "1:1", "3:1" }, lines.Where(x => !x.IsCombos).Select(x => x.Id + ":" + x.Count));
+
+            lines = new List<PtypeShowEntity> { Line("1", 25, 3, 1), Line("2", 6, 1, 2) };
+            RunCombo();
+            Assert.DoesNotContain(lines, x => x.IsCombos);
+        }
+
+        [Theory]
+        [InlineData(false, VipUseType.All, true, false)]
+        [InlineData(false, VipUseType.VipOnly, false, false)]
+        [InlineData(true, VipUseType.VipRemove, false, false)]
+        [InlineData(true, VipUseType.VipSum, true, true)]
+        public void VipUseCheck_DecidesWhoMayUseAPromotion(bool hasVip, VipUseType type, bool allowed, bool vipSum)
+        {
+            Assert.Equal(allowed, PromoUtils.VipUseCheck(hasVip, type, out var sum));
+            Assert.Equal(vipSum, sum);
         }
     }
 }

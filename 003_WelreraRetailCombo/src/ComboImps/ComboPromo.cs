@@ -7,7 +7,7 @@ using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 
-using MvvmLight;
+using GalaSoft.MvvmLight;
 
 namespace Welrera.Retail.Combo.ComboImps
 {
@@ -32,7 +32,7 @@ namespace Welrera.Retail.Combo.ComboImps
 
         public PTypeComboTypeEnum PromoType
         {
-            get { return PTypeComboTypeEnum.Ordinary; }
+            get { return PTypeComboTypeEnum.CCC; }
         }
 
         public void Init(ViewModelBase viewModel)

@@ -7,7 +7,7 @@ using Welrera.Retail.Entity;
 using System.Windows;
 using Welrera.Retail.Entity.Enum;
 
-using MvvmLight;
+using GalaSoft.MvvmLight;
 using Castle.DynamicProxy;
 
 
@@ -47,7 +47,7 @@ namespace Welrera.Retail.Combo.ComboImps
 
         public PTypeComboTypeEnum PromoType
         {
-            get { return PTypeComboTypeEnum.PTypeComboJFType; }
+            get { return PTypeComboTypeEnum.JF; }
         }
         #endregion
         public void Intercept(IInvocation invocation)

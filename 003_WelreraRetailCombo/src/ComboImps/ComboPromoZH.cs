@@ -5,7 +5,7 @@ using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 using Castle.DynamicProxy;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 
 namespace Welrera.Retail.Combo.ComboImps
 {
@@ -38,7 +38,7 @@ namespace Welrera.Retail.Combo.ComboImps
         /// </summary>
         public PTypeComboTypeEnum PromoType
         {
-            get { return PTypeComboTypeEnum.散装商品促销; }
+            get { return PTypeComboTypeEnum.ZH; }
         }
         /// <summary>
         /// 初始化

@@ -28,6 +28,10 @@ namespace Welrera.Retail.Entity.Enum
         /// </summary>
         Giveaway = 5,
         /// <summary>
+        /// 特价
+        /// </summary>
+        SpePrice = 6,
+        /// <summary>
         /// 测试用
         /// </summary>
         Test=999

@@ -63,7 +63,7 @@ namespace Welrera.Retail.Promo.PromoImps
             invocation.Proceed();
         }
 
-        public void Init(MvvmLight.ViewModelBase viewModel)
+        public void Init(GalaSoft.MvvmLight.ViewModelBase viewModel)
         {
         }
 

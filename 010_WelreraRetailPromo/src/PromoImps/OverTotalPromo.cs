@@ -5,7 +5,7 @@ using Welrera.Retail.Common;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 using Castle.DynamicProxy;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 using Welrera.Retail.Promo.PromoResultImps;
 
 namespace Welrera.Retail.Promo.PromoImps
@@ -31,7 +31,7 @@ namespace Welrera.Retail.Promo.PromoImps
 
         public PromoType PromoType
         {
-            get { return PromoType.Total; }
+            get { return PromoType.OverTotal; }
         }
 
         #endregion
@@ -167,7 +167,7 @@ namespace Welrera.Retail.Promo.PromoImps
                 {
                     // The tier is cloned so that later changes to it do not alter the promotion's
                     // own tier list.
-                    PromotionDlyShowEntity cdly = dly.CloneEntity<PromotionDlyShowEntity>();
+                    PromotionDlyShowEntity cdly = dly.CloneEntity();
                     if (isvip)
                     {
                         // The member discount is written to the qualifying lines before matching,

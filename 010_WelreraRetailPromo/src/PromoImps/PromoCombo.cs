@@ -4,7 +4,7 @@ using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 using Castle.DynamicProxy;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -30,7 +30,7 @@ namespace Welrera.Retail.Promo.PromoImps
         {
             get
             {
-                return Welrera.Retail.Entity.Enum.PromoType.GQprice;
+                return Welrera.Retail.Entity.Enum.PromoType.Combo;
             }
         }
 

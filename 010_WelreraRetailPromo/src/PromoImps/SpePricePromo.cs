@@ -38,7 +38,7 @@ namespace Welrera.Retail.Promo.PromoImps
         {
             get
             {
-                return PromoType.SpePrice;
+                return PromoType.SPrice;
             }
         }
         public event PromoReloadDiscountEventHandler ReloadDiscount;
@@ -59,7 +59,7 @@ namespace Welrera.Retail.Promo.PromoImps
             invocation.Proceed();
         }
 
-        public void Init(MvvmLight.ViewModelBase viewModel)
+        public void Init(GalaSoft.MvvmLight.ViewModelBase viewModel)
         {
         }
 

@@ -2,7 +2,7 @@ using Welrera.Retail.Common;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 using Castle.DynamicProxy;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 using System.Collections.Generic;
 using System.Linq;
 

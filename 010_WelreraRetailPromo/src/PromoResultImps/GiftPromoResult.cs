@@ -5,7 +5,7 @@ using Welrera.Retail.Common;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 using Castle.DynamicProxy;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 
 namespace Welrera.Retail.Promo.PromoResultImps
 {
@@ -28,7 +28,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
 
         public PromoResultType PromoResultType
         {
-            get { return PromoResultType.Giveaway; }
+            get { return PromoResultType.Gift; }
         }
 
         #endregion

@@ -8,7 +8,7 @@ using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Services.Core.Biz;
 using Castle.DynamicProxy;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 
 namespace Welrera.Retail.Promo.PromoResultImps
 {

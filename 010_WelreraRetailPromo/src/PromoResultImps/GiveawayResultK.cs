@@ -28,7 +28,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
             get { return BusinessPluginType.OfferPlugins; }
         }
 
-        public void Init(MvvmLight.ViewModelBase viewModel)
+        public void Init(GalaSoft.MvvmLight.ViewModelBase viewModel)
         {
         }
         public static List<PtypeShowEntity> promogivelist = null;
@@ -478,7 +478,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
 
         static void InnerCheckAway(List<PtypeShowEntity> promptypelist, List<PtypeShowEntity> unpromptypelist, string checksign, ref bool result)
         {
-            var biz = new PromotionBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken, CurrentAuthHelper.CurrentUser.StoreID);
+            var biz = new PromotionBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken, CurrentAuthHelper.CurrentUser.StoreID, null);
             PromotionShowEntity promo = null;
             List<PtypeShowEntity> unpromogivelist = null;
             foreach (var item in promptypelist)
@@ -496,7 +496,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                     break;
                 }
                 //满数量xn，赠商品
-                if (promoshowdly != null && promo.Type == (int)PromoType.ShoppingXn)
+                if (promoshowdly != null && promo.Type == (int)PromoType.OverNum)
                 {
                     if (checksign == "giveaway")
                         unpromogivelist = unpromptypelist.Where(x => x.PromoVchCode == promoshowdly.Vchcode && x.PromoDlyOrder == promoshowdly.Dlyorder && !promogivelist.Contains(x)).ToList();
@@ -533,7 +533,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                     
                 }
                 //买满xx元，赠
-                if (promoshowdly != null && promo.Type == (int)PromoType.ShoppingXx)
+                if (promoshowdly != null && promo.Type == (int)PromoType.OverTotal)
                 {
                     if (checksign == "giveaway")
                         unpromogivelist = unpromptypelist.Where(x => x.PromoVchCode == promoshowdly.Vchcode && x.PromoDlyOrder == promoshowdly.Dlyorder && !promogivelist.Contains(x)).ToList();

@@ -4,7 +4,7 @@ using Welrera.Retail.Common;
 using Welrera.Retail.Entity.Enum;
 using Castle.DynamicProxy;
 using Welrera.Retail.Entity;
-using MvvmLight;
+using GalaSoft.MvvmLight;
 
 namespace Welrera.Retail.Promo.PromoResultImps
 {
