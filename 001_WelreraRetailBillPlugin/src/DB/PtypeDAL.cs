@@ -93,7 +93,7 @@ namespace Welrera.Retail.BillPlugin.DB
 	                           WHERE p.companyId=@companyid AND b.companyId=@companyid and  p.id in @Ids";
                 // The anonymous member must bind to @Ids in the SQL, so renaming it changes the
                 // bound parameter.
-                var list = conn.Query<PtypeShowEntity>(sql, new { companyid = companyId, ids = ids }).ToList();
+                var list = conn.Query<PtypeShowEntity>(sql, new { companyid = companyId, Ids = ids }).ToList();
 
                 return list;
 
