@@ -40,6 +40,9 @@ namespace CentralServerStub
         /// <summary>上传的零售单</summary>
         public List<Order> Orders { get; } = new List<Order>();
 
+        /// <summary>上传的挂单</summary>
+        public List<RetailBillDrafEntity> Drafts { get; } = new List<RetailBillDrafEntity>();
+
         /// <summary>上传的交班记录</summary>
         public List<WorkShiftRequestEntity> WorkShifts { get; } = new List<WorkShiftRequestEntity>();
 
@@ -83,6 +86,7 @@ namespace CentralServerStub
                 ["central.vipmember.getvipmembercardtypes"] = f => new GetVipCardTypesResponse { CardTypes = Page(Data.CardTypes, f, out total), TotalResults = total },
                 ["central.vipmember.getvipprice"] = f => new GetVipPriceResponse { list = Page(Data.VipPrices, f, out total), TotalResults = total, Status = true },
                 ["central.vipmember.getvipmemberbyidwithviprules"] = f => new GetVipMemberByIdWithVipRulesResponse { VipMemberInfo = Data.Members.FirstOrDefault(m => m.VipMemberID == Id(f, "vipmemberid") || m.VipMemberCardID == Id(f, "usercardid")), VipRules = Data.MemberRules },
+                ["central.vipmember.getvipmemberpaypassword"] = f => new VipMemberPayPassWordResponse { IsSuccess = true, CheckResult = Data.Members.Any(m => m.VipMemberCardID == Id(f, "vipcardid") && (!m.HasPassWord || m.PayPassWord == f["paypassword"])) },
                 ["central.baseinfo.aliandwechatpay"] = Pay,
                 ["central.baseinfo.searchaliandwechatpay"] = f => !payments.ContainsKey(f["outtradeno"] ?? "")
                     ? new SearchAliAndWechatPayResponse { IsError = true, ErrorCode = "TRADE_NOT_EXIST", ErrorMsg = "交易不存在" }
@@ -90,6 +94,15 @@ namespace CentralServerStub
                 ["central.clientversion.takenotesversion"] = f => new TakeNotesVersionResponse { Successed = true },
                 ["central.order.addorders"] = AddOrders,
                 ["central.order.getorders"] = f => new GetOrdersResponse { Orders = Page(Orders.Where(o => IsOrderWanted(o, f)), f, out total), TotalResults = total },
+                ["central.order.newsaveretailbilldraf"] = SaveDrafts,
+                ["central.order.getretailbilldraf"] = f => new GetRetailBillDrafResponse { BillDraftList = Page(Drafts.Where(d => IsDraftWanted(d, f)), f, out total), TotalResults = total },
+                ["central.order.updateretailbilldraf"] = f =>
+                {
+                    var codes = JsonConvert.DeserializeObject<List<ulong>>(f["vchcodelist"]);
+                    var found = Drafts.Where(d => codes.Contains(d.VchCode)).ToList();
+                    found.ForEach(d => d.IsCreatedBill = f["iscreatedbill"] == "true");
+                    return new UpdateRetailBillDrafResponse { IsSuccess = found.Count > 0, TotalResults = found.Count };
+                },
                 ["central.vipmember.addvipmembers"] = AddMembers,
                 ["central.vipmember.modifyvipmembers"] = ModifyMembers,
                 ["central.vipmember.vipmemberconsume"] = Consume,
@@ -343,6 +356,33 @@ namespace CentralServerStub
             }
             payments[f["outtradeno"] ?? ""] = type;
             return new F2fPayResponse { ApiType = type, TransOrderId = "T" + (++lastId), Path = "" };
+        }
+
+        /// <summary>
+        /// 挂单：未制单，按门店（0 为不限）、单号（包含即可）和 begindate～enddate（到秒）筛选
+        /// </summary>
+        private static bool IsDraftWanted(RetailBillDrafEntity draft, NameValueCollection f)
+        {
+            DateTime start, end;
+            return !draft.IsCreatedBill && (Id(f, "storeid") == 0 || draft.StoreID == Id(f, "storeid"))
+                && (draft.Number ?? "").IndexOf(f["number"] ?? "", StringComparison.OrdinalIgnoreCase) >= 0
+                && (!DateTime.TryParse(f["begindate"], out start) || draft.Date >= start)
+                && (!DateTime.TryParse(f["enddate"], out end) || draft.Date < end.AddSeconds(1));
+        }
+
+        /// <summary>
+        /// 保存挂单：没有单据编号的分配新编号，已有的（再次挂起的取单）替换原单；按上传顺序回单据编号
+        /// </summary>
+        private WelreraResponse SaveDrafts(NameValueCollection f)
+        {
+            var list = JsonConvert.DeserializeObject<List<RetailBillDrafEntity>>(f["billdraftlst"]);
+            foreach (var draft in list)
+            {
+                draft.VchCode = draft.VchCode == 0 ? ++lastId : draft.VchCode;
+                Drafts.RemoveAll(d => d.VchCode == draft.VchCode);
+                Drafts.Add(draft);
+            }
+            return new NewSaveRetailBillDrafResponse { SuccessedBills = list.Select(d => new DraftBillEntity { VchCode = d.VchCode }).ToList(), TotalResults = list.Count };
         }
 
         private WelreraResponse AddOrders(NameValueCollection f)

@@ -64,7 +64,7 @@ namespace Welrera.Retail.BillPlugin.DB
                     // Rows are filtered by company, order type and calendar day, so each type has
                     // its own daily sequence.
                     var entity = conn.QueryFirstOrDefault<SysNumberEntity>(sql,
-                        new { companyid = companyId, ordertype = orderType, nowDate = date });
+                        new { companyid = companyId, ordertype = orderType, nowDate = date.ToString() });
 
                     // The counter is incremented only on the loaded object and is not written back
                     // to BF_SysNumber here, so two calls on the same day with no save in between

@@ -560,7 +560,7 @@ a.ReturnType,a.OriginalOrderId,a.UploadStatus,a.UploadTime,a.IntegralExchange,a.
                         sql += "and a.IsDraft=1 and a.ordertype=@orderType and a.createtime>@beginDate order by CreateTime desc";
                         // Only drafts created since midnight today are matched offline, while the
                         // online draft query looks back a full day from now.
-                        speParams = new { CompanyID = request.CompanyId, Filter = num, OrderType = (int)VchTypes.BillDraft, BeginDate = System.DateTime.Now.Date };
+                        speParams = new { companyid = request.CompanyId, filter = num, orderType = (int)VchTypes.RetailBill, beginDate = System.DateTime.Now.Date };
 
                     }
                     else
@@ -568,10 +568,8 @@ a.ReturnType,a.OriginalOrderId,a.UploadStatus,a.UploadTime,a.IntegralExchange,a.
                         // Non-draft offline results are limited to the request's date range and to
                         // orders not saved as drafts.
                         sql += "and  a.IsDraft=0 and a.createtime between @begingtime and @endtime and ordertype =@orderType order by CreateTime desc";
-                        speParams = new { CompanyID = request.CompanyId, Filter = num, BeginGtime = request.BeginDate, EndTime = request.EndDate, OrderType = (int)request.VchType };
+                        speParams = new { companyid = request.CompanyId, filter = num, begingtime = request.BeginDate, endtime = request.EndDate, orderType = (int)request.VchType };
                     }
-                    // Dapper binds the named parameters without regard to case, so CompanyID and
-                    // Filter fill @companyid and @filter.
                     var orderList = conn.Query<OrderBillEntity>(sql, speParams);
 
                     return orderList.ToList();

@@ -134,7 +134,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
             // a day match the same row.
             DateTime dt = DateTime.Parse(DateTime.Now.ToShortDateString());
             string sql = "SELECT * from BF_SysNumber where companyId=@companyid and TypeID=@ordertype and TodayStr=@nowDate limit 1";
-            var sysnumse = conn.QueryFirstOrDefault<SysNumberEntity>(sql, new { companyid = companyId, ordertype = orderType, nowDate = dt });
+            var sysnumse = conn.QueryFirstOrDefault<SysNumberEntity>(sql, new { companyid = companyId, ordertype = orderType, nowDate = dt.ToString() });
             if (sysnumse != null)
             {
                 sysnumse.CurNumber += 1;
@@ -386,7 +386,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
                                      delete from BF_OrderDetail where OrderID=@id and companyId=@companyid;
                                      delete from BF_OrderCombos where OrderID=@id and companyId=@companyid;
                                       ";
-            conn.Execute(sql, new { id = orderId, companyId = companyId });
+            conn.Execute(sql, new { id = orderId, companyid = companyId });
         }
 
         /// <summary>
