@@ -146,6 +146,8 @@ namespace CentralServerStub
 
         public void Stop()
         {
+            // Stop before Close: under Mono, Close alone leaves IsListening true and the accept loop spinning.
+            listener.Stop();
             listener.Close();
         }
 
