@@ -52,9 +52,15 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             this.oldOrder = oldOrder;
             CanEnable = canEnable;
             Receivable = Math.Abs(order.SettleTotal);
-            var payments = new PtypeBiz(companyId).GetPayments("") ?? new List<PaymentShowEntity>();
+            var ptypeBiz = new PtypeBiz(companyId);
+            var payments = (ptypeBiz.GetPayments("") ?? new List<PaymentShowEntity>()).ToList();
+            // 会员储值 is left out of the payment list; a member who may pay from the balance gets it here.
+            var vipCardPay = vip != null && canUseBalance ? ptypeBiz.GetPaymentByName(VipCardPayName) : null;
+            if (vipCardPay != null)
+            {
+                payments.Add(vipCardPay);
+            }
             PaymentList = payments
-                .Where(p => p.FullName != VipCardPayName || (vip != null && canUseBalance))
                 .Select(p => new OrderPaymentsEntity { PaymentTypeID = p.ID, FullName = p.FullName, CompanyID = companyId })
                 .ToList();
             var first = PaymentList.FirstOrDefault(p => p.FullName == "现金") ?? PaymentList.FirstOrDefault();
