@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Web.Script.Serialization;
 using CentralServerStub;
@@ -32,10 +31,7 @@ namespace Welrera.Retail.Tests
 
         public CentralServerTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = TestDb.FreePort();
             server = new CentralServer(port, Path.Combine(Path.GetDirectoryName(typeof(TestDb).Assembly.Location), "centraldata.json"));
             server.Start();
             DbCreator.connString = TestDb.Create();

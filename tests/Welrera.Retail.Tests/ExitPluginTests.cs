@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using CentralServerStub;
 using Dapper;
@@ -32,10 +31,7 @@ namespace Welrera.Retail.Tests
 
         public StandInServer()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = TestDb.FreePort();
             Server = new CentralServer(port, Path.Combine(Path.GetDirectoryName(typeof(TestDb).Assembly.Location), "centraldata.json"));
             Server.Start();
             Url = "http://127.0.0.1:" + port + "/api/";

@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
@@ -27,10 +26,7 @@ namespace Welrera.Retail.Tests
         /// </summary>
         private static string ServeOnce(string reply, Action<Dictionary<string, string>, WebHeaderCollection> check, Func<string, WelreraResult<CentralApiSdk.Response.GetStoreIDResponse>> call)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = TestDb.FreePort();
             string url = "http://127.0.0.1:" + port + "/api/";
             using (var listener = new HttpListener())
             {

@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -45,10 +44,7 @@ namespace Welrera.Retail.Tests
 
             public FakeCentral(Func<string, NameValueCollection, object> reply)
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                int port = TestDb.FreePort();
                 Url = "http://127.0.0.1:" + port + "/api/";
                 listener.Prefixes.Add(Url);
                 listener.Start();

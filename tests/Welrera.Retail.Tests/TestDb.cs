@@ -1,6 +1,8 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 
 namespace Welrera.Retail.Tests
 {
@@ -28,6 +30,18 @@ namespace Welrera.Retail.Tests
                 }
             }
             return connString;
+        }
+
+        /// <summary>
+        /// A free port on 127.0.0.1 for a server a test starts.
+        /// </summary>
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
     }
 }
