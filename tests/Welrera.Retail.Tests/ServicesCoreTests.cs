@@ -237,5 +237,61 @@ namespace Welrera.Retail.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// After the first download the server reprices a product and adds another: the next run (the update path,
+        /// whose unit SKUs and barcodes are deleted and written again) brings both to the till.
+        /// </summary>
+        [Fact]
+        public void ProductSyncAfterTheFirstDownloadRepricesAChangedProductAndAddsANewOne()
+        {
+            using (var s = new StandInServer())
+            {
+                var biz = new PTypeBiz(StandInServer.Company, s.Token, null);
+                Assert.True(new SyncFactory(StandInServer.Company, s.Token).SyncData(biz).IsSuccessed);
+                var bread = s.Server.Data.PTypes.Single(p => p.ID == 2002);
+                var added = JsonConvert.DeserializeObject<PTypeEntity>(JsonConvert.SerializeObject(bread));
+                added.ID = added.PTypeSKUS[0].PTypeID = added.PTypeUnitSKUS[0].PTypeID = 2101;
+                added.PTypeSKUS[0].SkuID = added.PTypeUnitSKUS[0].SkuID = 3101;
+                added.PTypeUnitSKUS[0].UnitSkuID = 4101;
+                added.PTypeUnitSKUBarcodes = null;
+                bread.PTypeUnitSKUS[0].SalePrice = 13m;
+                bread.ModifiedTime = added.ModifiedTime = DateTime.Now;
+                s.Server.Data.PTypes.Add(added);
+
+                SyncResultEntity second = new SyncFactory(StandInServer.Company, s.Token).SyncData(biz);
+
+                Assert.True(second.IsSuccessed, second.ResMessage);
+                Assert.Equal(13m, Assert.Single(biz.GetPTypeModelByPtypeId("2002")).Price);
+                Assert.Equal(12m, Assert.Single(biz.GetPTypeModelByPtypeId("2101")).Price);
+            }
+        }
+
+        /// <summary>
+        /// A promotion rule changed on the server after the first download replaces the stored one with its goods and
+        /// discount tiers (ErpPromotionBiz's delete-and-insert of the children).
+        /// </summary>
+        [Fact]
+        public void ChangedPromotionRuleReplacesTheStoredOne()
+        {
+            using (var s = new StandInServer())
+            {
+                var biz = new ErpPromotionBiz(StandInServer.Company, s.Token, "10");
+                Assert.True(new SyncFactory(StandInServer.Company, s.Token).SyncData(biz).IsSuccessed);
+                var rule = s.Server.Data.Promos.Single(r => r.Id == 1301);
+                rule.PromotionPtypes[0].PtypeId = 2001;
+                rule.PromotionWay[0].Discount = 0.8m;
+                rule.ModifyTime = DateTime.Now;
+
+                SyncResultEntity second = new SyncFactory(StandInServer.Company, s.Token).SyncData(biz);
+
+                Assert.True(second.IsSuccessed, second.ResMessage);
+                using (var conn = DbCreator.GetOpenConn())
+                {
+                    Assert.Equal(2001L, conn.QuerySingle<long>("select PtypeId from BF_RetailPromotionPtype where RuleId=1301"));
+                    Assert.Equal(0.8m, conn.QuerySingle<decimal>("select Discount from BF_RetailPromotionWay where Ruleid=1301"));
+                }
+            }
+        }
     }
 }

@@ -67,15 +67,15 @@ namespace Welrera.Retail.Common.Helper
                 while (index < totalCount)
                 {
                     IEnumerable<T> eachList = t.Skip(index).Take(100);
-                    // The sql must reference @Ids; Dapper expands the list into one parameter per
+                    // The sql must reference @ids; Dapper expands the list into one parameter per
                     // element, so batching keeps the parameter count per statement small.
-                    result += conn.Execute(sql, new { Ids = eachList });
+                    result += conn.Execute(sql, new { ids = eachList });
                     index += 100;
                 }
             }
             else
             {
-                result = conn.Execute(sql, new { Ids = t });
+                result = conn.Execute(sql, new { ids = t });
             }
             return result;
         }
@@ -91,16 +91,16 @@ namespace Welrera.Retail.Common.Helper
                 while (index < totalCount)
                 {
                     IEnumerable<T> eachList = t.Skip(index).Take(100);
-                    // The sql must return one string column; its values from every batch are
-                    // appended in batch order.
-                    var tempResult = conn.Query<string>(sql, new { companyId = companyId, ids = eachList }).ToList();
+                    // The sql takes @companyid and @vchs and must return one string column; its
+                    // values from every batch are appended in batch order.
+                    var tempResult = conn.Query<string>(sql, new { companyid = companyId, vchs = eachList }).ToList();
                     result.AddRange(tempResult);
                     index += 100;
                 }
             }
             else
             {
-                result = conn.Query<string>(sql, new { companyId = companyId, ids = t }).ToList();
+                result = conn.Query<string>(sql, new { companyid = companyId, vchs = t }).ToList();
             }
             return result;
         }
