@@ -44,6 +44,10 @@ namespace Welrera.Retail.BillPlugin
             {
                 view = new SelfSale();
             }
+            else if (SysConfigManager.GetSysConfigByName("TouchMode", CurrentAuthHelper.CurrentUser.CompanyID)?.ConfigValue == "1")
+            {
+                view = new MainTouch();
+            }
             else
             {
                 view = new MainNew();

@@ -48,6 +48,7 @@ namespace Welrera.Retail.BillPlugin.View
             // the named fields are null until then.
             mvm.txtPtypeBox = txtPtype;
             mvm.btnSaveHint = btnsaveHint;
+            mvm.dataGrid = dataGrid;
             this.DataContext = mvm;
 
             mvm.RegistNoticCountAction("retail");

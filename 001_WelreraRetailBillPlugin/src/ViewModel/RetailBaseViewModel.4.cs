@@ -88,9 +88,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             }
             else  //新增订单
             {
-                // A quote is checked for raises only: a discount or price above its old value.
+                // A return is checked for raises only: a discount or price above its old value.
                 // Merged lines are left out of the price check.
-                if (this.orderType == VchTypes.RetailBill)   //整单打折
+                if (this.orderType == VchTypes.RetailBackBill)   //整单打折
                 {
 
                     if (PTypeModelList.Any(item => item.OldDiscount < item.Discount))

@@ -594,9 +594,10 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             try
             {
                 // The message is the total and the stage code joined by '|', which is the format
-                // the customer screen expects.
+                // the customer screen and the pole display (PrintBusiness) expect.
                 var m = string.Format("{0}|{1}",orderModel.SettleTotal.ToString(), (int)RetainEnum.AfterCheck);
                 Messenger.Default.Send(m, Welrera.Retail.Common.CommonEnums.MessengerEnum.ShowMoneyOnScreen);
+                Messenger.Default.Send(m, Welrera.Retail.Common.CommonEnums.MessengerEnum.ScreenOut);
 
                 if (CheckNeedMasterPass())
                 {
