@@ -60,6 +60,8 @@ namespace Welrera.Retail.BillPlugin
             KeyboardManager.Instance.DoRegisterAction(new PurchaseGoodsAction(view), "要货管理");
             KeyboardManager.Instance.DoRegisterAction(new GetSalesOrderAction(view), "零售查询");
             KeyboardManager.Instance.DoRegisterAction(new StoreStockQueryAction(view), "门店库存查询");
+            KeyboardManager.Instance.DoRegisterAction(new AllotOrderAction(view), "调拨管理");
+            KeyboardManager.Instance.DoRegisterAction(new OrderInOutListAction(view), "出入库查询");
 
             // These keys are the names later passed to PluginWindowHelper.Show by the actions. A
             // key and its Show call must match exactly, or the window cannot be found.
@@ -359,10 +361,6 @@ namespace Welrera.Retail.BillPlugin
     /// </summary>
     public class AllotOrderAction : BaseAction
     {
-        /// <summary>
-        /// This action and OrderInOutListAction are not registered in the plugin constructor,
-        /// though their windows are.
-        /// </summary>
         public AllotOrderAction(FrameworkElement parentUI = null)
         {
             Action = UI =>

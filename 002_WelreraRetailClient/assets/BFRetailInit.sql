@@ -737,41 +737,43 @@ CREATE TABLE BF_StorePrice (
     ModifiedTime DATETIME
 );
 -- Seed rows. The code never inserts shortcuts: it loads every BF_Shortcut row and looks functions up by
--- FunctionName; KeyTxt is the text ResetToDefaultKey gives each DefaultKey.
+-- FunctionName; KeyTxt is the text ResetToDefaultKey gives each DefaultKey. KeyType is the settings page's group:
+-- 1 for the menu keys (the main window's menus and plug-in windows), 2 for the selling functions.
 
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('1', 'Space', '', '结算', '空格', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('2', 'Escape', '', '重置', 'Esc', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('3', 'Multiply', '', '数量', '*', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('4', 'Divide', '', '单价', '/', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('5', 'Decimal', '', '折扣', '.', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('6', 'Control+S', '', '挂单', 'Ctrl+S', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('7', 'Control+Z', '', '取单', 'Ctrl+Z', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('8', 'Control+X', '', '移除商品', 'Ctrl+X', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('9', 'Control+F', '', '商品查询', 'Ctrl+F', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('10', 'Control+D', '', '整单折扣', 'Ctrl+D', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('11', 'Control+C', '', '会员选择', 'Ctrl+C', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('12', 'Control+Q', '', '移除会员', 'Ctrl+Q', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('13', 'Control+R', '', '开单退货', 'Ctrl+R', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('14', 'Control+A', '', '打印上一单', 'Ctrl+A', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('15', 'Subtract', '', '减少数量', '-', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('16', 'Add', '', '增加数量', '+', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('17', 'F1', '', '会员', 'F1', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('18', 'F2', '', '交班', 'F2', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('19', 'F3', '', '钱箱', 'F3', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('20', 'F4', '', '零售查询', 'F4', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('21', 'F5', '', '优惠', 'F5', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('22', 'F6', '', '营业员', 'F6', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('23', 'F7', '', '备注', 'F7', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('24', 'F8', '', '赠送', 'F8', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('25', 'F9', '', '次卡消费', 'F9', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('26', 'F10', '', '退货调单', 'F10', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('27', 'F11', '', '换货', 'F11', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('28', 'F12', '', '自提配送', 'F12', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('29', 'Back', '', '回退', 'Back', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('30', 'Control+E', '', '出入库查询', 'Control+E', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('31', 'Control+B', '', '调拨管理', 'Control+B', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('32', 'Control+K', '', '门店库存查询', 'Control+K', 0, '2018-01-01 00:00:00');
-INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('33', 'Control+Y', '', '要货管理', 'Control+Y', 0, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('1', 'Space', '', '结算', '空格', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('2', 'Escape', '', '重置', 'Esc', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('3', 'Multiply', '', '数量', '*', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('4', 'Divide', '', '单价', '/', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('5', 'Decimal', '', '折扣', '.', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('6', 'Control+S', '', '挂单', 'Ctrl+S', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('7', 'Control+Z', '', '取单', 'Ctrl+Z', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('8', 'Control+X', '', '移除商品', 'Ctrl+X', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('9', 'Control+F', '', '商品查询', 'Ctrl+F', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('10', 'Control+D', '', '整单折扣', 'Ctrl+D', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('11', 'Control+C', '', '会员选择', 'Ctrl+C', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('12', 'Control+Q', '', '移除会员', 'Ctrl+Q', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('13', 'Control+R', '', '开单退货', 'Ctrl+R', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('14', 'Control+A', '', '打印上一单', 'Ctrl+A', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('15', 'Subtract', '', '减少数量', '-', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('16', 'Add', '', '增加数量', '+', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('17', 'F1', '', '会员', 'F1', 1, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('18', 'F2', '', '交班', 'F2', 1, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('19', 'F3', '', '钱箱', 'F3', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('20', 'F4', '', '零售查询', 'F4', 1, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('21', 'F5', '', '优惠', 'F5', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('22', 'F6', '', '营业员', 'F6', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('23', 'F7', '', '备注', 'F7', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('24', 'F8', '', '赠送', 'F8', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('25', 'F9', '', '次卡消费', 'F9', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('26', 'F10', '', '退货调单', 'F10', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('27', 'F11', '', '换货', 'F11', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('28', 'F12', '', '自提配送', 'F12', 1, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('29', 'Back', '', '回退', 'Back', 2, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('30', 'Control+E', '', '出入库查询', 'Control+E', 1, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('31', 'Control+B', '', '调拨管理', 'Control+B', 1, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('32', 'Control+K', '', '门店库存查询', 'Control+K', 1, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('33', 'Control+Y', '', '要货管理', 'Control+Y', 1, '2018-01-01 00:00:00');
+INSERT INTO BF_Shortcut (ID, DefaultKey, KeyBoard, FunctionName, KeyTxt, KeyType, CreateTime) VALUES ('34', 'Control+O', '', '设置', 'Control+O', 1, '2018-01-01 00:00:00');
 
 -- Local build number (ConfigValue, an integer) and display version (ConfigComment); read without a company.
 INSERT INTO BF_SysConfig (ID, ConfigName, ConfigValue, ConfigComment, ModifiedTime, CompanyId) VALUES ('1', 'VersionNumber', '1', '1.0.0', '2018-01-01 00:00:00', NULL);

@@ -27,6 +27,7 @@ namespace Welrera.Retail.Client
         private readonly MainWindowViewModel vm;
         private readonly IPlugin mainPlugin;
         private NetTip netTip;
+        private FrameworkElement pageOwner;
 
         public MainWindow()
         {
@@ -52,7 +53,7 @@ namespace Welrera.Retail.Client
         }
 
         /// <summary>
-        /// 视图消息切换内容区（没有视图时回到开单），插件消息转给 UniqueMark 对应的插件
+        /// 视图消息切换内容区（没有视图时回到开单）并更新开单/退货/换货的标题，插件消息转给 UniqueMark 对应的插件
         /// </summary>
         private void HandleMessage(MainMessage msg)
         {
@@ -62,7 +63,17 @@ namespace Welrera.Retail.Client
             var mainMessage = msg.Sender as MainWindowMessage;
             if (entity != null)
             {
-                ShowView(entity.View ?? mainPlugin?.View);
+                if (msg.Type == MessageType.OpenPageView)
+                {
+                    // 详情页确认后（CloseLeftLoaing）回到打开它的列表
+                    pageOwner = content.Content as FrameworkElement;
+                }
+                if (entity.Name == "开单" || entity.Name == "退货" || entity.Name == "零售退货" || entity.Name == "换货")
+                {
+                    vm.RetailType = "  零售" + entity.Name.Replace("零售", string.Empty);
+                }
+                // 回到开单显示主插件自己的视图：挂单、取单和快捷键都绑定在它上面
+                ShowView(entity.Name == "开单" || entity.View == null ? mainPlugin?.View : entity.View);
             }
             else if (plugin != null)
             {
@@ -81,6 +92,15 @@ namespace Welrera.Retail.Client
             else if (mainMessage != null && mainMessage.type == "etypeName")
             {
                 vm.EtypeShowName = "  营业员：" + mainMessage.Message;
+            }
+            else if (msg.Type == MessageType.CloseLeftLoaing)
+            {
+                ShowView(pageOwner ?? mainPlugin?.View);
+            }
+            else if (msg.Type == MessageType.UpdateMessage || msg.Type == MessageType.RefreshPayDate)
+            {
+                // 设置窗口关闭后，开单插件重新加载支付方式
+                mainPlugin?.ReceiveMessage("baseinfo");
             }
             else if (msg.Type == MessageType.CancelPage || msg.Type == MessageType.BackOrderQueryMain || msg.Type == MessageType.BackToMain)
             {

@@ -92,6 +92,12 @@ namespace CentralServerStub
                     ? new SearchAliAndWechatPayResponse { IsError = true, ErrorCode = "TRADE_NOT_EXIST", ErrorMsg = "交易不存在" }
                     : new SearchAliAndWechatPayResponse { ApiType = payments[f["outtradeno"]], TradeStatus = payments[f["outtradeno"]] == "alipay" ? "TRADE_SUCCESS" : "SUCCESS" },
                 ["central.clientversion.takenotesversion"] = f => new TakeNotesVersionResponse { Successed = true },
+                ["central.clientversion.updateclientversion"] = f => new ClientVersionResponse
+                {
+                    Version = Data.ClientVersion.Version, VersionNumber = Data.ClientVersion.VersionNumber, FileUrl = Data.ClientVersion.FileUrl, FileName = Data.ClientVersion.FileName,
+                    FileMD5 = Data.ClientVersion.FileMD5, FileSHA1 = Data.ClientVersion.FileSHA1, Description = Data.ClientVersion.Description,
+                    IsUpgrade = Data.ClientVersionForced && Data.ClientVersion.VersionNumber > (int)Id(f, "clientversion")
+                },
                 ["central.order.addorders"] = AddOrders,
                 ["central.order.getorders"] = f => new GetOrdersResponse { Orders = Page(Orders.Where(o => IsOrderWanted(o, f)), f, out total), TotalResults = total },
                 ["central.order.newsaveretailbilldraf"] = SaveDrafts,
@@ -257,7 +263,8 @@ namespace CentralServerStub
                 return Error(25, "签名错误");
             }
             current = sessions.FirstOrDefault(s => s.Token == f["token"] && s.Expires > DateTime.Now);
-            if (current == null)
+            // 最新版本查询不带 token（VersionBiz 只用应用密钥）
+            if (current == null && f["method"] != "central.clientversion.updateclientversion")
             {
                 return Error(15, "token无效或已过期");
             }

@@ -42,6 +42,12 @@ namespace CentralServerStub
         public List<VipCardType> CardTypes { get; set; } = new List<VipCardType>();
         public List<VipPriceEntity> VipPrices { get; set; } = new List<VipPriceEntity>();
         public List<Customer> Members { get; set; } = new List<Customer>();
+
+        /// <summary>最新的收银客户端版本</summary>
+        public ClientVersionEntity ClientVersion { get; set; } = new ClientVersionEntity();
+
+        /// <summary>低于最新版本的客户端是否必须升级</summary>
+        public bool ClientVersionForced { get; set; }
     }
 
     /// <summary>

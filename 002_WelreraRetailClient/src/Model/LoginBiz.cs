@@ -386,6 +386,28 @@ namespace Welrera.Retail.Client.Model
         }
 
         /// <summary>
+        /// 检查新版本：服务器版本号大于本地版本号（BF_SysConfig 的 VersionNumber）时返回服务器的版本，否则返回 null；
+        /// 勾选了不再提示的版本（NewVersionNumber）不是强制升级时也返回 null
+        /// </summary>
+        public ClientVersionResponse GetNewVersion(out SysConfigEntity verModel)
+        {
+            var versions = new SysVersionConfigDAL().GetVersionConfigEntity();
+            verModel = versions.Find(m => m.ConfigName == "VersionNumber");
+            var skipped = versions.Find(m => m.ConfigName == "NewVersionNumber");
+            string localNumber = verModel == null ? null : verModel.ConfigValue;
+            var response = new VersionBiz().CheckVersionResponse(localNumber);
+            if (response == null || response.VersionNumber <= Convert.ToInt32(localNumber ?? "0"))
+            {
+                return null;
+            }
+            if (!response.IsUpgrade && skipped != null && skipped.ConfigValue == response.VersionNumber.ToString())
+            {
+                return null;
+            }
+            return response;
+        }
+
+        /// <summary>
         /// Session user filled by the sign-in methods; one instance per LoginBiz.
         /// </summary>
         private CurAuthUser curr = new CurAuthUser();

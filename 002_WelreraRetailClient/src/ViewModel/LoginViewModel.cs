@@ -506,12 +506,17 @@ namespace Welrera.Retail.Client.ViewModel
         }
         private void DoAfterLoginSuccess()
         {
+            ulong storeId = 0;//门店ID
             //联网登录
             if (ClientUtils.ServerConnected())
             {
                 // When online, store, POS and permission data are synced before the local init
                 // record is read. Any exception thrown there ends the login in DoLogin's catch.
                 InitializationStoreInfo();
+                // 当前账号绑定的门店（0 为未绑定），与门店选择窗口取法相同
+                var storebiz = new StoreIDBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken);
+                new SyncFactory(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken).SyncData(storebiz, false);
+                storeId = storebiz.StoreID;
             }
             //离线登录
             LoginBiz loginBiz = new LoginBiz();
@@ -525,7 +530,6 @@ namespace Welrera.Retail.Client.ViewModel
                     LoginStatus = LoginResultStatus.NeedRebuild;
                     return;
                 }
-                int storeId = 0;//门店ID
                 if (!new POSBiz().ExistUseablePos(storeId.ToString()) && storeId > 0)
                 {
                     LoginStatus = LoginResultStatus.NoStore;
@@ -794,6 +798,7 @@ namespace Welrera.Retail.Client.ViewModel
                 new LoginBiz().CreateWorkShift();//创建班次
                 LogInfo = string.Empty;
                 App.LogSuccess();
+                CheckVersion();
             }
             catch (Exception err)
             {
@@ -804,6 +809,21 @@ namespace Welrera.Retail.Client.ViewModel
                 Loger.WriteErrorLog(LogInfo, err);
             }
             Enabled = true;
+        }
+        /// <summary>
+        /// 登录后检查版本，服务器有新版本时弹出升级提示
+        /// </summary>
+        private void CheckVersion()
+        {
+            Task.Factory.StartNew(() =>
+            {
+                SysConfigEntity verModel;
+                var response = new LoginBiz().GetNewVersion(out verModel);
+                if (response != null)
+                {
+                    DispatcherHelper.CheckBeginInvokeOnUI(() => new UpgradeMessage(response, verModel).Show());
+                }
+            });
         }
         /// <summary>
         /// 展示门店选择窗体

@@ -25,9 +25,9 @@ namespace Welrera.Retail.Common.Controls.ViewModel
         private const int MaxShowCount = 10;
 
         /// <summary>
-        /// 图片目录：设置插件保存在 Plugins\CusScrenImage\{Adv|Ali|Wechat}\公司ID\
+        /// 图片目录：设置插件保存在它的 dll 旁，Plugins\SysPlugin\CusScrenImage\{Adv|Ali|Wechat}\公司ID\
         /// </summary>
-        private static readonly string imageRoot = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "CusScrenImage");
+        private static readonly string imageRoot = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "SysPlugin", "CusScrenImage");
 
         public Image image;
         public Image imageAli;
