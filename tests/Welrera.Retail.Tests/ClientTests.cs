@@ -7,6 +7,7 @@ using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
+using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Utils;
 using Xunit;
 
@@ -94,6 +95,52 @@ namespace Welrera.Retail.Tests
                 conn.Execute("update BF_POS set IsStop = 1");
             }
             Assert.Null(biz.GetSysInitInfo());
+        }
+
+        [Fact]
+        public void SignInOffersTheServersVersionOnlyWhenItIsNewerThanTheTills()
+        {
+            using (var standIn = new StandInServer())
+            {
+                // VersionBiz asks the product 19 address (App.config's address/key/signkey)
+                var crm = AuthParameters.ProductList.Single(p => p.ID == 19);
+                crm.ApiAddress = standIn.Url;
+                crm.KeyValue = "app";
+                crm.SignConfigValue = standIn.Server.Data.SignKey;
+                SysConfigEntity verModel;
+
+                // LoginViewModel.CheckVersion; the seeded till is VersionNumber 1, the stand-in's data file holds 2
+                var offered = new LoginBiz().GetNewVersion(out verModel);
+                Assert.Equal(standIn.Server.Data.ClientVersion.Version, offered.Version);
+                Assert.Equal("1.0.0", verModel.ConfigComment);
+
+                standIn.Server.Data.ClientVersion.VersionNumber = 1;
+                Assert.Null(new LoginBiz().GetNewVersion(out verModel));
+            }
+        }
+
+        [Fact]
+        public void SigningInToAnotherStoreThanTheBoundOneCallsForAReset()
+        {
+            using (var standIn = new StandInServer())
+            {
+                const string company = StandInServer.Company;
+                using (var conn = DbCreator.GetOpenConn())
+                {
+                    conn.Execute("insert into BF_Store (ID, CompanyID, StoreName, StoreCode, IsStop, IsDeleted) values ('20', @company, '二号店', 'S002', 0, 0)", new { company });
+                    conn.Execute("insert into BF_POS (ID, CompanyID, StoreID, POSCode, POSName, IsStop, IsDeleted) values ('40', @company, '20', 'P002', '二号收银台', 0, 0)", new { company });
+                }
+                new LoginBiz().UpdateSysInit(new SysInitEnity { ID = "1", CompanyId = company, StoreId = "20", POSId = "40", ModifiedTime = DateTime.Now, InitStatus = 1 });
+
+                // LoginViewModel.DoAfterLoginSuccess (its view model holds WPF controls): the cashier's store from the
+                // server against the till's bound store; they differ, so the status is NeedReset
+                var storebiz = new StoreIDBiz(company, standIn.Token);
+                new SyncFactory(company, standIn.Token).SyncData(storebiz, false);
+                var sysInit = new LoginBiz().GetSysInitInfo();
+
+                Assert.Equal(10UL, storebiz.StoreID);
+                Assert.Equal("20", sysInit.StoreId);
+            }
         }
     }
 }
