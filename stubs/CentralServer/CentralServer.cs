@@ -23,7 +23,7 @@ namespace CentralServerStub
     /// 其它 POST 按表单字段 method 分发，先验 sign（WelreraUtils.SignRequest）再验 token（无效或过期返回 ErrorCode 15）。
     /// 授权接口的 sign（SHA256）不验证，授权接口也不解密任何字段（密码为明文）。
     /// </summary>
-    public class CentralServer
+    public partial class CentralServer
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, Func<NameValueCollection, WelreraResponse>> methods;
@@ -69,15 +69,20 @@ namespace CentralServerStub
                 ["central.baseinfo.getforbidinfo"] = f => new GetForbidInfoResponse { forbids = Page(Data.Forbids, f, out total), TotalResults = total },
                 ["central.baseinfo.getretailuserpermissions"] = f => new UserPermissionsResponse { UserPermissionsList = Since(Data.Permissions, f).ToList() },
                 ["central.baseinfo.getsysconfigdata"] = f => new SysConfigDataResponse { SysConfigList = Data.SysConfig },
-                ["central.baseinfo.paymenttypes"] = f => new PaymentTypesResponse { PaymentTypeList = Since(Data.PaymentTypes, f).ToList(), Atypef2fPayList = new List<Atypef2fPayEntity>() },
+                ["central.baseinfo.paymenttypes"] = f => new PaymentTypesResponse { PaymentTypeList = Since(Data.PaymentTypes, f).ToList(), Atypef2fPayList = Data.F2fPays },
                 ["central.baseinfo.retailrule"] = f => Data.RetailRule,
                 ["central.baseinfo.getpointsrule"] = f => Data.PointsRule,
                 ["central.baseinfo.ptypeprop"] = f => new PtypePropResponse { ptypePropList = Since(Data.PTypeProps, f).ToList() },
                 ["central.baseinfo.getbarcodeptype"] = f => new GetBarCodePtypeResponse { BarCodeScaleEntity = Page(Data.ScalePTypes, f, out total), TotalResults = total },
+                ["central.baseinfo.checksnnousedtype"] = CheckSnnoUsedType,
+                ["central.baseinfo.getsnnos"] = GetSnnos,
                 ["central.baseinfo.retailloginstatus"] = LoginStatus,
                 ["central.employeeinfo.getemployees"] = f => new EmployeeInfoResponse { Employees = Page(Data.Employees, f, out total), TotalResults = total },
                 ["central.promo.geterppromos"] = f => new ErpPromosResponse { Promos = Page(Data.Promos, f, out total), TotalResults = total },
+                ["central.promo.getpromos"] = GetPromos,
                 ["central.ptype.getcombos"] = f => new GetCombosResponse { Combos = Page(Data.Combos, f, out total), TotalResults = total },
+                ["central.ptype.getptypebysnno"] = GetPtypeBySnno,
+                ["central.ptype.getrefundptypebysnno"] = GetRefundPtypeBySnno,
                 ["central.ptype.getptypelimitscopegetptypelimitscope"] = f => new GetPTypeLimitScopeResponse { PTypeLimitScopes = Page(Data.LimitScopes, f, out total), TotalResults = total },
                 ["central.ptype.getptypepropvalues"] = f => new GetPTypePropValuesResponse { PTypePropValues = Page(Data.PTypePropValues, f, out total), TotalResults = total },
                 ["central.ptype.getptypescount"] = f => new GetPTypesCountResponse { PTypesCount = Since(Data.PTypes, f).Count(), TotalResults = Since(Data.PTypes, f).Count() },
@@ -107,7 +112,10 @@ namespace CentralServerStub
                 ["central.vipmember.modifyvipmembers"] = ModifyMembers,
                 ["central.vipmember.vipmemberconsume"] = Consume,
                 ["central.vipmember.vipmemberrecharge"] = Recharge,
+                ["central.vipmember.rollbackrecharge"] = RollBackRecharge,
+                ["central.vipmember.rollbackreceipt"] = RollBackReceipt,
                 ["central.vipcard.vipmemberrechargenumber"] = RechargeNumber,
+                ["central.vipcard.vipmembersettlenumbers"] = SettleNumbers,
                 ["central.vipcard.getvipmembernumbers"] = f => new GetVipMemberNumbersResponse
                 {
                     VipNumInfo = VipNumbers.Where(c => Id(f, "vipcardid") == 0 || c.Key == Id(f, "vipcardid")).SelectMany(c => c.Value)
@@ -309,8 +317,17 @@ namespace CentralServerStub
             return list.Skip((Math.Max((int)Id(f, "pageno"), 1) - 1) * size).Take(size).ToList();
         }
 
+        /// <summary>
+        /// 零售单查询：appendtype 为要开的单据类型，销售（12）与退货（13）都查销售单，其它按该类型，0 不限；storeid 为 0 时不限门店；
+        /// 有单号时按单号，否则按 startdate～enddate
+        /// </summary>
         private static bool IsOrderWanted(Order order, NameValueCollection f)
         {
+            var type = Id(f, "appendtype") == 13 ? 12 : (int)Id(f, "appendtype");
+            if ((type != 0 && order.OrderType != type) || (Id(f, "storeid") != 0 && order.StoreId != Id(f, "storeid")))
+            {
+                return false;
+            }
             if (!string.IsNullOrEmpty(f["localnumber"]))
             {
                 return string.Equals(order.LocalNumber, f["localnumber"], StringComparison.OrdinalIgnoreCase);
@@ -461,7 +478,7 @@ namespace CentralServerStub
         }
 
         /// <summary>
-        /// 会员储值：余额加上储值金额与赠送金额，回单号
+        /// 会员储值：余额加上储值金额与赠送金额，记下收款单，回单号与小票号
         /// </summary>
         private WelreraResponse Recharge(NameValueCollection f)
         {
@@ -478,7 +495,9 @@ namespace CentralServerStub
                 member.ModifiedTime = DateTime.Now;
                 Recharges.Add(item);
                 response.successIdList.Add(item.OrderId);
-                response.VipReturnOrderInfoList.Add(new VipReturnOrderInfo { Ordercode = "CZ" + (++lastId), ClientId = item.OrderId });
+                var id = ++lastId;
+                Receipts.Add(new RechargeReceipt { VchCode = id, Ordercode = "CZ" + id, VipCardId = member.VipMemberCardID, Balance = item.Balance + item.FavorableBalance });
+                response.VipReturnOrderInfoList.Add(new VipReturnOrderInfo { Ordercode = "CZ" + id, ClientId = id.ToString() });
             }
             response.isSuccess = response.failedList.Count == 0;
             response.ResultType = response.isSuccess ? SyncResultType.AllSuccessed : SyncResultType.AllFailed;
@@ -487,7 +506,7 @@ namespace CentralServerStub
         }
 
         /// <summary>
-        /// 次卡充值：会员（vipcardextid 不为 0 时还须是该卡）的该商品、SKU、单位一行加上充值次数与金额，没有该行时新建，回单号
+        /// 次卡充值：会员（vipcardextid 不为 0 时还须是该卡）的该商品、SKU、单位一行加上充值次数与金额，没有该行时新建，记下收款单，回单号与小票号
         /// </summary>
         private WelreraResponse RechargeNumber(NameValueCollection f)
         {
@@ -511,9 +530,10 @@ namespace CentralServerStub
             line.NowNumbers += (int)Id(f, "rechargenumber");
             line.NowTotal += total;
             line.NumberPrice = line.NowNumbers == 0 ? 0 : line.NowTotal / line.NowNumbers;
-            // 替身不记次卡消费，总次数与总金额即当前值
+            // 替身不另记累计充值，总次数与总金额回当前值
             var detail = new VipNumberDetail { Ptypeid = line.PTypeId, Skuid = line.SkuId, Unit = line.Unit, NumberPrice = line.NumberPrice, NowNumber = line.NowNumbers, NowTotal = line.NowTotal, AllNumber = line.NowNumbers, AllTotal = line.NowTotal };
             var id = ++lastId;
+            Receipts.Add(new RechargeReceipt { VchCode = id, Ordercode = "CC" + id, VipCardId = member.VipMemberCardID, Line = line, Numbers = (int)Id(f, "rechargenumber"), Total = total });
             return new VipMemberRechargeNumberResponse { isSuccess = true, Message = "", VipNumDetail = detail, Ordercode = "CC" + id, ClientId = id.ToString() };
         }
 

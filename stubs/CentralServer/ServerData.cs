@@ -8,7 +8,7 @@ namespace CentralServerStub
     /// <summary>
     /// 替身服务器的数据：一个公司（零售开关、ProfileId、重建标识、签名密钥）、账号和各类基础资料
     /// </summary>
-    public class ServerData
+    public partial class ServerData
     {
         public string CompanyName { get; set; }
         public bool HasPos { get; set; }

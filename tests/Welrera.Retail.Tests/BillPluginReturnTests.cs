@@ -83,13 +83,14 @@ namespace Welrera.Retail.Tests
 
         /// <summary>
         /// A bill as SetOrderEntity and SetOrderDetailsEntity build it from the cart (product, sku, count, price per
-        /// line; a negative count is a line taken back), paid in cash unless held.
+        /// line; a negative count is a line taken back), paid in cash unless held, by the signed-in user in their shift.
         /// </summary>
-        private static OrderShowEntity Bill(VchTypes type, bool isDraft, params object[][] lines)
+        internal static OrderShowEntity Bill(VchTypes type, bool isDraft, params object[][] lines)
         {
+            var user = CurrentAuthHelper.CurrentUser;
             var order = new OrderShowEntity
             {
-                ID = Cuid.NewCuid(), CompanyID = Company, WorkID = WorkId, CreatorId = "1001", ETypeId = string.Empty, CustomerId = string.Empty,
+                ID = Cuid.NewCuid(), CompanyID = user.CompanyID, WorkID = user.WorkId, CreatorId = user.UserID, ETypeId = string.Empty, CustomerId = string.Empty,
                 CreateTime = DateTime.Now, IsDraft = isDraft, Discount = 1, OrderType = (int)type, OriginalOrderID = string.Empty
             };
             foreach (var line in lines)
@@ -97,14 +98,14 @@ namespace Welrera.Retail.Tests
                 decimal count = Convert.ToDecimal(line[2]), price = Convert.ToDecimal(line[3]);
                 order.OrderDetails.Add(new OrderDetailEntity
                 {
-                    ID = Cuid.NewCuid(), CompanyID = Company, OrderID = order.ID, PTypeID = (string)line[0], SkuID = (string)line[1], Qty = count, AssQty = count,
+                    ID = Cuid.NewCuid(), CompanyID = user.CompanyID, OrderID = order.ID, PTypeID = (string)line[0], SkuID = (string)line[1], Qty = count, AssQty = count,
                     UnitRate = 1, Unit = 1, Price = price, AssPrice = price, DisPrice = price, Discount = 1, DpTotal = count * price, Total = count * price, IsBack = count < 0
                 });
             }
             order.OrginalTotal = order.Total = order.SettleTotal = order.OrderDetails.Sum(d => d.Total);
             if (!isDraft)
             {
-                order.OrderPayments.Add(new OrderPaymentsEntity { Id = Cuid.NewCuid(), CompanyID = Company, OrderId = order.ID, PaymentTypeID = "501", FullName = "现金", Total = order.SettleTotal });
+                order.OrderPayments.Add(new OrderPaymentsEntity { Id = Cuid.NewCuid(), CompanyID = user.CompanyID, OrderId = order.ID, PaymentTypeID = "501", FullName = "现金", Total = order.SettleTotal });
             }
             return order;
         }

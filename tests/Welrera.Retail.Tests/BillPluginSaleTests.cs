@@ -118,7 +118,7 @@ namespace Welrera.Retail.Tests
         /// <summary>
         /// Waits for OrderSaveImpl's background upload to mark the order uploaded.
         /// </summary>
-        private static void WaitUploaded(string orderId)
+        internal static void WaitUploaded(string orderId)
         {
             for (int i = 0; i < 100; i++)
             {
