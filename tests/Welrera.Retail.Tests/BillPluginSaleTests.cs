@@ -38,7 +38,7 @@ namespace Welrera.Retail.Tests
     {
         private const string C = StandInServer.Company;
 
-        private static void Download(StandInServer s, params IBaseSyncBiz[] bizs)
+        internal static void Download(StandInServer s, params IBaseSyncBiz[] bizs)
         {
             foreach (var biz in bizs)
             {
@@ -60,7 +60,7 @@ namespace Welrera.Retail.Tests
         /// <summary>
         /// A line as AddPtype puts it on the bill: count, no discount, discounted price and total.
         /// </summary>
-        private static PtypeShowEntity Line(PtypeShowEntity p, decimal count, int index)
+        internal static PtypeShowEntity Line(PtypeShowEntity p, decimal count, int index)
         {
             p.Count = count;
             p.Discount = p.OldDiscount = 1;
@@ -74,7 +74,7 @@ namespace Welrera.Retail.Tests
         /// The bill as SetOrderEntity, SetOrderCombos and SetOrderDetailsEntity build it from the lines (combo parts
         /// first), with its payments as RetailSaveHintViewModel.Save sets them.
         /// </summary>
-        private static OrderShowEntity Bill(IList<PtypeShowEntity> lines, string customerId, params OrderPaymentsEntity[] payments)
+        internal static OrderShowEntity Bill(IList<PtypeShowEntity> lines, string customerId, params OrderPaymentsEntity[] payments)
         {
             var order = new OrderShowEntity
             {
@@ -103,7 +103,7 @@ namespace Welrera.Retail.Tests
             return order;
         }
 
-        private static StandInServer Till()
+        internal static StandInServer Till()
         {
             var s = new StandInServer();
             var user = CurrentAuthHelper.CurrentUser;

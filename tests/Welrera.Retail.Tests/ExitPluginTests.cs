@@ -73,7 +73,7 @@ namespace Welrera.Retail.Tests
     public class ExitPluginTests
     {
         [Fact]
-        public void ClosingTheShiftStoresItsEndAndTotalsAndUploadsIt()
+        public void ClosingTheShiftStoresItsTotalsWithATakeOutAsOutAndUploadsIt()
         {
             using (var standIn = new StandInServer())
             {
@@ -89,8 +89,10 @@ namespace Welrera.Retail.Tests
                     conn.Execute("insert into BF_OrderDetail (ID, CompanyID, OrderID) values ('141', @company, '14')", new { company });
                     conn.Execute(@"insert into BF_OrderPayments (Id, CompanyID, OrderId, PaymentTypeID, Total) values
                         ('p1', @company, '11', '1', 30), ('p2', @company, '12', '2', 20), ('p3', @company, '13', '1', 8)", new { company });
-                    conn.Execute("insert into BF_WorkShift_InOutCash (ID, CompanyID, WorkShiftID, Type, Cash, InOutTime, UploadStatus) values ('c1', @company, @work, 1, 100, @now, '0'), ('c2', @company, @work, 0, 40, @now, '0')", new { company, work, now = DateTime.Now });
+                    conn.Execute("insert into BF_WorkShift_InOutCash (ID, CompanyID, WorkShiftID, Type, Cash, InOutTime, UploadStatus) values ('c2', @company, @work, 0, 40, @now, '0')", new { company, work, now = DateTime.Now });
                 }
+                // 100 taken out of the drawer as PreFeeViewModel.TakeOutMoney writes it
+                Assert.True(new WorkShiftInoutcashEntityBiz(work, company).Update(100m, true));
 
                 // the figures WorkShiftsViewModel gathers, closed as WorkShiftsModel.CloseWork closes them
                 var biz = new WorkShiftBiz(work, company);
@@ -102,7 +104,7 @@ namespace Welrera.Retail.Tests
                 {
                     ID = work, CompanyID = company, ETypeID = StandInServer.Cashier, EndTime = DateTime.Now, WorkStatus = 1,
                     SaleCount = order.SaleCount, SaleTotal = order.SaleTotal, ReturnCount = order.ReturnCount, ReturnTotal = order.ReturnTotal,
-                    OutCash = -cash.Where(c => !c.Type).Sum(c => c.Cash), InCash = cash.Where(c => c.Type).Sum(c => c.Cash),
+                    OutCash = -cash.Where(c => c.Type).Sum(c => c.Cash), InCash = cash.Where(c => !c.Type).Sum(c => c.Cash),
                     ChangeTotal = order.ChangeTotal, ChangeCount = order.ChangeCount, cashEntities = cash
                 };
 
@@ -113,13 +115,13 @@ namespace Welrera.Retail.Tests
                     // UploadTime is left out: the uploader stores it as culture-formatted text
                     var row = conn.QuerySingle("select WorkStatus, EndTime, UploadStatus, SaleCount, SaleTotal, ReturnCount, ReturnTotal, InCash, OutCash from BF_WorkShifts where ID=@work", new { work });
                     Assert.NotNull(row.EndTime);
-                    Assert.Equal(new object[] { 1L, 1L, 2L, 50m, 1L, 8m, 100m, -40m }, new object[] { (long)row.WorkStatus, (long)row.UploadStatus, (long)row.SaleCount, Convert.ToDecimal(row.SaleTotal), (long)row.ReturnCount, Convert.ToDecimal(row.ReturnTotal), Convert.ToDecimal(row.InCash), Convert.ToDecimal(row.OutCash) });
+                    Assert.Equal(new object[] { 1L, 1L, 2L, 50m, 1L, 8m, 40m, -100m }, new object[] { (long)row.WorkStatus, (long)row.UploadStatus, (long)row.SaleCount, Convert.ToDecimal(row.SaleTotal), (long)row.ReturnCount, Convert.ToDecimal(row.ReturnTotal), Convert.ToDecimal(row.InCash), Convert.ToDecimal(row.OutCash) });
                     Assert.Equal(0, conn.ExecuteScalar<int>("select count(*) from BF_Orders where ID='14'"));
                     Assert.Equal(0, conn.ExecuteScalar<int>("select count(*) from BF_OrderDetail where OrderID='14'"));
                 }
                 var sent = Assert.Single(standIn.Server.WorkShifts);
                 Assert.Equal(501UL, sent.LocalID);
-                Assert.Equal(new object[] { 2, 50m, 1, 8m, 2 }, new object[] { sent.SaleCount, sent.SaleTotal, sent.ReturnCount, sent.ReturnTotal, sent.lstCashEntities.Count });
+                Assert.Equal(new object[] { 2, 50m, 1, 8m, 40m, -100m, 2 }, new object[] { sent.SaleCount, sent.SaleTotal, sent.ReturnCount, sent.ReturnTotal, sent.InCash, sent.OutCash, sent.lstCashEntities.Count });
             }
         }
 

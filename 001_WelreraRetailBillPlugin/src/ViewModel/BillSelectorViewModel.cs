@@ -6,6 +6,7 @@ using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
+using Welrera.Retail.Services.Core.Utils;
 
 namespace Welrera.Retail.BillPlugin.ViewModel
 {
@@ -63,7 +64,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         public DateTime EndTime { get { return endTime; } set { endTime = value; RaisePropertyChanged("EndTime"); } }
 
         /// <summary>
-        /// 按调用方的单据类型查询：取单传 BillDraft 查暂存单，其余查已结算单据
+        /// 按调用方的单据类型查询：取单传 BillDraft 查暂存单，其余查已结算单据；退货对应的是销售单，离线时查本地销售单
         /// </summary>
         private void SearchBill()
         {
@@ -74,7 +75,16 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 EndDate = EndTime.Date.AddDays(1).AddSeconds(-1),
                 StoreId = Convert.ToUInt64(CurrentAuthHelper.CurrentUser.StoreID)
             };
-            BillList = new OrderBiz(CurrentAuthHelper.CurrentUser.CompanyID).GetBills(param) ?? new List<OrderBillEntity>();
+            var orderBiz = new OrderBiz(CurrentAuthHelper.CurrentUser.CompanyID);
+            if (vchtype == VchTypes.RetailBackBill && !ClientUtils.ServerConnected())
+            {
+                param.VchType = VchTypes.RetailBill;
+                BillList = orderBiz.GetSaleOrders(param) ?? new List<OrderBillEntity>();
+            }
+            else
+            {
+                BillList = orderBiz.GetBills(param) ?? new List<OrderBillEntity>();
+            }
             SelectItem = null;
         }
     }

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using CentralApiSdk;
 using CentralApiSdk.Request;
+using CentralApiSdk.Response;
 using GalaSoft.MvvmLight.Command;
 using Welrera.Retail.BillPlugin.Bussiness;
 using Welrera.Retail.BillPlugin.Model;
@@ -11,6 +13,7 @@ using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Controls.ViewModel;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Message;
+using Welrera.Retail.Common.Utils;
 using Welrera.Retail.CommonPage.Page;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
@@ -51,6 +54,16 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             this.vip = vip;
             this.oldOrder = oldOrder;
             CanEnable = canEnable;
+            // 会员积分抵扣（零售单）：每 UsedIntegralTotal 积分抵 DeductionTotal 元，按会员积分可抵的整份数，不超过应收
+            var rules = pointRules as WelreraResult<GetMemberPointsPulesResponse>;
+            var rule = rules == null ? null : rules.Response;
+            if (vip != null && order.OrderType == (int)VchTypes.RetailBill && rule != null && rule.Valid && rule.UsedIntegralTotal > 0 && rule.DeductionTotal > 0)
+            {
+                decimal times = Math.Floor(Math.Min(vip.Points / rule.UsedIntegralTotal, order.SettleTotal / rule.DeductionTotal));
+                order.IntegralExchange = times * rule.UsedIntegralTotal;
+                order.IntegralAmount = times * rule.DeductionTotal;
+                order.SettleTotal -= order.IntegralAmount;
+            }
             Receivable = Math.Abs(order.SettleTotal);
             var ptypeBiz = new PtypeBiz(companyId);
             var payments = (ptypeBiz.GetPayments("") ?? new List<PaymentShowEntity>()).ToList();
@@ -154,15 +167,24 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 OperatorId = user.UserID,
                 AtypeId = account.AtypeId
             };
-            var page = new AliAndWechatPay(payName, payEntity, useScanCode ? order.PayCode : string.Empty, true, paid =>
-            {
-                order.OrderPayments = new List<OrderPaymentsEntity>
-                {
-                    new OrderPaymentsEntity { OrderId = order.ID, CompanyID = companyId, PaymentTypeID = account.AtypeId, FullName = payName, Total = Receivable }
-                };
-                DoSave(0);
-            });
+            var page = new AliAndWechatPay(payName, payEntity, useScanCode ? order.PayCode : string.Empty, true, paid => ThirdPaid(paid, payName, account.AtypeId));
             PopWindowHelperNew.PopWindow(page, 500, 400, payName);
+        }
+
+        /// <summary>
+        /// 当面付结束：paid 为 null 表示未支付（取消），不保存；否则按该支付方式全额保存
+        /// </summary>
+        private void ThirdPaid(OrderPayEntity paid, string payName, string atypeId)
+        {
+            if (paid == null)
+            {
+                return;
+            }
+            order.OrderPayments = new List<OrderPaymentsEntity>
+            {
+                new OrderPaymentsEntity { Id = Cuid.NewCuid(), OrderId = order.ID, CompanyID = companyId, PaymentTypeID = atypeId, FullName = payName, Total = Receivable }
+            };
+            DoSave(0);
         }
 
         /// <summary>
@@ -205,11 +227,12 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             }
             if (cash != null)
             {
-                cash.Total -= change;
-                order.CashTotal = cash.Total;
+                order.CashTotal = cash.Total - change;
             }
-            order.OrderPayments = PaymentList.Where(p => p.Total != 0).ToList();
-            order.OrderPayments.ForEach(p => p.OrderId = order.ID);
+            // 保存的是各支付行的副本（现金扣除找零），保存失败时录入的实收不变，重试仍按原实收找零
+            order.OrderPayments = PaymentList.Where(p => p.Total != 0)
+                .Select(p => new OrderPaymentsEntity { Id = Cuid.NewCuid(), OrderId = order.ID, CompanyID = p.CompanyID, PaymentTypeID = p.PaymentTypeID, FullName = p.FullName, Total = p == cash ? p.Total - change : p.Total })
+                .ToList();
             DoSave(change);
         }
 

@@ -164,8 +164,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // = 115.00.
             this.SettleContent = (Total - billModel.Preference).ToString();
             SetAllCountAndJtotal(null, "list");
-            //退货调单
-            SetEnable(false);
+            //退货调单后可录入换出的商品
+            SetEnable(true);
 
             if (VipMemberBusiness.VipMemberEntity != null && !string.IsNullOrWhiteSpace(VipMemberBusiness.VipMemberEntity.ID))
             {

@@ -34,6 +34,7 @@ namespace Welrera.Retail.CommonPage.Page
             viewModel.txtTotal = txtInputTotal;
             viewModel.txtNumber = txtPayNumber;
             viewModel.inputBtn = btnInput;//设置实付控件和微信支付控件
+            viewModel.checkBtn = btnCheck;
             this.DataContext = viewModel;
             OnClose = closeCallback;
         }

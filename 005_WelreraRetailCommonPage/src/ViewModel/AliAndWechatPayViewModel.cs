@@ -407,9 +407,8 @@ namespace Welrera.Retail.CommonPage.ViewModel
             //等待5秒再查询，中间卡顿一下不要让用户干别的。
             for (int i = 5; i > 0; i--)
             {
-                // Runs on the pay thread, and checkBtn is never assigned by the view shown, so
-                // this touches an object owned elsewhere.
-                checkBtn.Content = "验收款(" + i + ")";
+                // Runs on the pay thread; the button belongs to the view's thread, so its caption is set there.
+                checkBtn.Dispatcher.Invoke(new Action(() => checkBtn.Content = "验收款(" + i + ")"));
                 Thread.Sleep(1000);
             }
             var result = CheckOrderPay();

@@ -124,10 +124,10 @@ namespace Welrera.Retail.ExitPlugin.ViewModel
             BalanceReturnTotal = order.BalanceReturnTotal;
             PaymentsList = biz.GetOrderPaymentsEntities();
 
-            // Type 为 true 是存入，false 是取出
+            // Type 为 false 是存入，true 是取出（钱箱取款写 true，与 LoginBiz.CloseWork 一致）
             var cashEntities = biz.GetCashEntities();
-            InCashTotal = cashEntities.Where(o => o.Type).Sum(o => o.Cash);
-            OutCashTotal = cashEntities.Where(o => !o.Type).Sum(o => o.Cash);
+            InCashTotal = cashEntities.Where(o => !o.Type).Sum(o => o.Cash);
+            OutCashTotal = cashEntities.Where(o => o.Type).Sum(o => o.Cash);
 
             var workInfo = new WorkShiftsModel().GetCurrentWorkInfo();
             WorkTime = workInfo.StartTime.ToString("yyyy-MM-dd HH:mm") + "~" + DateTime.Now.ToString("yyyy-MM-dd HH:mm");
