@@ -8,6 +8,7 @@ using System.Web.Script.Serialization;
 using CentralServerStub;
 using Dapper;
 using Welrera.Retail.BillPlugin.Model;
+using Welrera.Retail.BillPlugin.ViewModel;
 using Welrera.Retail.Client.DB;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
@@ -201,6 +202,36 @@ namespace Welrera.Retail.Tests
             Assert.Equal(1, shift.ReturnCount);
             Assert.Equal(2m, shift.ReturnTotal);
             Assert.Equal(16m, shift.AllSaleTotal);
+        }
+
+        /// <summary>
+        /// 退货调单 offline: the bill selector (BillSelectorViewModel) lists the sale, not earlier returns; the recalled
+        /// sale holds its combo once, and the return writes one row per combo of it, as RefundViewModel.SetOrderCombos
+        /// does (RefundViewModel holds WPF controls, which Mono cannot load).
+        /// </summary>
+        [Fact]
+        public void AnOfflineReturnFindsTheSaleAndWritesItsComboOnce()
+        {
+            new SyncPTypeCombo().IncrementSync();
+            Connect(false);
+            // the breakfast combo (1101): a bottle and a loaf for 13
+            var sale = Bill(VchTypes.RetailBill, false, new object[] { "2001", "3001", 1, 2 }, new object[] { "2002", "3002", 1, 11 });
+            sale.OrderDetails.ForEach(d => { d.IsCombo = true; d.OrderComboID = "1101"; });
+            sale.OrderCombos.Add(new OrderCombosEntity { ID = Cuid.NewCuid(), ComboID = "1101", CompanyID = Company, OrderID = sale.ID, Qty = 1, Price = 13, Total = 13, DpTotal = 13, Discount = 1 });
+            Assert.True(orders.SaveBill(sale, null, string.Empty));
+            Assert.True(orders.SaveBill(Bill(VchTypes.RetailBackBill, false, new object[] { "2002", "3002", 1, 12 }), null, string.Empty));
+
+            var found = Assert.Single(new BillSelectorViewModel(b => { }, VchTypes.RetailBackBill).BillList);
+            Assert.Equal(sale.LocalNumber, found.LocalNumber);
+            var combo = Assert.Single(orders.GetOrderBillDetail(found.ID, VchTypes.RetailBackBill).ComboShowEntities);
+
+            var refund = Bill(VchTypes.RetailBackBill, false, new object[] { "2001", "3001", 1, 2 }, new object[] { "2002", "3002", 1, 11 });
+            refund.OrderCombos.Add(new OrderCombosEntity { ID = Cuid.NewCuid(), ComboID = combo.Id.ToString(), CompanyID = Company, OrderID = refund.ID, Qty = combo.Count, Discount = combo.Discount, Total = 13, Price = 13 });
+            Assert.True(orders.SaveBill(refund, found.ID, string.Empty));
+            using (var conn = DbCreator.GetOpenConn())
+            {
+                Assert.Equal(1m, conn.ExecuteScalar<decimal>("select sum(Qty) from BF_OrderCombos where OrderID=@ID", new { refund.ID }));
+            }
         }
 
         [Fact]
