@@ -372,6 +372,26 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     model.OrderCombos.Add(combo);
                 }
             }
+            // Draft returns hold negative quantities, so Qty is negated, only negative lines are
+            // summed, and the price is made positive.
+            if (orderType == VchTypes.DraftRefund)
+            {
+                foreach (var item in GetBillCombos)
+                {
+                    OrderCombosEntity combo = new OrderCombosEntity()
+                    {
+                        ComboID = item.Id.ToString(),
+                        CompanyID = companyId,
+                        Discount = item.Discount,
+                        OrderID = model.ID,
+                        ID = Cuid.NewCuid(),
+                        Qty = -item.Count
+                    };
+                    combo.Total = PTypeModelList.Where(x => x.PromoVchCode == combo.ComboID && x.Count < 0).Sum(x => x.LightTotal);
+                    combo.Price = Math.Abs(StringUtils.GetDecimalFormat(combo.Total / combo.Qty, 4));
+                    model.OrderCombos.Add(combo);
+                }
+            }
         }
 
 

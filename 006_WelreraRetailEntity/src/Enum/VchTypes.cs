@@ -36,6 +36,10 @@ namespace Welrera.Retail.Entity.Enum
         /// </summary>
         RedWay = 998,
         /// <summary>
+        /// 暂存退货单（无单据使用此类型）
+        /// </summary>
+        DraftRefund = 997,
+        /// <summary>
         /// 无单据类型
         /// </summary>
         Null = -1

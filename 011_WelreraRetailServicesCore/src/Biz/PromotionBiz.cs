@@ -100,7 +100,7 @@ namespace Welrera.Retail.Services.Core.Biz
                     PromoEndDate = promo.PromoEndDate,
                     PromoEndTIme = promo.PromoEndTIme,
                     PromoStartDate = promo.PromoStartDate,
-                    PromoStartTime = promo.PromoEndTIme,
+                    PromoStartTime = promo.PromoStartTime,
                     PromPlanList = BuildPlanList(promo.PromPlanList),
                     PromoStoreList = BuildStoreList(promo.StoreList),
                     ResultType = promo.ResultType,
