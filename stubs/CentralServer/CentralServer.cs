@@ -23,7 +23,7 @@ namespace CentralServerStub
     /// 其它 POST 按表单字段 method 分发，先验 sign（WelreraUtils.SignRequest）再验 token（无效或过期返回 ErrorCode 15）。
     /// 授权接口的 sign（SHA256）不验证，授权接口也不解密任何字段（密码为明文）。
     /// </summary>
-    public class CentralServer
+    public partial class CentralServer
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, Func<NameValueCollection, WelreraResponse>> methods;
@@ -120,6 +120,7 @@ namespace CentralServerStub
                     return new WorkShiftResponse { ResultType = SyncResultType.AllSuccessed, SuccessedIds = list.Select(w => w.LocalID).ToList(), FailedList = new List<SyncWorkShiftFailedEntity>() };
                 },
             };
+            AddStoreMethods();
         }
 
         public void Start()

@@ -42,6 +42,21 @@ namespace CentralServerStub
         public List<VipCardType> CardTypes { get; set; } = new List<VipCardType>();
         public List<VipPriceEntity> VipPrices { get; set; } = new List<VipPriceEntity>();
         public List<Customer> Members { get; set; } = new List<Customer>();
+
+        /// <summary>门店库存：每店每个 SKU 一行</summary>
+        public List<StoreStock> StoreStocks { get; set; } = new List<StoreStock>();
+
+        /// <summary>调拨单（含明细），门店新增的也记在这里</summary>
+        public List<DlyndxEntity> AllotOrders { get; set; } = new List<DlyndxEntity>();
+
+        /// <summary>出入库计划单（含明细）</summary>
+        public List<TransBillEntity> TransBills { get; set; } = new List<TransBillEntity>();
+
+        /// <summary>网店订单（自提、配送）</summary>
+        public List<EshopOrder> EshopOrders { get; set; } = new List<EshopOrder>();
+
+        /// <summary>物流公司</summary>
+        public List<ErpFreightEntity> Freights { get; set; } = new List<ErpFreightEntity>();
     }
 
     /// <summary>
@@ -53,5 +68,28 @@ namespace CentralServerStub
         public string Password { get; set; }
         public ulong EmployeeId { get; set; }
         public ulong StoreId { get; set; }
+    }
+
+    /// <summary>
+    /// 门店库存一行：门店、商品、SKU、数量、成本价
+    /// </summary>
+    public class StoreStock
+    {
+        public ulong StoreId { get; set; }
+        public ulong PtypeId { get; set; }
+        public ulong SkuId { get; set; }
+        public decimal Qty { get; set; }
+        public decimal Price { get; set; }
+    }
+
+    /// <summary>
+    /// 网店订单：回复的字段加上所属门店（0 为已退回总部）、提货码和物流
+    /// </summary>
+    public class EshopOrder : EshopDeliverEntity
+    {
+        public ulong StoreId { get; set; }
+        public string PickupCode { get; set; }
+        public ulong FreightId { get; set; }
+        public string FreightBillNo { get; set; }
     }
 }

@@ -1,4 +1,6 @@
+using Welrera.Retail.Common.Business;
 using Welrera.Retail.Entity;
+using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Interface;
 using Welrera.Retail.Services.Core.Utils;
 using System;
@@ -40,8 +42,13 @@ namespace Welrera.Retail.Services.Core.Syncs
                 return;
             }
 
+            // 自提配送、出入库计划、调拨管理三个角标的待办数
+            var user = CurrentAuthHelper.CurrentUser;
             NoticesOrderCountEntity e = new NoticesOrderCountEntity();
-            // Every callback gets the same JSON of a newly built entity.
+            e.NoticeOrderCount = new OrderNoticeBiz().GetOrderNoticeCount(null);
+            e.InOutOrderCount = new OrderInOutListBiz(user.CompanyID, user.AuthToken, null).GetOrderInOutTotal();
+            e.AllotOrderCount = new AllotOrderDownloadBiz(user.CompanyID, user.AuthToken).GetAllotOrderCount();
+            // Every callback gets the same JSON of the entity.
             string newjson = Newtonsoft.Json.JsonConvert.SerializeObject(e);
 
             if (noticeActionList != null && noticeActionList.Any())
