@@ -22,7 +22,7 @@ namespace Welrera.Retail.Tests
     public class StoreOrdersTests
     {
         [Fact]
-        public void StoreStockListsEachStoresRowOfTheProduct()
+        public void StoreStockListsEachStoresRowAndTheTillsStoreFigure()
         {
             using (new StandInServer())
             {
@@ -30,6 +30,8 @@ namespace Welrera.Retail.Tests
 
                 Assert.Equal(new object[] { "一号店", 120m, "二号店", 60m }, rows.OrderBy(r => r.storeid).SelectMany(r => new object[] { r.storename, r.saleQty }));
                 Assert.All(rows, r => Assert.Equal("P2001", r.usercode));
+                // the product search's and the checkout's stock figure for this store
+                Assert.Equal(120m, new PTypeStockBiz().GetGoodStock(new GoodStockhRequest { StoreId = 10, PtypeId = 2001, Skuid = 3001 }).Response.StockNum);
             }
         }
 
