@@ -134,6 +134,7 @@ namespace CentralServerStub
                     return new WorkShiftResponse { ResultType = SyncResultType.AllSuccessed, SuccessedIds = list.Select(w => w.LocalID).ToList(), FailedList = new List<SyncWorkShiftFailedEntity>() };
                 },
             };
+            AddStoreMethods();
         }
 
         public void Start()
