@@ -153,8 +153,8 @@ namespace Welrera.Retail
                 //关于退出系统的需求规则： 所有退出系统的操作都需要自动进行交班操作
 
                 if (param.ToString() == "ok"){
-                    // "ok" only records the callback in the static fields. It neither closes the
-                    // shift nor disconnects.
+                    // "ok" (重置门店) only records the callback in the static fields; the hand-over
+                    // reads it when it closes (WorkShiftsViewModel.EndWorkShift).
                     iscallback = true;
                     callbackParam = param.ToString();
                 }

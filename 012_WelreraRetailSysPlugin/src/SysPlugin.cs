@@ -60,8 +60,8 @@ namespace Welrera.Retail.SysPlugin
             get { return this.view; }
         }
         /// <summary>
-        /// Commands are matched by exact, case-sensitive text: "clear", "sysconfig", "steelconfig"
-        /// and "update". Any other value is ignored. A null param throws on ToString.
+        /// Commands are matched by exact, case-sensitive text: "clear", "sysconfig", "steelconfig",
+        /// "update" and "clearsysinit". Any other value is ignored. A null param throws on ToString.
         /// </summary>
         public void ReceiveMessage(object param)
         {
@@ -119,6 +119,29 @@ namespace Welrera.Retail.SysPlugin
                     throw ex;
                 }
 
+            }
+            else if (param.ToString() == "clearsysinit")
+            {
+                // 重置门店：交班后清除本机的门店收银台绑定，重启后登录重新选择门店
+                new SysBiz().ClearSysInit();
+                try
+                {
+                    var psi = new System.Diagnostics.ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Welrera.Retail.Restart.Client.exe"));
+                    psi.UseShellExecute = false;
+                    psi.RedirectStandardOutput = true;
+                    psi.RedirectStandardError = true;
+                    psi.RedirectStandardInput = true;
+                    psi.CreateNoWindow = true;
+                    System.Diagnostics.Process.Start(psi);
+                }
+                catch (Exception ex)
+                {
+                    Loger.WriteErrorLog("重置门店，重启客户端失败", ex);
+                }
+                finally
+                {
+                    Environment.Exit(Environment.ExitCode);
+                }
             }
         }
         /// <summary>

@@ -324,6 +324,8 @@ namespace CentralServerStub
         {
             var card = JsonConvert.DeserializeObject<VipCard>(JsonConvert.SerializeObject(member));
             card.VipCardId = member.VipMemberCardID;
+            // 这里的会员都是收银台本地开的卡（平台 -1 本地），Customer 没有平台字段
+            card.PlatformType = -1;
             return card;
         }
 

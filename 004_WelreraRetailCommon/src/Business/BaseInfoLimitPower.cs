@@ -184,7 +184,7 @@ namespace Welrera.Retail.Common.Business
             {
                 return new List<ulong>();
             }
-            else if (xtype == BaseInfoType.Ptype)
+            else if (xtype == BaseInfoType.Ptype || xtype == BaseInfoType.VipUserCard)
             {
                 return new List<ulong>();
             }

@@ -9,6 +9,7 @@ using GalaSoft.MvvmLight.Messaging;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.CommonEnums;
 using Welrera.Retail.Common.Helper;
+using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
 using Welrera.Retail.ExitPlugin.Model;
 using Welrera.Retail.Services.Core.Biz;
@@ -146,6 +147,12 @@ namespace Welrera.Retail.ExitPlugin.ViewModel
                 if (new WorkShiftsModel().CloseWork(this) <= 0)
                 {
                     Enable = true;
+                    return;
+                }
+                // 重置门店发来的交班（"ok"）：交班后由设置插件清除本机门店绑定并重启客户端
+                if (UserExitPlugin.IsCallBack && UserExitPlugin.CallbackParam == "ok")
+                {
+                    MessagerManager.SendMessage(new MainMessage { Sender = new PluginMessage { Message = "clearsysinit", UniqueMark = "SysPlugin" }, Type = MessageType.PluginMessage });
                     return;
                 }
                 Messenger.Default.Send<string>(string.Empty, MessengerEnum.ClearPlugins);
