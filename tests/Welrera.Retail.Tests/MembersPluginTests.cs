@@ -76,13 +76,13 @@ namespace Welrera.Retail.Tests
         /// <summary>
         /// A new member as CustomerBiz.AddCustomerBiz builds it from the add form, saved through CustomerDB.Add.
         /// </summary>
-        private static CustomerEntity AddMember(string name, string phone, string card)
+        private static CustomerEntity AddMember(string name, string phone, string card, params ulong[] stores)
         {
             var entity = new CustomerEntity
             {
                 ID = Cuid.NewCuid(), CustomerName = name, CardNumber = card, CardTypeID = "701", CompanyID = "C1", Number = string.Empty,
                 Discount = 1.00M, HandOutDate = DateTime.Now.Date, ValidDate = DateTime.Now.AddDays(365), CardStatus = 0,
-                ModifiedTime = DateTime.Now, NeedUpload = true, CreatorID = "1001", PlatformType = -1, PhoneNumber = phone, StoreIds = new List<ulong>()
+                ModifiedTime = DateTime.Now, NeedUpload = true, CreatorID = "1001", PlatformType = -1, PhoneNumber = phone, StoreIds = stores.ToList()
             };
             Assert.True(new CustomerDB().Add(entity));
             return entity;
@@ -198,6 +198,43 @@ namespace Welrera.Retail.Tests
             // A member the server does not know: the booking fails.
             member.VipMemberId = "1";
             Assert.False(TimeRecharge(member, 2, 20));
+        }
+
+        [Fact]
+        public void MemberAddedForAChosenStoreIsSavedAndUploadedWithIt()
+        {
+            // part-stores mode with store 10 ticked: AddCustomerBiz takes the ticked OtBeds as StoreIds
+            CustomerEntity added = AddMember("钱七", "13912342222", "V1004", 10);
+
+            Customer onServer = central.Data.Members.Single(m => m.PhoneNumber == "13912342222");
+            Assert.Equal(new ulong[] { 10 }, onServer.StoreId);
+            using (var conn = DbCreator.GetOpenConn())
+            {
+                var link = conn.QuerySingle("select StoreId, VipCardId from BF_VipUserCard_store where LocalCusId=@ID", new { added.ID });
+                Assert.Equal(10L, (long)link.StoreId);
+                Assert.Equal(onServer.VipMemberCardID.ToString(), (string)link.VipCardId);
+            }
+        }
+
+        /// <summary>
+        /// The edit form (UserAddViewModel with a member) after the first download of stores, card types and members:
+        /// the card list it offers, the member's platform (本地, which saving an edit reads) and InitVipStores's lookup
+        /// of the member's stores.
+        /// </summary>
+        [Fact]
+        public void EditFormGetsTheDownloadedMembersCardTypePlatformAndStores()
+        {
+            foreach (var biz in new IBaseSyncBiz[] { new StorePosBiz("C1", token, null), new Welrera.Retail.Services.Core.Biz.CardTypeBiz("C1", token, null), new Welrera.Retail.Services.Core.Biz.CustomerBiz("C1", token, null) })
+            {
+                Assert.True(new SyncFactory().SyncData(biz, true).IsSuccessed);
+            }
+
+            Assert.Equal("701", new CardTypeDB().GetCardTypeEntities("C1").Single().CardTypeID);
+            CustomerEntity member = new CustomerBiz().GetEntities("13900000001", VipSeachTypeEnum.Phone).Single();
+            Assert.Equal(-1, member.PlatformType);
+            VipCardStoreEntity store = new CustomerDB().GetVipStoreList("C1", member.ID, "1001").Single();
+            Assert.Equal(10UL, store.StoreId);
+            Assert.Equal("一号店", store.StoreName);
         }
     }
 }

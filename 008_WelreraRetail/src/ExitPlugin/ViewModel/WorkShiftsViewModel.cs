@@ -152,6 +152,7 @@ namespace Welrera.Retail.ExitPlugin.ViewModel
                 // 重置门店发来的交班（"ok"）：交班后由设置插件清除本机门店绑定并重启客户端
                 if (UserExitPlugin.IsCallBack && UserExitPlugin.CallbackParam == "ok")
                 {
+                    MessageCenter.Client.MessageCenterHub.Instance.ConnectDispose();
                     MessagerManager.SendMessage(new MainMessage { Sender = new PluginMessage { Message = "clearsysinit", UniqueMark = "SysPlugin" }, Type = MessageType.PluginMessage });
                     return;
                 }
