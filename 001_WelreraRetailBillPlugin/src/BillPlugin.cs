@@ -201,14 +201,12 @@ namespace Welrera.Retail.BillPlugin
             {
                 vm.UpBill("up");
             }
-            var main = this.View as MainNew;
             // Background priority queues the focus change until pending input and layout work has
-            // run, so the product code box gets focus after the hold has refreshed the screen. The
-            // cast to MainNew yields null when the view is SelfSale, and main.Dispatcher then
-            // throws.
-            main.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
+            // run, so the product code box (the one MainNew or MainTouch hands to the view model)
+            // gets focus after the hold has refreshed the screen.
+            View.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
             {
-                Keyboard.Focus(main.txtPtype);
+                Keyboard.Focus(vm.txtPtypeBox);
             }));
         }
 

@@ -127,6 +127,11 @@ using ComPos.SteelYards;
             PtypeBiz ptypeBiz = new PtypeBiz(companyId);
             var serialCfg = ptypeBiz.GetSysConfigEntity("serialnoenabled");
             var strictSerialCfg = ptypeBiz.GetSysConfigEntity("启用序列号严格管理");
+            // 启用序列号（配置值为 "1"）时显示序列号列，商品按序列号逐行录入
+            if (serialCfg != null && serialCfg.ConfigValue == "1")
+            {
+                VisiSnno = Visibility.Visible;
+            }
 
             PromoList = new List<RetailPromotionRuleShowEntity>();
             InitNewModels();
