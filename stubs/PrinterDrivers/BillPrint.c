@@ -1,38 +1,7 @@
 /* Stand-in for the receipt printer's driver BillPrint.dll: writes each call it receives to a text file instead of printing. */
 /* The file is $POS_STANDIN_OUTPUT, else printer-output.txt beside the program; strings are written as received (ANSI). */
 /* Declared as 004's PrintObject.cs (BillPrint) calls them: stdcall, ANSI char*, 4-byte BOOL. */
-#include <windows.h>
-#include <stdarg.h>
-#include <stdio.h>
-#include <stdlib.h>
-#include <string.h>
-
-static void put(const char *fmt, ...)
-{
-    char path[MAX_PATH + 32];
-    const char *env = getenv("POS_STANDIN_OUTPUT");
-    if (env && *env)
-    {
-        lstrcpynA(path, env, MAX_PATH);
-    }
-    else
-    {
-        GetModuleFileNameA(NULL, path, MAX_PATH);
-        char *slash = strrchr(path, '\\');
-        strcpy(slash ? slash + 1 : path, "printer-output.txt");
-    }
-    FILE *f = fopen(path, "a");
-    if (!f)
-    {
-        return;
-    }
-    va_list ap;
-    va_start(ap, fmt);
-    vfprintf(f, fmt, ap);
-    va_end(ap);
-    fputc('\n', f);
-    fclose(f);
-}
+#include "standin_output.h"
 
 /* Design mode flag, set before PosPrint opens a report in the designer. */
 __declspec(dllexport) BOOL WINAPI SetFromCarpaOcx(BOOL isFromCarpaOcx)
