@@ -14,6 +14,7 @@ namespace Welrera.Retail.Entity
         public PtypeShowEntity()
         {
             this.VisBtn = Visibility.Collapsed;
+            this.Count = 1;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

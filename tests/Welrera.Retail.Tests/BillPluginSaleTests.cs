@@ -135,8 +135,9 @@ namespace Welrera.Retail.Tests
         }
 
         /// <summary>
-        /// J17/J19: a scanned text is tried as a barcode (PtypeDAL.GetPTypeSingleModel), typed as a code (GetPTypeModels),
-        /// and a label of the barcode scale gives the weighed item with its weight or, from the price, its quantity.
+        /// J17/J19: a scanned text is tried as a barcode (PtypeDAL.GetPTypeSingleModel), typed as a code (GetPTypeModels,
+        /// the selector's lookup), each found product coming as a line of one at its price; a label of the barcode scale
+        /// gives the weighed item with its weight or, from the price, its quantity.
         /// </summary>
         [Fact]
         public void ProductsAreFoundByBarcodeCodeAndScaleLabelAndAnUnknownCodeFindsNothing()
@@ -147,8 +148,9 @@ namespace Welrera.Retail.Tests
                 var biz = new PtypeBiz(C);
 
                 var box = Assert.Single(biz.GetPTypeSingleModel("6901234500028"));
-                Assert.Equal(("2001", 2, 40m, 24m), (box.Id, box.Unit, box.Price, box.UnitRate));
-                Assert.Equal("全麦面包", Assert.Single(biz.GetPTypeModels("P2002")).FullName);
+                Assert.Equal(("2001", 2, 40m, 24m, 1m), (box.Id, box.Unit, box.Price, box.UnitRate, box.Count));
+                var bread = Assert.Single(biz.GetPTypeModels("P2002"));
+                Assert.Equal(("全麦面包", 12m, 12m, 1m), (bread.FullName, bread.Price, bread.SalePrice, bread.Count));
                 Assert.Empty(biz.GetPTypeSingleModel("6900000000000"));
                 Assert.Empty(biz.GetPTypeModels("X999"));
 
@@ -309,7 +311,7 @@ namespace Welrera.Retail.Tests
 
         /// <summary>
         /// Manager-only actions: the cashier's downloaded permissions (2160,2161,2165) hold the bill allowance but not
-        /// the bill discount (2167) or the retail query (2206), which the manager holds. (PermissionInterceptor's refusal of a [NeedPermission] method
+        /// the bill discount (2167), the retail query (2206) or the unit-price change (2159), which the manager holds. (PermissionInterceptor's refusal of a [NeedPermission] method
         /// shows its tip through TipMessageManager, a WPF class Mono cannot load, so it is not run here.)
         /// </summary>
         [Fact]
@@ -322,6 +324,8 @@ namespace Welrera.Retail.Tests
                 Assert.True(PermissionBusiness.Instance.HasBenefitPermission(VchTypes.RetailBill));
                 Assert.False(PermissionHelper.IsHasPermission(StandInServer.Cashier, C, 2206));
                 Assert.True(PermissionHelper.IsHasPermission("1001", C, 2206));
+                Assert.False(PermissionHelper.IsHasPermission(StandInServer.Cashier, C, 2159));
+                Assert.True(PermissionHelper.IsHasPermission("1001", C, 2159));
             }
         }
     }
