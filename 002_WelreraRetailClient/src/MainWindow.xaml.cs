@@ -68,7 +68,9 @@ namespace Welrera.Retail.Client
                     // 详情页确认后（CloseLeftLoaing）回到打开它的列表
                     pageOwner = content.Content as FrameworkElement;
                 }
-                if (entity.Name == "开单" || entity.Name == "退货" || entity.Name == "零售退货" || entity.Name == "换货")
+                // 标题只随视图切换（换货界面是反向操作）变，不随同名的弹出窗口（如换货选单）变
+                if ((msg.Type == MessageType.ChangeView || msg.Type == MessageType.反向操作)
+                    && (entity.Name == "开单" || entity.Name == "退货" || entity.Name == "零售退货" || entity.Name == "换货"))
                 {
                     vm.RetailType = "  零售" + entity.Name.Replace("零售", string.Empty);
                 }
@@ -104,6 +106,7 @@ namespace Welrera.Retail.Client
             }
             else if (msg.Type == MessageType.CancelPage || msg.Type == MessageType.BackOrderQueryMain || msg.Type == MessageType.BackToMain)
             {
+                vm.RetailType = "  零售开单";
                 ShowView(mainPlugin?.View);
             }
         }

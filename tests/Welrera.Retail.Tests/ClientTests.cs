@@ -1,10 +1,13 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Web.Script.Serialization;
 using Dapper;
+using Welrera.Retail.Client.DB;
 using Welrera.Retail.Client.Model;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Business;
+using Welrera.Retail.Common.Business.Entity;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Biz;
@@ -119,27 +122,70 @@ namespace Welrera.Retail.Tests
             }
         }
 
-        [Fact]
-        public void SigningInToAnotherStoreThanTheBoundOneCallsForAReset()
+        /// <summary>
+        /// LoginHelper.OnlineLogin's calls and what LoginBiz.UserLoginBussiness keeps of them (both take the
+        /// LoginViewModel, whose WPF fields Mono cannot load): the company by its name, the operator with its token, the
+        /// session, an init row while no till is bound, the profile; returns the local company ID.
+        /// </summary>
+        private static string SignIn(string user, string password)
         {
-            using (var standIn = new StandInServer())
+            var jss = new JavaScriptSerializer();
+            var login = jss.Deserialize<ReturnJsonEntity>(AuthBiz.Login("demo", user, password));
+            var token = jss.Deserialize<AuthTokenResponse>(jss.Deserialize<AuthToken>(AuthBiz.GetToken(login.Response.AuthCode, "demo")).Response.Response);
+            var biz = new LoginBiz();
+            string company = biz.GetCompanyId("demo");
+            var op = new OperatorEntity
             {
-                const string company = StandInServer.Company;
-                using (var conn = DbCreator.GetOpenConn())
-                {
-                    conn.Execute("insert into BF_Store (ID, CompanyID, StoreName, StoreCode, IsStop, IsDeleted) values ('20', @company, '二号店', 'S002', 0, 0)", new { company });
-                    conn.Execute("insert into BF_POS (ID, CompanyID, StoreID, POSCode, POSName, IsStop, IsDeleted) values ('40', @company, '20', 'P002', '二号收银台', 0, 0)", new { company });
-                }
-                new LoginBiz().UpdateSysInit(new SysInitEnity { ID = "1", CompanyId = company, StoreId = "20", POSId = "40", ModifiedTime = DateTime.Now, InitStatus = 1 });
+                ID = token.Employee_Id.ToString(), CompanyID = company, CompanyName = "demo", FullName = user, LoginPass = AuthBiz.GetEncryptPassword("demo", user, password),
+                AuthToken = token.Auth_Token, RefreshToken = token.Refresh_Token, AuthTime = token.TimeStamp,
+                TokenExpires = token.TimeStamp.AddSeconds(token.Expires_In), ReExpiresTime = token.TimeStamp.AddSeconds(token.Re_Expires_In)
+            };
+            if (new OperatorDB().GetOperatorEntity(token.Employee_Id) == null)
+            {
+                new OperatorDB().AddOperator(op);
+            }
+            else
+            {
+                new OperatorDB().UpdateOperator(op);
+            }
+            CurrentAuthHelper.SetLoginUser(new CurAuthUser { CompanyID = company, CompanyName = "demo", UserID = op.ID, UserName = user, AuthToken = op.AuthToken });
+            if (!biz.IsExitsSysInit())
+            {
+                new SysInitDB().AddSysInit(new SysInitEnity { ID = Cuid.NewCuid(), CompanyId = company, CompanyName = "demo", ModifiedTime = DateTime.Now });
+            }
+            biz.GetProfileId(company, op.AuthToken);
+            return company;
+        }
 
-                // LoginViewModel.DoAfterLoginSuccess (its view model holds WPF controls): the cashier's store from the
-                // server against the till's bound store; they differ, so the status is NeedReset
-                var storebiz = new StoreIDBiz(company, standIn.Token);
-                new SyncFactory(company, standIn.Token).SyncData(storebiz, false);
-                var sysInit = new LoginBiz().GetSysInitInfo();
+        [Fact]
+        public void AStoreResetKeepsTheSignInSoTheNewStoreIsBoundAndEveryoneSignsInAgain()
+        {
+            using (new StandInServer())
+            {
+                DbCreator.connString = TestDb.Create();
+                string company = SignIn("cashier", "654321");
+                string token = CurrentAuthHelper.CurrentUser.AuthToken;
 
+                // LoginViewModel.DoLoginReset: the tables rebuilt, a new init row, the stores downloaded (DoStoreSelect);
+                // two stores, so the store window, whose StoreViewModel.GetStoreList keeps the cashier's own
+                new SysDB().RebulidTables();
+                var init = new SysInitEnity { ID = Cuid.NewCuid(), CompanyId = company, CompanyName = "demo", ModifiedTime = DateTime.Now };
+                new SysInitDB().AddSysInit(init);
+                new SyncFactory(company, token).SyncData(new StorePosBiz(company, token, (index, pageCount) => { }), true);
+                var storebiz = new StoreIDBiz(company, token);
+                new SyncFactory().SyncData(storebiz, false);
                 Assert.Equal(10UL, storebiz.StoreID);
-                Assert.Equal("20", sysInit.StoreId);
+                // StoreViewModel.DoSave binds it
+                new LoginBiz().UpdateSysInit(new SysInitEnity { ID = init.ID, CompanyId = company, StoreId = "10", POSId = "30", ModifiedTime = DateTime.Now, InitStatus = 1 });
+
+                // the next sign-ins: the admin and the cashier online, the cashier offline (LoginBiz.OfflineLoginBussiness)
+                foreach (var user in new[] { new[] { "admin", "123456" }, new[] { "cashier", "654321" } })
+                {
+                    Assert.Equal(company, SignIn(user[0], user[1]));
+                    Assert.Equal("一号店", new LoginBiz().GetSysInitInfo().StoreName);
+                }
+                Assert.True(new LoginBiz().IsHasData("demo"));
+                Assert.Equal("1002", new OperatorDB().GetOperatorEntity("demo", "cashier", AuthBiz.GetEncryptPassword("demo", "cashier", "654321")).ID);
             }
         }
     }
