@@ -106,12 +106,12 @@ namespace CentralServerStub
         }
 
         /// <summary>
-        /// 日期在 startKey～endKey 之间（到秒，缺省为不限）
+        /// 日期在 startKey 那天～endKey 那天之内（按天，缺省为不限）
         /// </summary>
         private static bool InRange(DateTime date, NameValueCollection f, string startKey, string endKey)
         {
             DateTime start, end;
-            return (!DateTime.TryParse(f[startKey], out start) || date >= start) && (!DateTime.TryParse(f[endKey], out end) || date < end.AddSeconds(1));
+            return (!DateTime.TryParse(f[startKey], out start) || date >= start.Date) && (!DateTime.TryParse(f[endKey], out end) || date < end.Date.AddDays(1));
         }
 
         /// <summary>

@@ -52,6 +52,9 @@ namespace CentralServerStub
         /// <summary>会员消费记录</summary>
         public List<VipMemberConsumeRequestEntity> Consumes { get; } = new List<VipMemberConsumeRequestEntity>();
 
+        /// <summary>收银机上报的客户端版本：按收银机ID</summary>
+        public Dictionary<ulong, string> ClientVersions { get; } = new Dictionary<ulong, string>();
+
         /// <summary>次卡剩余次数：按会员卡ID，每卡按商品、SKU、单位各一行</summary>
         public Dictionary<ulong, List<VipNumbersInfo>> VipNumbers { get; } = new Dictionary<ulong, List<VipNumbersInfo>>();
 
@@ -96,7 +99,11 @@ namespace CentralServerStub
                 ["central.baseinfo.searchaliandwechatpay"] = f => !payments.ContainsKey(f["outtradeno"] ?? "")
                     ? new SearchAliAndWechatPayResponse { IsError = true, ErrorCode = "TRADE_NOT_EXIST", ErrorMsg = "交易不存在" }
                     : new SearchAliAndWechatPayResponse { ApiType = payments[f["outtradeno"]], TradeStatus = payments[f["outtradeno"]] == "alipay" ? "TRADE_SUCCESS" : "SUCCESS" },
-                ["central.clientversion.takenotesversion"] = f => new TakeNotesVersionResponse { Successed = true },
+                ["central.clientversion.takenotesversion"] = f =>
+                {
+                    ClientVersions[Id(f, "posid")] = f["versionnumber"];
+                    return new TakeNotesVersionResponse { Successed = true };
+                },
                 ["central.clientversion.updateclientversion"] = f => new ClientVersionResponse
                 {
                     Version = Data.ClientVersion.Version, VersionNumber = Data.ClientVersion.VersionNumber, FileUrl = Data.ClientVersion.FileUrl, FileName = Data.ClientVersion.FileName,

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using CentralApiSdk.Domain;
 using Dapper;
 using Welrera.Retail.BillPlugin.ViewModel;
@@ -8,6 +9,7 @@ using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.F2fPay;
 using Welrera.Retail.Services.Core.Biz;
+using Welrera.Retail.Services.Core.Syncs;
 using Xunit;
 using CustomerBiz = Welrera.Retail.BillPlugin.Model.CustomerBiz;
 using PtypeBiz = Welrera.Retail.BillPlugin.Model.PtypeBiz;
@@ -24,11 +26,11 @@ namespace Welrera.Retail.Tests
         private const string C = StandInServer.Company;
 
         /// <summary>
-        /// A sale of one loaf (12.00) as the selling screen hands it to checkout.
+        /// A sale of one loaf (12.00) as the selling screen hands it to checkout, to the member chosen on it if any.
         /// </summary>
-        private static OrderShowEntity Sale()
+        private static OrderShowEntity Sale(string customerId = "")
         {
-            return Bill(new[] { Line(Assert.Single(new PtypeBiz(C).GetPTypeModels("P2002")), 1, 1) }, string.Empty);
+            return Bill(new[] { Line(Assert.Single(new PtypeBiz(C).GetPTypeModels("P2002")), 1, 1) }, customerId);
         }
 
         /// <summary>
@@ -91,18 +93,23 @@ namespace Welrera.Retail.Tests
             }
         }
 
+        /// <summary>
+        /// Points only (the card type earns none): the sale's background upload waits for the member's consumption,
+        /// which SyncOrderAdd sends first, so the stand-in takes the points off the member.
+        /// </summary>
         [Fact]
-        public void PointsUsedAtCheckoutLowerTheAmountDueAndAreSaved()
+        public void PointsUsedAtCheckoutLowerTheAmountDueAndAreTakenOffAtTheServer()
         {
             using (var s = Till())
             {
-                Download(s, new PTypeBiz(C, s.Token, null), new PaymentTypeBiz(C, s.Token));
                 Customer central = s.Server.Data.Members.Single(m => m.PhoneNumber == "13900000001");
                 central.Points = 250m;
-                // the member as VipMemberSelected refreshes it, with the card's rules (100 points take 1.00 off)
+                Download(s, new PTypeBiz(C, s.Token, null), new PaymentTypeBiz(C, s.Token), new Welrera.Retail.Services.Core.Biz.CustomerBiz(C, s.Token, null));
+                // the member found by phone, refreshed as VipMemberSelected refreshes it, with the card's rules (100 points take 1.00 off)
                 var members = new CustomerBiz();
-                CustomerEntity member = members.GetEntityById(null, false, central.VipMemberCardID.ToString());
-                var sale = Sale();
+                CustomerEntity member = Assert.Single(members.GetEntityByPhone("13900000001"));
+                members.GetEntityById(member.VipMemberId, false, member.CustomerID);
+                var sale = Sale(member.ID);
 
                 var checkout = new RetailSaveHintViewModel(sale, null, null, false, member, null, true, members.vipPointRules);
                 Assert.Equal(10m, checkout.Receivable);
@@ -114,6 +121,22 @@ namespace Welrera.Retail.Tests
                     Assert.Equal((10m, 200m, 2m), (Convert.ToDecimal((object)row.SettleTotal), Convert.ToDecimal((object)row.IntegralExchange), Convert.ToDecimal((object)row.IntegralAmount)));
                 }
                 Assert.Equal(10m, Convert.ToDecimal((object)Assert.Single(Payments()).Total));
+
+                // the background upload's try ends with the sale sent or held back for a retry
+                for (int i = 0; i < 100; i++)
+                {
+                    using (var conn = DbCreator.GetOpenConn())
+                    {
+                        if (conn.ExecuteScalar<int>("select UploadStatus + RetryCount from BF_Orders where ID=@ID", new { sale.ID }) > 0)
+                        {
+                            break;
+                        }
+                    }
+                    Thread.Sleep(100);
+                }
+                new SyncOrderAdd().IncrementSync();
+                WaitUploaded(sale.ID);
+                Assert.Equal(50m, s.Server.Data.Members.Single(m => m.PhoneNumber == "13900000001").Points);
             }
         }
     }

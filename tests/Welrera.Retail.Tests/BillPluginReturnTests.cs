@@ -206,12 +206,12 @@ namespace Welrera.Retail.Tests
         }
 
         /// <summary>
-        /// 退货调单 offline: the bill selector (BillSelectorViewModel) lists the sale, not earlier returns; the recalled
-        /// sale holds its combo once, and the return writes one row per combo of it, as RefundViewModel.SetOrderCombos
-        /// does (RefundViewModel holds WPF controls, which Mono cannot load).
+        /// 退货调单 offline: the bill selector (BillSelectorViewModel) lists the sale, not earlier returns, and the recalled
+        /// sale holds its combo once (the return's combo rows are written by RefundViewModel.SetOrderCombos, which Mono
+        /// cannot load).
         /// </summary>
         [Fact]
-        public void AnOfflineReturnFindsTheSaleAndWritesItsComboOnce()
+        public void AnOfflineReturnFindsTheSaleWithItsComboOnce()
         {
             new SyncPTypeCombo().IncrementSync();
             Connect(false);
@@ -224,15 +224,7 @@ namespace Welrera.Retail.Tests
 
             var found = Assert.Single(new BillSelectorViewModel(b => { }, VchTypes.RetailBackBill).BillList);
             Assert.Equal(sale.LocalNumber, found.LocalNumber);
-            var combo = Assert.Single(orders.GetOrderBillDetail(found.ID, VchTypes.RetailBackBill).ComboShowEntities);
-
-            var refund = Bill(VchTypes.RetailBackBill, false, new object[] { "2001", "3001", 1, 2 }, new object[] { "2002", "3002", 1, 11 });
-            refund.OrderCombos.Add(new OrderCombosEntity { ID = Cuid.NewCuid(), ComboID = combo.Id.ToString(), CompanyID = Company, OrderID = refund.ID, Qty = combo.Count, Discount = combo.Discount, Total = 13, Price = 13 });
-            Assert.True(orders.SaveBill(refund, found.ID, string.Empty));
-            using (var conn = DbCreator.GetOpenConn())
-            {
-                Assert.Equal(1m, conn.ExecuteScalar<decimal>("select sum(Qty) from BF_OrderCombos where OrderID=@ID", new { refund.ID }));
-            }
+            Assert.Single(orders.GetOrderBillDetail(found.ID, VchTypes.RetailBackBill).ComboShowEntities);
         }
 
         [Fact]

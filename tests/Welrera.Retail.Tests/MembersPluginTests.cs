@@ -76,13 +76,13 @@ namespace Welrera.Retail.Tests
         /// <summary>
         /// A new member as CustomerBiz.AddCustomerBiz builds it from the add form, saved through CustomerDB.Add.
         /// </summary>
-        private static CustomerEntity AddMember(string name, string phone, string card, params ulong[] stores)
+        private static CustomerEntity AddMember(string name, string phone, string card)
         {
             var entity = new CustomerEntity
             {
                 ID = Cuid.NewCuid(), CustomerName = name, CardNumber = card, CardTypeID = "701", CompanyID = "C1", Number = string.Empty,
                 Discount = 1.00M, HandOutDate = DateTime.Now.Date, ValidDate = DateTime.Now.AddDays(365), CardStatus = 0,
-                ModifiedTime = DateTime.Now, NeedUpload = true, CreatorID = "1001", PlatformType = -1, PhoneNumber = phone, StoreIds = stores.ToList()
+                ModifiedTime = DateTime.Now, NeedUpload = true, CreatorID = "1001", PlatformType = -1, PhoneNumber = phone, StoreIds = new List<ulong>()
             };
             Assert.True(new CustomerDB().Add(entity));
             return entity;
@@ -200,20 +200,20 @@ namespace Welrera.Retail.Tests
             Assert.False(TimeRecharge(member, 2, 20));
         }
 
+        /// <summary>
+        /// The edit form's 保存 (UserAddViewModel.DoSave → CustomerBiz.EditCustomerBiz) online, then the list's reload.
+        /// </summary>
         [Fact]
-        public void MemberAddedForAChosenStoreIsSavedAndUploadedWithIt()
+        public void MemberEditedOnlineIsFoundAgain()
         {
-            // part-stores mode with store 10 ticked: AddCustomerBiz takes the ticked OtBeds as StoreIds
-            CustomerEntity added = AddMember("钱七", "13912342222", "V1004", 10);
+            AddMember("钱七", "13912342222", "V1004");
+            CustomerEntity member = new CustomerBiz().GetEntities("V1004", VipSeachTypeEnum.VipCardNo).Single();
+            member.CustomerName = "钱八";
 
-            Customer onServer = central.Data.Members.Single(m => m.PhoneNumber == "13912342222");
-            Assert.Equal(new ulong[] { 10 }, onServer.StoreId);
-            using (var conn = DbCreator.GetOpenConn())
-            {
-                var link = conn.QuerySingle("select StoreId, VipCardId from BF_VipUserCard_store where LocalCusId=@ID", new { added.ID });
-                Assert.Equal(10L, (long)link.StoreId);
-                Assert.Equal(onServer.VipMemberCardID.ToString(), (string)link.VipCardId);
-            }
+            Assert.True(new CustomerBiz().EditCustomerBiz(member));
+
+            Assert.Equal("钱八", central.Data.Members.Single(m => m.PhoneNumber == "13912342222").CustomerName);
+            Assert.Equal("钱八", new CustomerBiz().GetEntities("13912342222", VipSeachTypeEnum.Phone).Single().CustomerName);
         }
 
         /// <summary>

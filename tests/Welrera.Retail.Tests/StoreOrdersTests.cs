@@ -45,6 +45,8 @@ namespace Welrera.Retail.Tests
                 var entity = new DlyndxEntity { IsNewItem = true, Date = DateTime.Now, StoreId = 10, InStoreId = 11, EtypeId = 1002, Total = 36, lstDetailPTypes = new List<DlyTransEntity> { line } };
                 string error;
                 Assert.True(biz.SaveAllotOrder(entity, out error), error);
+                // 查询 with today in both date pickers (a picked day is that day at 00:00)
+                Assert.Single(biz.GetAllotOrders(DateTime.Today, DateTime.Today, 0, null), o => o.InStoreId == 11);
 
                 // the receiving store lists it among its unconfirmed transfers and confirms it with the lines as sent
                 CurrentAuthHelper.CurrentUser.StoreID = "11";

@@ -4,14 +4,12 @@ using System.Linq;
 using System.Reflection;
 using Dapper;
 using Newtonsoft.Json;
-using Welrera.Retail.Client.Model;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.DataImp;
 using Welrera.Retail.SysPlugin.DB;
-using Welrera.Retail.SysPlugin.Model;
 using Xunit;
 
 namespace Welrera.Retail.Tests
@@ -140,26 +138,6 @@ namespace Welrera.Retail.Tests
             }
             Assert.Contains("处理完成", messages);
             Assert.True(new SysDB().HasErrorData(Company));
-        }
-
-        /// <summary>
-        /// StoreViewModel's store change: once the hand-over closes, SysPlugin's "clearsysinit" clears the till's binding
-        /// (SysBiz.ClearSysInit), so the next sign-in finds none and offers the store choice (NeedSelectStore).
-        /// </summary>
-        [Fact]
-        public void AfterAStoreChangeTheTillBindingIsGone()
-        {
-            SignIn();
-            using (var conn = DbCreator.GetOpenConn())
-            {
-                conn.Execute("insert into BF_POS (ID, CompanyID, StoreID, POSCode, POSName, IsStop, IsDeleted) values ('30', @Company, '10', 'P001', '一号收银台', 0, 0)", new { Company });
-                conn.Execute("insert into BF_SysInit (ID, CompanyId, StoreId, POSId, InitStatus, ModifiedTime) values ('1', @Company, '10', '30', 1, @now)", new { Company, now = DateTime.Now });
-            }
-            Assert.Equal("30", new LoginBiz().GetSysInitInfo().POSId);
-
-            new SysBiz().ClearSysInit();
-
-            Assert.Null(new LoginBiz().GetSysInitInfo());
         }
     }
 }

@@ -194,7 +194,7 @@ namespace Welrera.Retail.Services.Core.Biz
             StringBuilder sqlStr = new StringBuilder();
             cusList.ToList().ForEach(item =>
             {
-                sqlStr.AppendFormat(sql, 0, DateTime.Now, item);
+                sqlStr.AppendFormat(sql, 0, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), item);
             });
             IDbTransaction tran = conn.BeginTransaction();
             try

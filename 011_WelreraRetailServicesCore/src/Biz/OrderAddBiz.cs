@@ -232,15 +232,15 @@ namespace Welrera.Retail.Services.Core.Biz
         {
             if (order == null || item == null)
                 return;
-            // An order that carries card amount or bonus points cannot go up until its card data
-            // is uploaded (status 1). The exception leaves SaveData, so no later group in this
-            // call is sent.
-            if ((item.VipcardAmount != 0 || item.BonusPoints != 0) && item.VipCardUploadStatus != 1)
+            // An order that carries card amount, bonus points or points spent cannot go up until
+            // its card data is uploaded (status 1). The exception leaves SaveData, so no later
+            // group in this call is sent.
+            if ((item.VipcardAmount != 0 || item.BonusPoints != 0 || item.IntegralExchange != 0) && item.VipCardUploadStatus != 1)
             {
                 Loger.WriteSyncErrorLog(string.Format("同步订单时，会员积分信息未同步，订单同步失败，orderid:{0}", item.ID));
                 throw new Exception("订单会员积分信息未上传，请重试！");
             }
-            // Reaching here means either the status is already 1 or the amount and points are both
+            // Reaching here means either the status is already 1 or the amount and points are all
             // zero. Such a member order is then marked as card-uploaded in the database. Its
             // in-memory entity keeps status 0.
             if (item.VipCardUploadStatus == 0 && !string.IsNullOrEmpty(item.CustomerId))
