@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using CentralApiSdk.Domain;
 using Dapper;
 using Welrera.Retail.BillPlugin.ViewModel;
@@ -123,17 +122,7 @@ namespace Welrera.Retail.Tests
                 Assert.Equal(10m, Convert.ToDecimal((object)Assert.Single(Payments()).Total));
 
                 // the background upload's try ends with the sale sent or held back for a retry
-                for (int i = 0; i < 100; i++)
-                {
-                    using (var conn = DbCreator.GetOpenConn())
-                    {
-                        if (conn.ExecuteScalar<int>("select UploadStatus + RetryCount from BF_Orders where ID=@ID", new { sale.ID }) > 0)
-                        {
-                            break;
-                        }
-                    }
-                    Thread.Sleep(100);
-                }
+                WaitOrder(sale.ID, "UploadStatus + RetryCount > 0");
                 new SyncOrderAdd().IncrementSync();
                 WaitUploaded(sale.ID);
                 Assert.Equal(50m, s.Server.Data.Members.Single(m => m.PhoneNumber == "13900000001").Points);

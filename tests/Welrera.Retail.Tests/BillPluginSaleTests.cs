@@ -120,18 +120,26 @@ namespace Welrera.Retail.Tests
         /// </summary>
         internal static void WaitUploaded(string orderId)
         {
+            Assert.True(WaitOrder(orderId, "UploadStatus = 1"), "order not uploaded");
+        }
+
+        /// <summary>
+        /// Waits up to 10 s for the order's row to meet the condition (SQL on BF_Orders' columns).
+        /// </summary>
+        internal static bool WaitOrder(string orderId, string condition)
+        {
             for (int i = 0; i < 100; i++)
             {
                 using (var conn = DbCreator.GetOpenConn())
                 {
-                    if (conn.ExecuteScalar<int>("select UploadStatus from BF_Orders where ID=@orderId", new { orderId }) == 1)
+                    if (conn.ExecuteScalar<int>("select count(*) from BF_Orders where ID=@orderId and " + condition, new { orderId }) == 1)
                     {
-                        return;
+                        return true;
                     }
                 }
                 Thread.Sleep(100);
             }
-            Assert.True(false, "order not uploaded");
+            return false;
         }
 
         /// <summary>
