@@ -106,7 +106,6 @@ namespace Welrera.Retail.Client
             }
             else if (msg.Type == MessageType.CancelPage || msg.Type == MessageType.BackOrderQueryMain || msg.Type == MessageType.BackToMain)
             {
-                vm.RetailType = "  零售开单";
                 ShowView(mainPlugin?.View);
             }
         }
@@ -116,6 +115,8 @@ namespace Welrera.Retail.Client
             content.Content = view;
             if (view != null && mainPlugin != null && view == mainPlugin.View)
             {
+                // 每条回到开单视图的路（底栏的开单按钮、取消、返回）都换回开单的标题
+                vm.RetailType = "  零售开单";
                 Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new System.Action(() => mainPlugin.ChangeVisible(view)));
             }
         }
