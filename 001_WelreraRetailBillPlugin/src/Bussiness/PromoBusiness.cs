@@ -147,9 +147,9 @@ namespace Welrera.Retail.BillPlugin.Bussiness
             {
                 foreach (PtypeShowEntity item2 in PtypeModelList)
                 {
-                    // Matching is by string form, so a line whose SkuId is empty or null never
-                    // matches, because the engine side reports 0 and that becomes "0".
-                    if (item1.Id.ToString() == item2.Id && item1.SkuId.ToString() == item2.SkuId && item1.Index == item2.Index)
+                    // Matching is by string form; a line whose SkuId is empty or null is compared
+                    // as "0", because the engine side reports 0 for it.
+                    if (item1.Id.ToString() == item2.Id && item1.SkuId.ToString() == (string.IsNullOrEmpty(item2.SkuId) ? "0" : item2.SkuId) && item1.Index == item2.Index)
                     {
                         item2.PromoName = item1.Comment;
                         // A special price replaces the unit price itself, so the discount is reset
@@ -160,6 +160,7 @@ namespace Welrera.Retail.BillPlugin.Bussiness
                             item2.JPrice = item1.Price;//设置折后单价
                             item2.Discount = 1;//设置折扣
                             item2.IsSpecialPrice = true;//设置特价
+                            this.ChangePtypeDiscount(item2);
                         }
                         else
                         {
