@@ -124,8 +124,8 @@ namespace Welrera.Retail.BillPlugin.DB
                     string posName = CurrentAuthHelper.CurrentUser.StoreName;
                     // Only types above 1 (special price, quantity and amount) are loaded here;
                     // bundles (type 1) come through GetPromoByMcode. The left join to stores
-                    // yields one row per store for a promotion, so a promotion with allpos=1 and
-                    // several store rows can appear more than once.
+                    // yields one row per store for a promotion, so the rows are reduced to one
+                    // per vchcode after the query.
                     sql = @"SELECT *,case p.type when 1 then '套餐' when 2 then '特价' when 3 then '满量' else '满额' end as TypeName from BF_promotionndx as p 
                             left join BF_PromotionStores ps on ps.vchcode=p.vchcode
                             where p.type>1 and  p.isStop=0 and p.companyId=@companyid and p.deleted=0 and p.PromoStartDate<=@ptime and p.PromoEndDate>=@ptime and (p.PromoDays like @day or p.PromoDays='') and (p.allpos =1 or ps.storeid=@storeid)";
@@ -133,7 +133,8 @@ namespace Welrera.Retail.BillPlugin.DB
                     // digits; an empty PromoDays means every day. DateTime.Today is midnight, so a
                     // start or end stored with a time of day later than midnight is compared
                     // against 00:00.
-                    promoList = conn.Query<PromotionShowEntity>(sql, new { companyid = companyId, ptime = date, day = "%" + day + "%", storeid = CurrentAuthHelper.CurrentUser.StoreID }).ToList();
+                    promoList = conn.Query<PromotionShowEntity>(sql, new { companyid = companyId, ptime = date, day = "%" + day + "%", storeid = CurrentAuthHelper.CurrentUser.StoreID })
+                        .GroupBy(x => x.Vchcode).Select(g => g.First()).ToList();
                     if (promoList != null && promoList.Any())
                     {
                         List<string> promoIdList = promoList.Select(x => x.Vchcode.ToString()).ToList();
