@@ -84,8 +84,8 @@ namespace Welrera.Retail.BillPlugin.DB
         {
             using (var conn = DbCreator.GetOpenConn())
             {
-                // Counts every store, including deleted and stopped ones, unlike the lists above.
-                return conn.Query<int>("select count(0) from BF_Store where companyId=@companyId", new { companyId = companyId }).FirstOrDefault();
+                // Counts stores that are neither deleted nor stopped, like the lists above.
+                return conn.Query<int>("select count(0) from BF_Store where companyId=@companyId and isdeleted=0 and isstop=0", new { companyId = companyId }).FirstOrDefault();
             }
         }
     }
