@@ -29,16 +29,16 @@ namespace Welrera.Retail.BillPlugin.DB
         }
 
         /// <summary>
-        /// Goods id and unit are matched independently, not as pairs: with input (A,1),(B,2) a
-        /// stored row (A,2) is also returned. Loads every price row of the company before
+        /// Goods id and unit are matched as pairs: with input (A,1),(B,2) a
+        /// stored row (A,2) is not returned. Loads every price row of the company before
         /// filtering.
         /// </summary>
         public List<PtypeVipPriceModel> GetPtypeVipPriceList(List<Tuple<string, int>> ptypeList, string companyId)
         {
             var result = new List<PtypeVipPriceModel>();
             var allVipPrice = GetAllPtypeVipPrice(companyId);
-            result = allVipPrice.Where(s => ptypeList.Select(c1 => c1.Item1).Any(c2=>s.PtypeId.Equals(c2)) &&
-                                            ptypeList.Select(x => x.Item2).Any(p => s.Unit.Equals(p))).ToList();
+            result = allVipPrice.Where(s => ptypeList.Any(p => s.PtypeId.Equals(p.Item1) &&
+                                                               s.Unit.Equals(p.Item2))).ToList();
             return result;
         }
 
