@@ -99,7 +99,7 @@ namespace Welrera.Retail.BillPlugin.View
             }     
 
             //频繁读取便签
-            if (timetimenext.Milliseconds < 5)
+            if (timetimenext.TotalMilliseconds < 5)
             {
                 // While the timer is already running, further text changes do not restart it.
                 if (!timer.Enabled)
