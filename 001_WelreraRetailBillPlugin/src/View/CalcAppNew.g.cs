@@ -40,7 +40,7 @@ namespace Welrera.Retail.BillPlugin.View {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Welrera.Retail.BillPlugin;component/view/calcappnew.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/Welrera.Retail.BillPlugin;component/usercontrol/calcappnew.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\UserControl\CalcAppNew.xaml"
             System.Windows.Application.LoadComponent(this, resourceLocater);
