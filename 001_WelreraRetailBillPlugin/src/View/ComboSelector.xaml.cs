@@ -67,7 +67,7 @@ namespace Welrera.Retail.BillPlugin.View
                     }
                     else
                     {
-                        viewModel.SelectItem = viewModel.PromoList[index - 1];
+                        viewModel.SelectItem = viewModel.PromoList[index < 0 ? count - 1 : index - 1];
                     }
                 }
             }
