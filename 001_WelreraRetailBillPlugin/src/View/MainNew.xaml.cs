@@ -494,9 +494,8 @@ namespace Welrera.Retail.BillPlugin.View {
                 timenext = DateTime.Now;
                 timetimenext = timenext - time;
             }
-            // Milliseconds is only the millisecond part of the interval, so 1.003 s also counts as
-            // below 5.
-            if (timetimenext.Milliseconds < 5) {//定时器触发，处理超快输入的情况。主要处理手动修改,要卡住
+            // TotalMilliseconds covers the whole interval, so 1.003 s does not count as below 5.
+            if (timetimenext.TotalMilliseconds < 5) {//定时器触发，处理超快输入的情况。主要处理手动修改,要卡住
                 if(!timer.Enabled) {
                     timer.Enabled = true;
                 }
