@@ -859,9 +859,9 @@ namespace Welrera.Retail.BillPlugin.View
                 timetimenext = timenext - time;
             }
 
-            // Milliseconds is only the millisecond component of the span, in the range 0 to 999,
-            // not its total length. A span of 1.003 s also passes this check.
-            if (timetimenext.Milliseconds < 5)
+            // TotalMilliseconds is the whole length of the span, so only a first-to-fourth gap
+            // under 5 ms passes this check.
+            if (timetimenext.TotalMilliseconds < 5)
             {
                 // When the timer fires, its Tick handler runs EnterPtypCodeeCommand with "et" and
                 // then disables itself, so each start gives one code entry. Skipping an
