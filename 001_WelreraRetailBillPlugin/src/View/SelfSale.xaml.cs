@@ -302,9 +302,8 @@ namespace Welrera.Retail.BillPlugin.View {
                 timenext = System.DateTime.Now;
                 timetimenext = timenext - time;
             }
-            // Milliseconds is only the millisecond part of the span, 0 to 999, so a gap of 1.002 s
-            // also counts as below 5.
-            if (timetimenext.Milliseconds < 5) {
+            // TotalMilliseconds covers the whole span, so only a gap below 5 ms counts as a scan.
+            if (timetimenext.TotalMilliseconds < 5) {
                 if (timer.Enabled == false) {
                     timer.Enabled = true;
                 }
