@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Data;
+using System.Reflection;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Common.Message;
@@ -88,7 +89,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 }
                 var originList = SelectItem.OrderDetails;
                 // Only checked lines with a positive quantity are exchanged.
-                var list = OrderDetailList.Where(x => x.IsSelected && x.Count > 0).ToList();
+                var list = OrderDetailList.Where(x => x.IsSelected && x.Count > 0).Select(x => CopyObject(x)).ToList();
                 if (list == null || list.Count() == 0)
                 {
                     TipMessageManager.ShowMessage("没有需要换货的明细,请重新选择!");
@@ -104,9 +105,10 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                         return;
                     }
                 }
-                // This is the same instance as SelectItem, so the changes below also alter the
-                // order held in the query result.
-                OrderBillEntity newOrderEntity = SelectItem;
+                // This is a copy of SelectItem, so the changes below leave the order held in the
+                // query result as it was.
+                OrderBillEntity newOrderEntity = CopyObject(SelectItem);
+                newOrderEntity.ComboShowEntities = CopyCollection(SelectItem.ComboShowEntities);
 
                 OrderBiz orderBiz = new OrderBiz(OrderQueryBaseViewModel.companyId);
                 // "0" is treated as no customer id; the card number is tried next. A member must
@@ -204,8 +206,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             //加载促销品信息
             foreach (var item in originList)
             {
-                // Attaches the original detail lines to their combos by PromoVchCode; running this
-                // again would add the same lines a second time.
+                // Attaches the original detail lines to their combos by PromoVchCode; a line
+                // already attached is not added again.
                 foreach (var e in order.ComboShowEntities)
                 {
                     if (item.PromoVchCode == e.Id.ToString())
@@ -214,7 +216,10 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                         {
                             e.PTypeComboDetailEntities = new List<PtypeShowEntity>();
                         }
-                        e.PTypeComboDetailEntities.Add(item);
+                        if (!e.PTypeComboDetailEntities.Contains(item))
+                        {
+                            e.PTypeComboDetailEntities.Add(item);
+                        }
                     }
                 }
             }
@@ -278,6 +283,14 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     }
                 }
             }
+        }
+        private static T CopyObject<T>(T source) where T : class
+        {
+            return source == null ? null : (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(source, null);
+        }
+        private static T CopyCollection<T>(T source) where T : class
+        {
+            return source == null ? null : (T)Activator.CreateInstance(source.GetType(), source);
         }
         private string ValidateInfo(List<PtypeShowEntity> list)
         {
