@@ -466,6 +466,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             if (string.IsNullOrWhiteSpace(InputCount)) { return "请输入数量"; }
             if (string.IsNullOrWhiteSpace(InputDiscount)) { return "请输入折扣"; }
             if (string.IsNullOrWhiteSpace(JPrice)) { return string.Format("请输入{0}", PriceStr); }
+            decimal parsedValue;
+            if (!decimal.TryParse(SalePrice, out parsedValue) || !decimal.TryParse(InputCount, out parsedValue) || !decimal.TryParse(InputDiscount, out parsedValue) || !decimal.TryParse(JPrice, out parsedValue)) { return "请输入有效的数字"; }
             // The minimum selling price only applies to sales orders; returns can go below it.
             if (Convert.ToDecimal(JPrice) < ptypeShowEntity.MinPrice && orderType == VchTypes.RetailBill) { return string.Format("折后单价不能小于最低售价【{0}】", ptypeShowEntity.MinPrice); }
             decimal count1 = decimal.Parse(InputCount);
