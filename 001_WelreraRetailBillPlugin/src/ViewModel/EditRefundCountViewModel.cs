@@ -184,10 +184,11 @@ namespace Welrera.Retail.BillPlugin.ViewModel
 
         private string CheckInfo()
         {
-            // Only the price is checked; text that is not a number makes decimal.Parse throw here
-            // instead of showing a message.
+            // Only the price is checked; text that is not a number is reported
+            // as a message.
             if (string.IsNullOrWhiteSpace(SalePrice)) { return "请输入价格"; }
-            decimal salePrice = decimal.Parse(SalePrice);
+            decimal salePrice;
+            if (!decimal.TryParse(SalePrice, out salePrice)) { return "请输入价格"; }
             if (salePrice < 0) { return "价格不能小于0"; }
             return "";
         }
