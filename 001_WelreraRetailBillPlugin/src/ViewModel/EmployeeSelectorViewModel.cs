@@ -92,7 +92,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 RaisePropertyChanged("EtypeCount");
             }
         }
-        private Dictionary<string, EmployeeEntity> dicShortcut = null;
+        private Dictionary<string, EmployeeEntity> dicShortcut = new Dictionary<string, EmployeeEntity>();
 
         private string etypeFilter;
         /// <summary>
@@ -129,8 +129,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // throws at this point.
             string storeId = CurrentAuthHelper.CurrentUser.StoreID;
             EtypeList = ptypeBiz.GetETypeModels(EtypeFilter, storeId);
-            // When the lookup returns null the shortcut table stays unbuilt, and AddEmployee would
-            // then fail on dicShortcut.
+            // When the lookup returns null the shortcut table stays empty, and AddEmployee then
+            // ignores every key.
             if (EtypeList == null)
             {
                 return;
