@@ -340,7 +340,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // The leftover amount is the merged subtotal modulo the price of one bundle. Any
             // nonzero remainder of quantity or amount means the bundle does not divide evenly, so
             // its separate items are printed instead.
-            var caijia = (item.SubTotal % promoplanmodel.Sum(x => x.Total));
+            var caijia = promoplanmodel.Sum(x => x.Total) != 0 ? (item.SubTotal % promoplanmodel.Sum(x => x.Total)) : 0;
             // Checking either leftover is enough to trigger a split. GroupScreen can also split
             // the same bundle, and AddDetails and the shared removelist make sure a repeated split
             // does no harm.
