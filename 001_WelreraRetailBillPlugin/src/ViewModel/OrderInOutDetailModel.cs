@@ -553,7 +553,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     StoreId = item.StoreId,
                     ToAssQty = item.ToAssQty,
                     ToQty = item.ToQty,
-                    Total = item.RetailPrice * item.AssQty,
+                    Total = item.RetailPrice * item.Qty,
                     Unit = item.Unit,
                     UnitRate = item.UnitRate,
                     Urate0 = item.Urate0,
