@@ -189,14 +189,27 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     TipMessageManager.ShowMessage("当前离线，无法查询订单");
                     return;
                 }
-                // The loading tip is closed only after LoadOrdersData returns, so an exception in
-                // the task leaves it open.
+                // The loading tip is closed after LoadOrdersData returns, or when it throws inside
+                // the task.
                 TipMessageManager.ShowLoading("正在加载订单", false);
                 Task.Factory.StartNew(() =>
                 {
                     // Runs off the UI thread but replaces OrderList and OrderSelectedItem, which
                     // the bindings then pick up.
-                    LoadOrdersData(para);
+                    try
+                    {
+                        LoadOrdersData(para);
+                    }
+                    catch (Exception ex)
+                    {
+                        Loger.WriteErrorLog("获取出入库计划单异常，原因：", ex);
+                        DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                        {
+                            TipMessageManager.CloseLoading(false);
+                            TipMessageManager.ShowMessage("获取出入库计划单异常!" + ex.Message);
+                        });
+                        return;
+                    }
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
                         // The sync runs on the UI thread after every load, including searches.
