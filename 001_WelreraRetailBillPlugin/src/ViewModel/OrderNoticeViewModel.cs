@@ -1188,6 +1188,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 }
                 OrderNoticeBiz orderBiz = null;
                 EshopDeliverSendParam para = null;
+                string failMsg = string.Empty;
                 foreach (var entity in lstSelectedEntities)
                 {
                     if (entity.ProcessStatus != EshopDeliveryProcessStatus.UnSent || entity.SendType != 8)
@@ -1203,12 +1204,17 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     para.UserName = CurrentAuthHelper.CurrentUser.UserName;
                     Thread.Sleep(500);
                     orderBiz = new OrderNoticeBiz();
-                    // errorMsg is overwritten by each call, so after the loop it holds only the
-                    // last order's message. CompletedDeliver decides success from this field
-                    // alone.
-                    var isSuccess = orderBiz.OrderVerify(para, out errorMsg);
+                    // Messages of failed orders are collected, so after the loop errorMsg holds
+                    // every failure. CompletedDeliver decides success from this field alone.
+                    string msg;
+                    var isSuccess = orderBiz.OrderVerify(para, out msg);
+                    if (!isSuccess)
+                    {
+                        failMsg += entity.TradeId + "：" + (string.IsNullOrEmpty(msg) ? "配送失败" : msg) + "\r\n";
+                    }
                 }
-                return true;
+                errorMsg = failMsg.Trim();
+                return string.IsNullOrEmpty(errorMsg);
             }
             catch (Exception ex)
             {
