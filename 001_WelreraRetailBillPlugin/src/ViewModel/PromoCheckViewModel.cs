@@ -102,7 +102,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             set
             {
                 dpTotal = value;
-                RaisePropertyChanged("dpTotal");
+                RaisePropertyChanged("DpTotal");
             }
         }
 
@@ -198,6 +198,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         private void SelectionChanged()
         {
             var temp = SelectItem;
+            if (temp == null) return;
             // First throws if the rule has no result. Every rule left in PromoList has one,
             // because the constructor filtered it that way.
             var pro = ResultAll.PromoResult.First(x => x.PromotionRuleDto.Id == temp.Id);
