@@ -199,7 +199,14 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // Invoke is called. Only ShowGridData runs on the UI thread, with the result.
             Thread thread = new Thread(() =>
              {
-                 selectedUI.Dispatcher.Invoke(show, LoadGridData());
+                 try
+                 {
+                     selectedUI.Dispatcher.Invoke(show, LoadGridData());
+                 }
+                 catch (Exception ex)
+                 {
+                     Loger.WriteErrorLog("加载商品列表失败", ex);
+                 }
              });
             thread.IsBackground = true;
             thread.Start();
