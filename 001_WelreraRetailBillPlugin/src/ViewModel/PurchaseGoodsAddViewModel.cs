@@ -463,10 +463,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     && m.Prop3.ToString() == pmodel.Prop3Id);
             if (temp != null)
             {
-                // Although named as an increment with num 1 and isAdd true, this call only moves
-                // the matched line to the end of the list; its quantity and totals are left
-                // unchanged.
-                ChangePTypeCount(temp, 1, true);
+                // The matched line's quantity goes up by one, its totals follow, and it moves to
+                // the end of the list.
+                DoChangePTypeCount(temp, string.Empty, 1, true);
             }
             else
             {
@@ -762,9 +761,10 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             Etype = "其他";
             etypeEntity = null;
             OrderFilter = string.Empty;
-            // The list becomes null, not empty; PtypeSelected recreates it on the next add, but
-            // other commands that read it can then fail.
+            // The list becomes null, not empty; PtypeSelected recreates it on the next add, and
+            // the selection is cleared with it.
             OrderDetailList = null;
+            OrderDetailSelectedItem = null;
             AllCount = string.Empty;
             AllPriceCount = string.Empty;
         }
@@ -775,8 +775,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         /// </summary>
         private void DeletePType()
         {
-            // The check uses the selected item, but the list itself is not checked for null, so
-            // this can still fail right after a reset.
+            // The check uses the selected item; a reset clears the selection together with the
+            // list.
             if (orderDetailSelectedItem == null)
             {
                 TipMessageManager.ShowMessage("请选择要移除的数据");
@@ -788,6 +788,10 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             {
                 OrderDetailSelectedItem = OrderDetailList[0];
             }
+            else
+            {
+                OrderDetailSelectedItem = null;
+            }
             Summary();
         }
 
@@ -798,9 +802,13 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         private void ChangePtypeCount(object args)
         {
           
+            if (orderDetailSelectedItem == null)
+            {
+                TipMessageManager.ShowMessage("请选择需要修改数量的商品");
+                return;
+            }
             DlyTransEntity entity = new DlyTransEntity();
-            // This assumes a line is selected; with none the command throws before any window
-            // opens.
+            // A line must be selected before the count window opens.
             entity.InAssQty = orderDetailSelectedItem.assQty;
             EditAllotOrderCountNew editOrderCount = new EditAllotOrderCountNew(entity, "InCount",
             new Action<string>(arg =>
