@@ -461,8 +461,15 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                                             // The scale is read again when the popup is confirmed.
                                             // The committed count is the weight at that moment,
                                             // not the value typed or shown earlier.
-                                            arg.Count = steelYard.GetSteelWeight();
-                                            ModifyNumber(arg);
+                                            try
+                                            {
+                                                arg.Count = steelYard.GetSteelWeight();
+                                                ModifyNumber(arg);
+                                            }
+                                            catch (Exception ex)
+                                            {
+                                                TipMessageManager.ShowMessage(ex.Message);
+                                            }
                                         }
                                         txtPtypeBox.Focus();
                                     }), () =>
