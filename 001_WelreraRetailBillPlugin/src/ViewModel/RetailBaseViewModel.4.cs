@@ -370,7 +370,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             handleType = Enums.HandleType.DeleteItem;
             // Copied before removal because the combo code is needed after the line has left the
             // list.
-            PtypeShowEntity currentItem = SelectItem.DeepClone();
+            PtypeShowEntity currentItem = SelectItem == null ? null : SelectItem.DeepClone();
             if (PTypeModelList != null && PTypeModelList.Any()
                 && SelectItem != null && !string.IsNullOrEmpty(SelectItem.Id))
             {
@@ -425,7 +425,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             }
             else//更改订单，取消单独商品
             {
-                if (currentItem.IsCombos)
+                if (currentItem != null && currentItem.IsCombos)
                 {
                     ClearCombo(currentItem.PromoVchCode);
                 }
