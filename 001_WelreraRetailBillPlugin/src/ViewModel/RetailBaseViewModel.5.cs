@@ -266,6 +266,11 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                         }
 
                     }
+                    else
+                    {
+                        if (action != null)
+                            action(ptype);
+                    }
 
 
                 }
