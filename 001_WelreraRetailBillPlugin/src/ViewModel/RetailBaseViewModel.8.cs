@@ -43,9 +43,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             {
                 GetStandardAndType(item, biz);
                 item.OrderBillId = orderid;
-                // Index counts the blank rows already in the list, not the filled ones, so it is
-                // not the line's position.
-                item.Index = PTypeModelList.Count(p => string.IsNullOrEmpty(p.Id)) + 1;
+                // Index counts the filled rows already in the list, so it is the line's position.
+                item.Index = PTypeModelList.Count(p => !string.IsNullOrEmpty(p.Id)) + 1;
                 var ptype = allptypes.FirstOrDefault(p => p.Id == item.Id && p.Unit == item.Unit && p.SkuId == item.SkuId);
                 if (ptype == null)
                 {
