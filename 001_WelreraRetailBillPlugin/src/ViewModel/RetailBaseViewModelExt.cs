@@ -395,7 +395,6 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                         // counted through their component details instead, so a combo's own line
                         // total is not counted on top of its parts.
                         var justPtypes = PTypeModelList.Where(x => !string.IsNullOrEmpty(x.Id) && x.Merged == false).ToList();
-                        justPtypes.AddRange(PTypeComboList);
                         var mergedPtypes = PTypeModelList.Where(x => x.Merged == true).ToList();
                         foreach (var merged in mergedPtypes)
                         {
@@ -434,7 +433,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                             // The manual rounding preference is taken off the points at the
                             // default rate. For example a preference of 0.5 at rate 0.1 removes
                             // 0.05 points. decimal.Parse throws if InputPreference is not numeric.
-                            decAddPoints -= Convert.ToDecimal(InputPreference) * PointsPerCost;
+                            decAddPoints -= (string.IsNullOrWhiteSpace(InputPreference) ? 0 : Convert.ToDecimal(InputPreference)) * PointsPerCost;
                             AddPoints = StringUtils.GetDecimalFormat(decimal.Parse(Math.Round(decAddPoints, 4).ToString()), 4);
                         // Only consume orders are clamped at zero. A refund keeps a negative value
                         // so points can be taken back.
