@@ -123,8 +123,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         public RelayCommand<object> PropFocusCommand { get; set; }
         private void GetStoreList()
         {
-            // When offline, StoreList and StoreSelect stay null; the query later falls back to
-            // store id "0" in that case.
+            // When offline, StoreList and StoreSelect stay null; the query loads them again
+            // before it runs.
             bool isConnected = ClientUtils.ServerConnected();
             if (isConnected)
             {
@@ -217,6 +217,14 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     this.NameFocusCommand.Execute(null);
                 }
                 return;
+            }
+            if (this.StoreList == null)
+            {
+                this.GetStoreList();
+                if (this.StoreList == null)
+                {
+                    return;
+                }
             }
             QueryGoodsStockOneGroup query = new QueryGoodsStockOneGroup();
             string storeId = "0";
