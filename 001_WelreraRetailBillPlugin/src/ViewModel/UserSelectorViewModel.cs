@@ -218,9 +218,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 //返回后显示传进来的那个
                 if (seachType == setypeEnum)
                 {
-                    // index is the raw enum index, but it is used as a position in SearchTypes;
-                    // these line up only while nothing before it was skipped.
-                    index = (int)i;
+                    // index is the position this entry takes in SearchTypes.
+                    index = this.SearchTypes.Count;
                 }
                 this.SearchTypes.Add(searchType);
             }
