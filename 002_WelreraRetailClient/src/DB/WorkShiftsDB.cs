@@ -225,7 +225,7 @@ namespace Welrera.Retail.Client.DB
                 {
                     // Draft orders are removed inside the transaction before the shift row is
                     // updated, so the shift's totals are written only after its drafts are gone. A
-                    // row count different from the number of collected ids rolls everything back
+                    // row count different from the expected number of rows rolls everything back
                     // and returns 0.
                     var count = conn.Execute("Delete From BF_Orders Where Id in @OrderIds", 
                         new
@@ -240,6 +240,13 @@ namespace Welrera.Retail.Client.DB
                         return 0;
                     }
 
+                    var detailCount = conn.Query<int>("Select Count(*) From BF_OrderDetail Where OrderId in @OrderIds",
+                        new
+                        {
+                            OrderIds = orderIds
+                        },
+                        trans).FirstOrDefault();
+
                     count = conn.Execute("Delete From BF_OrderDetail Where OrderId in @OrderIds",
                         new
                         {
@@ -247,7 +254,7 @@ namespace Welrera.Retail.Client.DB
                         }, 
                         trans);
 
-                    if (count != orderIds.Count)
+                    if (count != detailCount)
                     {
                         trans.Rollback();
                         return 0;
@@ -259,7 +266,7 @@ namespace Welrera.Retail.Client.DB
                 conn.Execute(@"Update BF_WorkShifts 
                                Set EndTime=@EndTime,SaleCount=@SaleCount,SaleTotal=@SaleTotal,ReturnCount=@ReturnCount,ReturnTotal=@ReturnTotal,WorkStatus=@WorkStatus 
                                Where Id=@Id And CompanyID=@CompanyID",
-                       new { EndTime = entity.EndTime, SaleCount = entity.SaleCount, SaleTotal = entity.SaleTotal, ReturnCount = entity.ReturnCount, ReturnTotal = entity.ReturnTotal, Id = entity.ID, CompanyID = entity.CompanyID, WorkStatus = entity.WorkStatus });
+                       new { EndTime = entity.EndTime, SaleCount = entity.SaleCount, SaleTotal = entity.SaleTotal, ReturnCount = entity.ReturnCount, ReturnTotal = entity.ReturnTotal, Id = entity.ID, CompanyID = entity.CompanyID, WorkStatus = entity.WorkStatus }, trans);
 
                 trans.Commit();
 
