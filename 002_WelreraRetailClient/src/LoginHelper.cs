@@ -143,7 +143,16 @@ namespace Welrera.Retail.Client
 
             // The login reply is parsed with no prior check on its shape, unlike the retail check
             // above.
-            ReturnJsonEntity resultEntity = jss.Deserialize<ReturnJsonEntity>(loginMsg);
+            ReturnJsonEntity resultEntity;
+            try
+            {
+                resultEntity = jss.Deserialize<ReturnJsonEntity>(loginMsg);
+            }
+            catch (Exception)
+            {
+                Loger.WriteErrorLog("请求登录错误:" + loginMsg);
+                return BuildLoginErrorResult("网络请求异常,请稍后重试!");
+            }
 
 
 
