@@ -419,6 +419,7 @@ namespace Welrera.Retail.Client.ViewModel
                 Loger.WriteLog(file);
                 Loger.WriteLog(toFile);
                 LoginStatus = LoginResultStatus.InitStoreFaild;
+                RestoreLoginWindow();
                 return;
             }
             // Rebulid is reached from DoLoginResult, which already runs on the UI thread.
@@ -441,7 +442,7 @@ namespace Welrera.Retail.Client.ViewModel
                     // already stored when that process starts.
                     config.SaveRebulidFlag(configEntity);
                     Process proc = new Process();
-                    ProcessStartInfo startInfo = new ProcessStartInfo(Environment.CurrentDirectory + "\\Welrera.Retail.Restart.Client.exe");
+                    ProcessStartInfo startInfo = new ProcessStartInfo(System.IO.Path.Combine(WindowHelper.AppStartPath, "Welrera.Retail.Restart.Client.exe"));
                     //启动进程
                     startInfo.UseShellExecute = false;
                     startInfo.RedirectStandardOutput = true;
@@ -457,12 +458,21 @@ namespace Welrera.Retail.Client.ViewModel
                     Application.Current.MainWindow.Close();
                     Environment.Exit(Environment.ExitCode);
                 }
-                catch
+                catch (Exception err)
                 {
                     LoginStatus = LoginResultStatus.InitStoreFaild;
+                    Loger.WriteErrorLog("系统重建失败", err);
+                    RestoreLoginWindow();
                     TipMessageManager.ShowMessage("系统重建失败，请重试");
                 }
             });
+        }
+        private void RestoreLoginWindow()
+        {
+            Application.Current.MainWindow = App.log;
+            App.log.Show();
+            App.rebulidTip.Close();
+            Enabled = true;
         }
         private void DoLogin()
         {
@@ -633,6 +643,7 @@ namespace Welrera.Retail.Client.ViewModel
                             // InvalidStaff shows the message and keeps the user on the login
                             // screen.
                             LoginStatus = LoginResultStatus.InvalidStaff;
+                            Enabled = true;
                             return;
                         }
 
@@ -651,6 +662,7 @@ namespace Welrera.Retail.Client.ViewModel
                             Loger.WriteLog(beforeCopy);
                             Loger.WriteLog(afterCopy);
                             LoginStatus = LoginResultStatus.InitStoreFaild;
+                            Enabled = true;
                             return;
                         }
                         //重建数据库表
@@ -689,6 +701,7 @@ namespace Welrera.Retail.Client.ViewModel
                 {
                     // Declining the reset only clears the message. No local data is changed.
                     LogInfo = "";
+                    Enabled = true;
                 }
             });
         }
