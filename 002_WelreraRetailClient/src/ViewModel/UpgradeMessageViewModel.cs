@@ -98,6 +98,10 @@ namespace Welrera.Retail.Client.ViewModel
              if(!principal.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator))
               {
                    
+                            proc.StartInfo.UseShellExecute = true;
+                            proc.StartInfo.RedirectStandardOutput = false;
+                            proc.StartInfo.RedirectStandardError = false;
+                            proc.StartInfo.RedirectStandardInput = false;
                             proc.StartInfo.Verb = "runas";
                    
               }
