@@ -35,10 +35,10 @@ namespace Welrera.Retail.Combo
                     merge.PromoName = merge.PromoName;
                 }
 
-                // Only the first item of each Id, SkuId and Unit key is added; later duplicates
+                // Only the first item of each Id and Unit key is added; later duplicates
                 // are skipped because their counts are already in the total.
                 if (mergeList.Count(x =>
-                    x.Id == item.Id && x.SkuId == item.SkuId && x.Unit == item.Unit) == 0)
+                    x.Id == item.Id && x.Unit == item.Unit) == 0)
                 {
                     // The clone keeps the first item's other fields, with its promotion code
                     // cleared.
