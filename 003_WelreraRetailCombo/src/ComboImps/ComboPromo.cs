@@ -223,6 +223,7 @@ namespace Welrera.Retail.Combo.ComboImps
                 var plans = ptypeEntityList.Where(e => e.Id == pComboDetal.PTypeID.ToString()
                 && e.SkuId == pComboDetal.SkuID
                 && e.Unit == pComboDetal.Unit
+                && e.IsBarcodeScale == false
                 && (string.IsNullOrEmpty(e.PromoVchCode) || !e.IsCombos || e.PromoVchCode == promo.ID.ToString()))
                 .OrderByDescending(x => x.IsCombos)
                 .ThenByDescending(x => x.Count)
@@ -298,8 +299,9 @@ namespace Welrera.Retail.Combo.ComboImps
                 PtypeShowEntity firstMergeObj =
                     ptypeEntityList.First(x => x.PromoVchCode == promo.ID && x.Merged);
                 decimal sumCount = ptypeShows.Sum(x => x.Count);
-                // The total is computed from the first line's count before it is raised to the
+                // The total is computed from the first line's count after it is raised to the
                 // summed count.
+                firstMergeObj.Count = sumCount;
                 firstMergeObj.lightTotal = StringUtils.GetDecimalFormat(firstMergeObj.Count*firstMergeObj.JPrice, 4);
                 //不是指创建出来的组合
                 if (firstMergeObj.ComboEntity != null)
