@@ -87,13 +87,13 @@ namespace Welrera.Retail.Combo.ComboImps
 
             //获取到所有商品明细中和购物明细重叠的商品。
             var mergeList = ptypeEntityList.Where((e => promo.Details.Count(x => x.PTypeID.ToString() == e.Id.ToString()
-                && x.Unit == e.Unit && !e.IsBarcodeScale
+                && x.Unit == e.Unit && x.SkuID == e.SkuId && !e.IsBarcodeScale
                 && ((e.PromoVchCode == promo.ID.ToString() || string.IsNullOrEmpty(e.PromoVchCode))
                             || (e.IsCombos == false && !string.IsNullOrEmpty(e.PromoVchCode)))) > 0)).ToList();
 
             //剩余的
             var splitList = ptypeEntityList.Where((e => promo.Details.Count(x => x.PTypeID.ToString() == e.Id.ToString()
-                && x.Unit == e.Unit && !e.IsBarcodeScale && ((e.PromoVchCode == promo.ID.ToString() || string.IsNullOrEmpty(e.PromoVchCode))
+                && x.Unit == e.Unit && x.SkuID == e.SkuId && !e.IsBarcodeScale && ((e.PromoVchCode == promo.ID.ToString() || string.IsNullOrEmpty(e.PromoVchCode))
                             || (e.IsCombos == false && !string.IsNullOrEmpty(e.PromoVchCode)))) == 0)).ToList();
 
             Boolean pass = false;
@@ -287,7 +287,7 @@ namespace Welrera.Retail.Combo.ComboImps
             {
 
                 var mergeEntity = mergeList.Where
-                    (e => e.Id == plan.PTypeID.ToString() && e.Unit == plan.Unit
+                    (e => e.Id == plan.PTypeID.ToString() && e.Unit == plan.Unit && e.SkuId == plan.SkuID
                     && (string.IsNullOrEmpty(e.PromoVchCode) || e.PromoVchCode == promo.ID.ToString()))
                     .OrderByDescending(x => x.Count).FirstOrDefault();
 
