@@ -181,7 +181,7 @@ namespace Welrera.Retail.Combo.ComboImps
                             }
                             merge.Discount = 1;
                             merge.JPrice = merge.Price;
-                            merge.LightTotal = row.JPrice * row.Count;
+                            merge.LightTotal = merge.JPrice * merge.Count;
                             merge.PromoName = string.Empty;
                         }
                     }
