@@ -6,6 +6,7 @@ namespace Welrera.Retail.Common {
     /// <summary>
     /// 自定义字段类
     /// </summary>
+    [Serializable]
     public class ReportField {
         /// <summary>
         /// A report field: its display name and the data field it reads from.
@@ -21,6 +22,7 @@ namespace Welrera.Retail.Common {
     /// <summary>
     /// 已填充数据的自定义字段类
     /// </summary>
+    [Serializable]
     public class MasterField : ReportField {
         /// <summary>
         /// A master field that has its value already filled in.
@@ -36,6 +38,7 @@ namespace Welrera.Retail.Common {
     /// <summary>
     /// 打印字段类
     /// </summary>
+    [Serializable]
     public class DetailField : ReportField {
         public DetailField(string name, string dataField)
             : base(name, dataField) {
@@ -46,6 +49,7 @@ namespace Welrera.Retail.Common {
     /// itemCount is stored separately and is not derived from itemList. Callers must keep the two
     /// in step.
     /// </summary>
+    [Serializable]
     public class DetailData {
         public DetailData() {
         }
