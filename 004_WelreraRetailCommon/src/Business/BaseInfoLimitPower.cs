@@ -101,7 +101,7 @@ namespace Welrera.Retail.Common.Business
         /// <summary>
         /// True when the user has any limit of this kind. Btype and Ptype read flags on
         /// Bf_employee. Other types count forbid rows whose target row still exists with deleted=0
-        /// in the mapped table.
+        /// (isdeleted=0 for shops) in the mapped table.
         /// </summary>
         public bool HaveLimitForbidden(string companyid, string userid, BaseInfoType xtype)
         {
@@ -123,10 +123,11 @@ namespace Welrera.Retail.Common.Business
                 }
 
                 string tableName = GetBaseInfoRelationTable(xtype);
+                string deletedColumn = (xtype == BaseInfoType.EShop || xtype == BaseInfoType.Store) ? "isdeleted" : "deleted";
                 string hql = string.Format(@"SELECT * FROM bf_baseinfo_forbid a 
                                 inner join {0} b on a.xtypeid=b.id and b.companyid=@companyid
                                 WHERE a.companyid = @companyid AND a.xtype = @type AND a.etypeid = @etypeId
-                                and b.deleted=0", tableName);
+                                and b.{1}=0", tableName, deletedColumn);
 
                 // Dapper sends the enum as its underlying number, so those values must match the
                 // xtype column.
@@ -254,9 +255,9 @@ namespace Welrera.Retail.Common.Business
                 }
             }
 
-            // Only companyid is bound. Dapper maps the first column of each row to ulong, so the
-            // Atype query's fullname column is not read.
-            baseInfoList = conn.Query<ulong>(sql, new { companyid = companyid }, null, true, null, null).ToList();
+            // companyid is bound, and the Atype query reads it as profileId. Dapper maps the first
+            // column of each row to ulong, so the Atype query's fullname column is not read.
+            baseInfoList = conn.Query<ulong>(sql, new { companyid = companyid, profileId = companyid }, null, true, null, null).ToList();
 
             return baseInfoList;
         }
