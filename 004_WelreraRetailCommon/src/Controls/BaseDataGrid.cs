@@ -16,7 +16,10 @@ namespace Welrera.Retail.Common.Controls
             this.AddHandler(DataGrid.MouseLeftButtonDownEvent, new MouseButtonEventHandler(delegate(object sender, MouseButtonEventArgs e)
             {
                 FrameworkElement source = e.OriginalSource as FrameworkElement;
-                this.SelectedItem = source.DataContext;
+                if (source != null)
+                    this.SelectedItem = source.DataContext;
+                else if (e.OriginalSource is FrameworkContentElement)
+                    this.SelectedItem = ((FrameworkContentElement)e.OriginalSource).DataContext;
             })); 
             
             this.MouseLeftButtonUp += new MouseButtonEventHandler(BaseDataGrid_MouseLeftButtonUp);
