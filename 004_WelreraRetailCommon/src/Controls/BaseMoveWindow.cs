@@ -33,11 +33,12 @@ namespace Welrera.Retail.Common.Controls
                     this.Opacity = 0.7;
                     var distianceY = e.GetPosition(null).Y - movePoint.Y;
                     var distianceX = e.GetPosition(null).X - movePoint.X;
-                    // The cast throws if Canvas.Top or Canvas.Left was never set, because the
-                    // default value is NaN boxed as double... actually unset gives NaN, so the
-                    // control is placed off-canvas.
-                    var newTop = distianceY + (double)this.GetValue(Canvas.TopProperty);
-                    var newLeft = distianceX + (double)this.GetValue(Canvas.LeftProperty);
+                    // Canvas.Top and Canvas.Left default to NaN when never set, and the Canvas
+                    // then lays the control out at 0, so NaN is treated as 0 here.
+                    var currentTop = (double)this.GetValue(Canvas.TopProperty);
+                    var currentLeft = (double)this.GetValue(Canvas.LeftProperty);
+                    var newTop = distianceY + (double.IsNaN(currentTop) ? 0 : currentTop);
+                    var newLeft = distianceX + (double.IsNaN(currentLeft) ? 0 : currentLeft);
                     this.SetValue(Canvas.TopProperty, newTop);
                     this.SetValue(Canvas.LeftProperty, newLeft);
                     // Resets the anchor each move so the next delta is relative, not cumulative.
