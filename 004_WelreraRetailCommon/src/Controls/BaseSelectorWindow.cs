@@ -30,9 +30,14 @@ namespace Welrera.Retail.Common.Controls
             {
                 if (loadIndex == -1)
                     loadIndex = 0;
-                // The container can be null if row 0 is not yet generated, which makes the next
-                // line throw.
+                // The container can be null if row 0 is not yet generated; then nothing is selected.
                 var targetRow = (DataGridRow)gridLocal.ItemContainerGenerator.ContainerFromIndex(0);
+                if (targetRow == null)
+                {
+                    if (loadIndex == 0)
+                        loadIndex = 1;
+                    return;
+                }
                 targetRow.IsSelected = true;
                 if (gridLocal.Items.Count == 1)
                 {
