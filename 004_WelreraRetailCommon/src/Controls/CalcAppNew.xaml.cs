@@ -84,14 +84,14 @@ namespace Welrera.Retail.Common.Controls
             var txt = sender as TextBox;
             var model = this.DataContext as CalcAppNewViewModel;
             var number = txt.Text;
-            // Drops the last character when the text fails validation; one keystroke can add just
+            // Drops the character just before the caret when the text fails validation; one keystroke can add just
             // one character, so one removal is enough.
             if (!model.IsNumberString(number, deci) &&
                     !string.IsNullOrEmpty(number))
             {
-
-                txt.Text = number.Substring(0, number.Length - 1);
-                txt.SelectionStart = txt.Text.Length;
+                int pos = txt.SelectionStart > 0 ? txt.SelectionStart : number.Length;
+                txt.Text = number.Remove(pos - 1, 1);
+                txt.SelectionStart = pos - 1;
             }
         }
 
