@@ -30,9 +30,16 @@ namespace Welrera.Retail.Common.Helper
                 {
                     // MainModule can throw for processes this one cannot open, such as those in
                     // another session or of another bitness.
-                    if (process.MainModule.FileName == current.MainModule.FileName)
+                    try
                     {
-                        return process;
+                        if (process.MainModule.FileName == current.MainModule.FileName)
+                        {
+                            return process;
+                        }
+                    }
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                        // A process that cannot be opened is skipped.
                     }
                 }
             }
