@@ -14,9 +14,9 @@ namespace Welrera.Retail.Common.Helper
         public static void Restart()
         {
             Process p = new Process();
-            // The path is built from the current working directory, not AppStartPath, so it
-            // depends on where the process was started.
-            ProcessStartInfo i = new ProcessStartInfo(Environment.CurrentDirectory + "/IMS.ReStart.exe");
+            // The path is built from AppStartPath, not the current working directory, so it
+            // does not depend on where the process was started.
+            ProcessStartInfo i = new ProcessStartInfo(System.IO.Path.Combine(AppStartPath, "IMS.ReStart.exe"));
             p.StartInfo = i;
             p.Start();
         }
