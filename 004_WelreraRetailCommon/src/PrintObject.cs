@@ -78,7 +78,7 @@ namespace Welrera.Retail.Common
             if (string.IsNullOrEmpty(AppDomain.CurrentDomain.SetupInformation.PrivateBinPath))
                 hLib = LoadLibrary(lpLibFileName);
             else
-                hLib = LoadLibraryEx(System.IO.Path.Combine(AppDomain.CurrentDomain.SetupInformation.PrivateBinPath, "BillPrint.dll"), 0, 8);
+                hLib = LoadLibraryEx(System.IO.Path.Combine(AppDomain.CurrentDomain.SetupInformation.PrivateBinPath, lpLibFileName), 0, 8);
 
             // A failed load returns a zero handle. Throwing here means no instance ever holds one.
             if (hLib == IntPtr.Zero) throw new Exception(" 没有找到 :" + lpLibFileName + ".");
