@@ -102,7 +102,15 @@ namespace Welrera.Retail.Common
                         softboardPro.StartInfo.Verb = "runas";//只有管理员才允许启动进程
                     }
 
-                    softboardPro.Start();
+                    try
+                    {
+                        softboardPro.Start();
+                    }
+                    catch
+                    {
+                        softboardPro = null;
+                        throw;
+                    }
                     
                     // Application.Current.MainWindow must already exist when this runs.
                     WindowInteropHelper mainWindowHelper = new WindowInteropHelper(Application.Current.MainWindow);
@@ -110,12 +118,17 @@ namespace Welrera.Retail.Common
                     //尝试获取软键盘窗口句柄
                     IntPtr ptr = IntPtr.Zero;
 
-                    // Polls every 100 ms on the calling thread until a window with this title
-                    // appears. Nothing else ends the wait.
-                    while (IntPtr.Zero == ptr)
+                    // Polls every 100 ms on the calling thread until the process main window or a
+                    // window with this title appears, or the process exits.
+                    while (IntPtr.Zero == ptr && !softboardPro.HasExited)
                     {
                         Thread.Sleep(100);
-                        ptr = FindWindow(null, "屏幕键盘");
+                        softboardPro.Refresh();
+                        ptr = softboardPro.MainWindowHandle;
+                        if (IntPtr.Zero == ptr)
+                        {
+                            ptr = FindWindow(null, "屏幕键盘");
+                        }
                     }
 
                     //调用API设置窗口位置
