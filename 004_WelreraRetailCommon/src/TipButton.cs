@@ -4,16 +4,16 @@ using System.Windows.Controls;
 namespace Welrera.Retail.Common {
     public class TipButton : Button {
         /// <summary>
-        /// The registered Tip property is separate from the CLR Tip property below, which stores
-        /// its value in a plain field. Values set through binding and through the property are not
+        /// The registered Tip property backs the CLR Tip property below. Values set through
+        /// binding and through the property are
         /// the same value.
         /// </summary>
         public static readonly DependencyProperty TipProperty = DependencyProperty.Register("Tip", typeof(string), typeof(TipButton), null);
         private string tip;
         public string Tip {
-            get { return tip; }
+            get { return (string)GetValue(TipProperty); }
             set {
-                tip = value;
+                SetValue(TipProperty, value);
             }
         }
     }
