@@ -57,7 +57,7 @@ namespace Welrera.Retail.Common
                                 }
                             }
 
-                            if (is_parent)
+                            if (is_parent && !type.IsAbstract)
                             {
                                 // The type needs a public parameterless constructor. Each matching
                                 // type yields one instance.
