@@ -49,8 +49,8 @@ namespace Welrera.Retail.Common.Utils
         public static ulong Hi
         {
             get { if (_hi == 0) InitHi(); return _hi; }
-            // NewCuid reads _hi directly, and the first NewCuid runs InitHi, which overwrites any
-            // value set here beforehand.
+            // NewCuid reads _hi directly, and the first NewCuid runs InitHi only when no value was
+            // set here beforehand.
             set { _hi = value; info = string.Format("HI重新赋值：当前时间={0} LastLo={1} 产品自定义Hi 新Hi={2}", LoToLocalDateTime(LastLo), LastLo, _hi); }
         }
 
@@ -175,7 +175,7 @@ namespace Welrera.Retail.Common.Utils
             CheckError();
             InitSiteId();
             CheckLastNo();
-            InitHi();
+            if (_hi == 0) InitHi();
         }
 
         private static void CheckError()
