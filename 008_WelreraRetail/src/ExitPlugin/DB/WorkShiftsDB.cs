@@ -113,8 +113,8 @@ namespace Welrera.Retail.ExitPlugin.DB
                         conn.Execute("Delete From BF_Orders Where Id in @OrderIds", new { OrderIds = orderIds }, transaction);
                         conn.Execute("Delete From BF_OrderDetail Where OrderId in @OrderIds", new { OrderIds = orderIds }, transaction);
                     }
-                    // This update is not given the transaction, so it does not roll back together
-                    // with the deletes.
+                    // This update runs in the same transaction, so it rolls back together with the
+                    // deletes.
                     conn.Execute(@"Update BF_WorkShifts 
                                Set EndTime=@endTime,SaleCount=@saleCount,SaleTotal=@saleTotal,ReturnCount=@returnCount,ReturnTotal=@returnTotal,WorkStatus=@workStatus 
                                Where Id=@id And CompanyId=@companyId", new
@@ -127,15 +127,16 @@ namespace Welrera.Retail.ExitPlugin.DB
                         id = entity.ID,
                         companyId = entity.CompanyID,
                         workStatus = entity.WorkStatus
-                    });
+                    }, transaction);
                     transaction.Commit();
                 }
                 catch (Exception ex)
                 {
-                    // A failure is logged and rolled back but not rethrown, so the method carries
-                    // on and reads back the shift as it stands.
+                    // A failure is logged and rolled back but not rethrown; the method returns 0
+                    // so callers can tell the close did not happen.
                     transaction.Rollback();
                     Loger.WriteErrorLog("交班异常", ex);
+                    return 0;
                 }
 
                 // The shift row is re-read from the database so the saved record reflects what was
@@ -146,8 +147,7 @@ namespace Welrera.Retail.ExitPlugin.DB
                     var saveWorkShift = new WorkShiftSaveImpl();
                     saveWorkShift.Save(workEntity);
                 }
-                // Always returns 1, even after a rollback, so callers checking for a positive
-                // result treat every close as successful.
+                // Returns 1 only when the close was committed.
                 return 1;
             }
         }
