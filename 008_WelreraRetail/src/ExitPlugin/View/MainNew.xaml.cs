@@ -31,7 +31,7 @@ namespace Welrera.Retail.ExitPlugin.View
    
             // Init builds a new MainNew on every call. Unregistering the ClearPlugins token first
             // stops handlers from earlier views from also firing.
-            Messenger.Default.Unregister(MessengerEnum.ClearPlugins);
+            Messenger.Default.Unregister<string>("", MessengerEnum.ClearPlugins);
             Messenger.Default.Register<string>("", MessengerEnum.ClearPlugins, (arg) =>
                {
                    // This 300 ms pause runs on the sending thread, before the UI work is queued.
