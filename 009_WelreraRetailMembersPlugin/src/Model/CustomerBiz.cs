@@ -109,6 +109,9 @@ namespace Welrera.Retail.MembersPlugin.Model
              
             if (model.Discount <= 0 || model.Discount > discountMax)
                 return "折扣请输入0-10之间的数(0.9为9折)";
+            decimal points;
+            if (!string.IsNullOrEmpty(model.Points) && !decimal.TryParse(model.Points, out points))
+                return "积分请输入正确的数字";
             // 11 digits starting with 1.
             var paraphone = new Regex("^1\\d{10}$");
             if (!paraphone.IsMatch(model.PhoneNumber))
