@@ -35,11 +35,12 @@ namespace Welrera.Retail.MembersPlugin.View
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             var txtbox = sender as TextBox;
-            // Checks the current text with the typed text appended, which allows 1 to 3 integer
+            // Checks the text as it would be with the typed text replacing the selection at the caret, which allows 1 to 3 integer
             // digits and up to 2 decimals. For example "123.45" and "12." pass, while "1234",
             // "12.345" and ".5" are rejected.
             Regex re = new Regex(@"^\d{1,3}\.{0,1}\d{0,2}$");   //设置验证模式为数字或小数点，并且小数点后只能输入两个数字
-            e.Handled = !re.IsMatch(txtbox.Text + e.Text);
+            string proposed = txtbox.Text.Remove(txtbox.SelectionStart, txtbox.SelectionLength).Insert(txtbox.SelectionStart, e.Text);
+            e.Handled = !re.IsMatch(proposed);
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
