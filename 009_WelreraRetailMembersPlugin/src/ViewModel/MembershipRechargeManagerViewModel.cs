@@ -624,8 +624,11 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             }
 
             // Recharge amount plus gift must be positive. For example, 0 + 10 passes, while 50 +
-            // (-50) is rejected. Text that does not parse throws instead of showing a message.
-            if ((Convert.ToDecimal(this.RechargeAmount) + Convert.ToDecimal(GiftAmount)) <= 0)
+            // (-50) is rejected. Text that does not parse shows the same message.
+            decimal rechargeValue = 0, giftValue = 0;
+            if ((this.RechargeAmount != null && !decimal.TryParse(this.RechargeAmount, out rechargeValue))
+                || (GiftAmount != null && !decimal.TryParse(GiftAmount, out giftValue))
+                || (rechargeValue + giftValue) <= 0)
             {
                 TipMessageManager.ShowMessage("充值金额必须大于0");
                 return false;
@@ -886,9 +889,13 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             bool result = ReChargeToERP(payentity);
             if (!result)
             {
-                // Unlike the cash path, there is no null or empty check here. ReChargeToERP must
-                // have set ReasonMessage whenever it returns false. Because the field is static, a
-                // message left over from an earlier attempt can also show up here.
+                // Like the cash path, an empty ReasonMessage shows a plain failure message. Because
+                // the field is static, a message left over from an earlier attempt can also show up here.
+                if (String.IsNullOrEmpty(ReasonMessage))
+                {
+                    TipMessageManager.ShowMessage("充值失败");
+                    return false;
+                }
                 if (ReasonMessage.IndexOf("往来单位") > 0 || ReasonMessage.IndexOf("付款单位") > 0)
                     ReasonMessage = "  原因：请在后台-资料-门店信息绑定往来单位。";
                 if (ReasonMessage.IndexOf("不具有储值") > 0)
