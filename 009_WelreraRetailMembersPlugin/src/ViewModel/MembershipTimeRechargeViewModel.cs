@@ -89,7 +89,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             {
                 VipCardId = Convert.ToUInt64(string.IsNullOrEmpty(CustomerID) ? "0" : CustomerID),
                 Skuid = Skuid,
-                Ptypeid = Convert.ToUInt64(ptypeID ?? "0"),
+                Ptypeid = Convert.ToUInt64(string.IsNullOrEmpty(ptypeID) ? "0" : ptypeID),
                 Unit = Unit
             };
             factory.SyncData(biz, true);
