@@ -679,6 +679,10 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                             }
                         }, null);
                     }
+                    else
+                    {
+                        SaveEnable = true;
+                    }
 
 
                 }
@@ -697,6 +701,10 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                             action(true);
                         }
                     }
+                    else
+                    {
+                        SaveEnable = true;
+                    }
                 }
 
             }
@@ -705,6 +713,7 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
                 // Any exception from validation, parsing or the database is shown as a message
                 // instead of propagating.
                 TipMessageManager.ShowMessage(ex.Message);
+                SaveEnable = true;
             }
         }
 
