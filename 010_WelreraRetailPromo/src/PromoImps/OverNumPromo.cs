@@ -334,10 +334,11 @@ namespace Welrera.Retail.Promo.PromoImps
                     {
                         p.PromoVchCode = string.Empty;
                         p.PromoName = string.Empty;
-                        // JPrice is set to SalePrice without applying Discount, unlike the other
-                        // reset paths.
-                        p.JPrice = p.SalePrice;
+                        // Price returns to SalePrice and JPrice applies the restored Discount, as
+                        // in the other reset paths.
+                        p.Price = p.SalePrice;
                         p.Discount = p.OldDiscount;
+                        p.JPrice = p.Price * p.Discount;
                         p.LightTotal = p.JPrice * p.Count;
                     }
                 }
