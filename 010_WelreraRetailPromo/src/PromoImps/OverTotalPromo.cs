@@ -297,10 +297,9 @@ namespace Welrera.Retail.Promo.PromoImps
                     item.IsGiveaway = false;
                     item.IsSatisfyGiveaway = false;
                     item.PromoDlyOrder = string.Empty;
-                    // JPrice is set to SalePrice without the discount, even though the price of a
-                    // scale or gift line may have been restored from OldPrice.
-                    item.JPrice = item.SalePrice;
+                    // JPrice is rebuilt from the restored price and the restored discount.
                     item.Discount = item.OldDiscount;
+                    item.JPrice = item.Price * item.Discount;
                     item.LightTotal = item.JPrice * item.Count;
                 }
             }
@@ -318,9 +317,9 @@ namespace Welrera.Retail.Promo.PromoImps
             // while enumerating it throws.
             foreach (var pre in orderPromoPreferences)
             {
-                // The check uses discounted line totals (Count × JPrice), while tiers are chosen
-                // on list price, so a member discount can drop a preference that was just matched.
-                decimal total = ptypeEntityList.Where(x => x.PromoVchCode == pre.Key).Select(x => x.Count * x.JPrice).Sum();
+                // The check uses list-price line totals (Count × Price), the same basis on which
+                // tiers are chosen, so a member discount does not drop a matched preference.
+                decimal total = ptypeEntityList.Where(x => x.PromoVchCode == pre.Key).Select(x => x.Count * x.Price).Sum();
                 if (total < pre.Value.Total)
                 {
                     removekey.Add(pre.Key);
