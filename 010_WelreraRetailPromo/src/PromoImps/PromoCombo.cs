@@ -587,7 +587,7 @@ namespace Welrera.Retail.Promo.PromoImps
                         var itemCopy = GetOriginalEntity(promo, plan, entityList[count]);
                         // The bundle part of the last line is its count minus the surplus, e.g. 5
                         // - 2 = 3.
-                        itemCopy.Count = itemCopy.Count > totalcount ? totalcount : itemCopy.Count - minuscount;
+                        itemCopy.Count = itemCopy.Count - minuscount;
                         itemCopy.LightTotal = itemCopy.JPrice * itemCopy.Count;
                         if (uniqueNoList != null && uniqueNoList.Any())
                         {
