@@ -119,11 +119,11 @@ namespace Welrera.Retail.Promo.PromoImps
                 if (promoiotem != null && !item.IsCombos && !item.IsBarcodeScale)
                 {
                     item.SpenPriceNum = 0;
-                    foreach (var promoiotem2 in promo.PromoShowPlanList)
+                    foreach (var promoiotem2 in promo.PromoShowPlanList.GroupBy(p => p.PtypeId).Select(g => g.First()))
                     {
                         // SpenPriceNum is the total count over all plan products in this line's
                         // unit, so e.g. 2 of A plus 1 of B gives 3 for both lines.
-                        item.SpenPriceNum = item.SpenPriceNum + ptypeEntityList.Where(x => x.Id == promoiotem2.PtypeId.ToString() && x.Unit == item.Unit && !x.IsCombos && !item.IsBarcodeScale).Sum(s=>s.Count);
+                        item.SpenPriceNum = item.SpenPriceNum + ptypeEntityList.Where(x => x.Id == promoiotem2.PtypeId.ToString() && x.Unit == item.Unit && !x.IsCombos && !x.IsBarcodeScale).Sum(s=>s.Count);
                     }
                 }
             }
