@@ -523,10 +523,10 @@ namespace Welrera.Retail.Promo.PromoResultImps
             foreach (PtypeShowEntity ptype in promptypelist)
             {
                 PromotionShowEntity promotion = promotionBiz.GetDlyListByVchcodes(ptype.PromoVchCode);
-                // When a line's promotion is not a giveaway result, the whole pass ends with
-                // result unchanged, so later lines are not checked.
+                // When a line's promotion is not a giveaway result, that line is skipped and the
+                // remaining lines are still checked.
                 if (((PromotionNdxEntity)promotion).ResultType != 5)
-                    return;
+                    continue;
                 PromotionDlyShowEntity promoshowdly = Enumerable.FirstOrDefault(Enumerable.Where(promotion.PromoShowDlyList, x => ((PromotiondlyEntity)x).Dlyorder == ptype.PromoDlyOrder));
                 // A gift with no tier order cannot be matched to any rule and fails the check.
                 if (checksign == "giveaway" && string.IsNullOrEmpty(ptype.PromoDlyOrder))
