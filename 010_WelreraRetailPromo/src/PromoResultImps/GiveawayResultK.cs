@@ -243,13 +243,14 @@ namespace Welrera.Retail.Promo.PromoResultImps
                                     {
                                         // The line crosses the gift quantity, so it is split: the
                                         // clone keeps the surplus at its own price and this line
-                                        // is cut to exactly the gift quantity before repricing.
+                                        // keeps only the units still needed for the gift quantity
+                                        // before repricing.
                                         // For example, a running sum of 5 against a target of 3
                                         // leaves a clone of 2.
                                         decimal numless = shimnum-faddcount;
                                         var obj = promoptypelist[i].DeepClone() as PtypeShowEntity;
                                         obj.Count = numless;
-                                        promoptypelist[i].Count = faddcount;
+                                        promoptypelist[i].Count = promoptypelist[i].Count - numless;
                                         ptypeEntityListall.Add(obj);
                                     }
                                 }
@@ -297,13 +298,13 @@ namespace Welrera.Retail.Promo.PromoResultImps
                                 if (shimnum > useRule.Num)
                                 {
                                     // Only the part above Num is gifted here. The original line
-                                    // keeps Num units at full price and the clone carries the rest
+                                    // keeps its units up to Num at full price and the clone carries the rest
                                     // as gifts. For example, with a running sum of 7 and Num of 4,
                                     // the clone gets 3.
                                     numless = shimnum - useRule.Num;
                                     var obj = promoptypelist[i].DeepClone() as PtypeShowEntity;
                                     obj.Count = numless;
-                                    promoptypelist[i].Count = useRule.Num;
+                                    promoptypelist[i].Count = promoptypelist[i].Count - numless;
                                     SetGiveawayEntity(obj, useRule);
                                     isfind.Add(obj);
                                 }
@@ -318,8 +319,12 @@ namespace Welrera.Retail.Promo.PromoResultImps
                             }
                         }
                         promoptypelist.AddRange(isfind);
-                        // This rebinds only the local parameter, so the caller's list never
-                        // receives the clones collected in isfind.
+                        foreach (var f in isfind)
+                        {
+                            ptypeEntityListall.Add(f);
+                        }
+                        // This rebinds only the local parameter; the clones collected in isfind
+                        // were added to the caller's list above.
                         ptypeEntityListall = new List<PtypeShowEntity> (promoptypelist);
                     }
                     else
@@ -340,6 +345,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                                         promoptypelist[i].Count = useRule.GiveawayNum;
                                         SetGiveawayEntity(promoptypelist[i], useRule);
                                         ptypeEntityListall.Add(obj);
+                                        isexit = true;
                                         break;
                                     }
                                     else
@@ -484,10 +490,10 @@ namespace Welrera.Retail.Promo.PromoResultImps
             foreach (var item in promptypelist)
             {
                 promo = biz.GetDlyListByVchcodes(item.PromoVchCode);
-                // The check stops at the first line whose promotion is not a giveaway, and any
-                // lines after it are not checked.
+                // A line whose promotion is not a giveaway is skipped, and the lines after it
+                // are still checked.
                 if (promo.ResultType != (int)PromoResultType.Giveaway)
-                    return;
+                    continue;
                 var promoshowdly = promo.PromoShowDlyList.Where(x => x.Dlyorder == item.PromoDlyOrder).FirstOrDefault();
                 // A gift without a tier order cannot be tied to any rule.
                 if (checksign == "giveaway" && string.IsNullOrEmpty(item.PromoDlyOrder))
