@@ -49,9 +49,9 @@ namespace Welrera.Retail.Promo
             string comment = "";
             if (!string.IsNullOrEmpty(oldComment))
             {
-                // A leading bracketed part is any text from the first "[" through the last "]";
+                // A leading bracketed part is any text from a leading "[" through the first "]";
                 // everything after it is kept as group 2.
-                string match = @"^([[\s\S]+])([\s\S]*)";
+                string match = @"^(\[[^\]]*\])([\s\S]*)";
                 if (Regex.IsMatch(oldComment, match))
                 {
                     // Only the text after the old prefix is kept, so calling again replaces the
@@ -81,7 +81,7 @@ namespace Welrera.Retail.Promo
             {
                 return comment;
             }
-            string match = @"^([[\s\S]+])([\s\S]*)";
+            string match = @"^(\[[^\]]*\])([\s\S]*)";
             if (Regex.IsMatch(comment, match))
             {
                 return Regex.Match(comment, match).Groups[2].Value.Trim();
