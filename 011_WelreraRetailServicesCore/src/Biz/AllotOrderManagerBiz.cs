@@ -154,13 +154,12 @@ namespace Welrera.Retail.Services.Core.Biz
 
                 for (int i = 0; i < lstAllotDetailOrders.Count; i++)
                 {
-                    // At most one property per line is cleared: the checks are chained with else,
-                    // so when Prop1ID is "0" the Prop2ID and Prop3ID values are left as they are.
+                    // Each property whose id is "0" is cleared independently of the others.
                     if (lstAllotDetailOrders[i].Prop1ID == "0")
                         lstAllotDetailOrders[i].Prop1ID = null;
-                    else if (lstAllotDetailOrders[i].Prop2ID == "0")
+                    if (lstAllotDetailOrders[i].Prop2ID == "0")
                         lstAllotDetailOrders[i].Prop2ID = null;
-                    else if (lstAllotDetailOrders[i].Prop3ID == "0")
+                    if (lstAllotDetailOrders[i].Prop3ID == "0")
                         lstAllotDetailOrders[i].Prop3ID = null;
                     lstAllotDetailOrders[i].Index = i + 1;
                 }
