@@ -62,14 +62,14 @@ namespace Welrera.Retail.Services.Core.Biz
             request.PageSize = pageSize;
             request.PageNo = pageIndex;
 
+            var result = this.ClientExcute(request, userToken);
+
             //首页数据
-            if (pageIndex == 1)
+            if (pageIndex == 1 && result != null && result.Response != null)
             {
-                //删除现有数据
+                //收到首页数据后再删除现有数据
                 DeleteAll();
             }
-
-            var result = this.ClientExcute(request, userToken);
 
             return result;
         }
@@ -86,7 +86,7 @@ namespace Welrera.Retail.Services.Core.Biz
             }
 
             // A page that reports no total records saves nothing and returns false. The table
-            // stays empty, since it was already cleared on page 1.
+            // stays empty, since it was already cleared when page 1 arrived.
             if (result.TotalResults <= 0)
             {
                 return false;
