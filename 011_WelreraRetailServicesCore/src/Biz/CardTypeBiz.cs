@@ -135,13 +135,13 @@ namespace Welrera.Retail.Services.Core.Biz
                             // Replacing means delete and then insert, because the new row's ID
                             // differs from the stored one and a key-based update could not find
                             // it.
-                            DeleteByTypeId(conn, cardTypeEntity.CardTypeID);
+                            DeleteByTypeId(conn, cardTypeEntity.CardTypeID, tran);
                         }
-                        conn.Insert(updateList);
+                        conn.Insert(updateList, tran);
                     }
                     if (insertList.Any())
                     {
-                        conn.Insert(insertList);
+                        conn.Insert(insertList, tran);
                     }
                     tran.Commit();
                 }
@@ -186,10 +186,10 @@ namespace Welrera.Retail.Services.Core.Biz
             conn.Execute(sql, new { companyid = companyId, ids = ids });
         }
 
-        private void DeleteByTypeId(IDbConnection conn, string id)
+        private void DeleteByTypeId(IDbConnection conn, string id, IDbTransaction tran)
         {
             var sql = "delete from BF_CardType where cardtypeid=@id and companyid=@companyid";
-            conn.Execute(sql, new { companyid = companyId, id = id });
+            conn.Execute(sql, new { companyid = companyId, id = id }, tran);
         }
         /// <summary>
         /// 更改ID
