@@ -176,12 +176,15 @@ namespace Welrera.Retail.Services.Core.Biz
                 throw ex;
             }
 
-            // A server-side error marks the current user as lost and turns into an exception.
+            // A server-side error turns into an exception; only error code 15 marks the current user as lost.
             // Error code 15 is reported as an invalid token, meaning the account is signed in
             // elsewhere.
             if (result != null && result.IsError)
             {
-                CurrentAuthHelper.CurrentUser.IsLost = true;
+                if (result.ErrorCode == 15)
+                {
+                    CurrentAuthHelper.CurrentUser.IsLost = true;
+                }
                 Loger.WriteSyncErrorLog(string.Format("接口处理异常：Type:{0},Code:{1},原因:{2},requestLogID:{3}",
                     this.GetSyncType.ToString(), result.ErrorCode, result.ErrorMessage, result.RequestId));
 
