@@ -138,8 +138,8 @@ namespace Welrera.Retail.Services.Core.Biz
                     IList<Boolean> isSuccList=new List<Boolean>{};
                     foreach (var curpage in p)
                     {
-                       Result = QueryNeedSyncDataByPager(syncStatusEntity, curpage, QueryPageSize);
-                       bool isSucc = SaveData(Result.Response,syncStatusEntity.IsFullSync);
+                       var pageResult = QueryNeedSyncDataByPager(syncStatusEntity, curpage, QueryPageSize);
+                       bool isSucc = SaveData(pageResult.Response,syncStatusEntity.IsFullSync);
                        isSuccList.Add(isSucc);
                        FictitiousPageCurIndex++;
                        if (PageChangeCallback != null)
