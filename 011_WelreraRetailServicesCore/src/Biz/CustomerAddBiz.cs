@@ -41,11 +41,10 @@ namespace Welrera.Retail.Services.Core.Biz
 
             List<AddCustomerRes> addSuccessList = new List<AddCustomerRes>();
 
-            // Declared outside the loop, so every group's request body also carries all earlier
-            // groups' cards; a later group resends them under its own user's token.
-            List<Customer> customerList = new List<Customer>();
             foreach (var uploadGroup in uploadGroupData)
             {
+                // Declared inside the loop, so each group's request body carries only its own cards.
+                List<Customer> customerList = new List<Customer>();
                 uploadGroup.Data.ForEach(item =>
                 {
                     customerList.Add(new Customer()
@@ -160,10 +159,11 @@ namespace Welrera.Retail.Services.Core.Biz
                         {
                             uploadedList.Add(item.AddRes);
                         }
-                        // A duplicate without AddRes gets an empty one only so the log line below
-                        // can read its fields.
+                        // A duplicate without AddRes is retry-counted and gets an empty one so the
+                        // log line below can read its fields.
                         if (item.AddRes == null)
                         {
+                            retryIDs.Add(item.ID.ToString());
                             item.AddRes = new AddCustomerRes();
                         }
                         Loger.WriteSyncErrorLog(string.Format("同步会员信息重复,LocalNumber:{0},VipMemberID:{1},Number:{2},Message:{3}",
