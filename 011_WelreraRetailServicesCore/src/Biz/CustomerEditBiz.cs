@@ -50,11 +50,12 @@ namespace Welrera.Retail.Services.Core.Biz
             // constructor's eTypeId.
             foreach (var item in uploadGroupData)
             {
+                List<Customer> groupList = new List<Customer>();
                 foreach (var customerEntity in item.Data)
                 {
                     // ulong.Parse throws on an empty or non-numeric CardTypeID, VipMemberId, ID or
                     // CustomerID, which aborts the whole batch before anything is marked.
-                    list.Add(new CentralApiSdk.Domain.Customer
+                    groupList.Add(new CentralApiSdk.Domain.Customer
                     {
                         Balance = customerEntity.Balance,
                         CardNumber = customerEntity.CardNumber,
@@ -72,16 +73,17 @@ namespace Welrera.Retail.Services.Core.Biz
                         Points = customerEntity.Points,
                         ValidDate = customerEntity.ValidDate,
                         IsDeleted = customerEntity.Deleted,
-                        VipMemberCardID = ulong.Parse(customerEntity.CustomerID),
+                        VipMemberCardID = customerEntity.CustomerID == null ? 0 : ulong.Parse(customerEntity.CustomerID),
                         PayPassWord = customerEntity.VipPassword,
                         StoreId = customerEntity.StoreIds
                     });
                 }
                 var etypeId = string.IsNullOrWhiteSpace(item.ETypeID) ? this.etypeid : item.ETypeID;
                 userToken = GetAuthData(etypeId);
-                // list is never cleared between groups, so each request also carries every earlier
-                // group's customers, and the final success list covers all groups.
-                request.Body = list;
+                // Each request carries only this group's customers; list gathers every group's
+                // customers, so the final success list covers all groups.
+                list.AddRange(groupList);
+                request.Body = groupList;
                 var ret = ClientExcute(request, userToken);
                 // A null Response adds no failures, so such a group still counts every customer as
                 // a success below.
@@ -245,8 +247,8 @@ namespace Welrera.Retail.Services.Core.Biz
                 needUploadData.ForEach(item =>
                 {
                     // Groups rows by CreatorID so each upload uses that creator's token. A null
-                    // CreatorID in the first group throws at Equals.
-                    SyncUploadDataEntity<CustomerEntity> dataEntity = groupData.Find(p => p.ETypeID.Equals(item.CreatorID));
+                    // CreatorID forms its own group.
+                    SyncUploadDataEntity<CustomerEntity> dataEntity = groupData.Find(p => string.Equals(p.ETypeID, item.CreatorID));
                     if (dataEntity == null)
                     {
                         dataEntity = new SyncUploadDataEntity<CustomerEntity>();
@@ -272,8 +274,7 @@ namespace Welrera.Retail.Services.Core.Biz
 
             using (IDbConnection conn = DbCreator.GetOpenConn())
             {
-                // These rows have a null or zero customerid, so ulong.Parse(CustomerID) in
-                // SaveData will fail on a null value.
+                // These rows have a null or zero customerid; SaveData sends a null one as 0.
                 string sql = @"select * from BF_Customer where companyid=@companyid and id in @ids and (customerid is null or customerid=0)";
                 List<CustomerEntity> customers = conn.Query<CustomerEntity>(sql, new { companyid = this.companyId, ids = localCustomIDList }).ToList();
 
