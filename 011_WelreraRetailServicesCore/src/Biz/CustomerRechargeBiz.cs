@@ -50,6 +50,7 @@ namespace Welrera.Retail.Services.Core.Biz
             var response = ClientExcute(request, this.userToken);
             if (response == null)
             {
+                response = new CentralApiSdk.WelreraResult<VipMemberRechargeResponse>();
                 response.IsError = true;
                 response.ErrorMessage = "未请求到数据,返回数据为空.";
                 response.ErrorCode = 404;
