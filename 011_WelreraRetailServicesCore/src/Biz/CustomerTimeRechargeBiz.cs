@@ -42,6 +42,7 @@ namespace Welrera.Retail.Services.Core.Biz
             var response = ClientExcute(request, this.userToken);
             if (response == null)
             {
+                response = new WelreraResult<VipMemberRechargeNumberResponse>();
                 response.IsError = true;
                 response.ErrorMessage = "未请求到数据,返回数据为空.";
                 response.ErrorCode = 404;
