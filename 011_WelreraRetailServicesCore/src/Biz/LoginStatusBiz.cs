@@ -60,8 +60,11 @@ namespace Welrera.Retail.Services.Core.Biz
             var ret = this.ClientExcute(request, userToken);
 
             // LoginType 1 and 3 (pos) differ only in the message text sent to UserExitPlugin.
-            // Response and MacIp are dereferenced without a null check, so an error result throws
-            // here.
+            // An error result or a null response is returned as it is, without a status check.
+            if (ret == null || ret.Response == null)
+            {
+                return ret;
+            }
             if (loginType == 1)
             {
                 if (ret.Response.LoginStatus == 0)
