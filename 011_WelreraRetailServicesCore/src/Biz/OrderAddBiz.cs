@@ -53,6 +53,7 @@ namespace Welrera.Retail.Services.Core.Biz
             List<SyncOrderFailedEntity> failedList = new List<SyncOrderFailedEntity>();
             foreach (var item in groupData)
             {
+                orderList = new List<Order>();
                 //上传之前，需要先取到已同步客户的ID
                 localCusList = GetSyncedCustomerList(item);
                 for (int i = 0; i < item.Data.Count; i++)
@@ -387,9 +388,9 @@ namespace Welrera.Retail.Services.Core.Biz
             orderList.ForEach(item =>
             {
                 // Groups are keyed by CreatorId, but when loginUserId is set the group's ETypeID
-                // becomes loginUserId. A later order only joins an existing group when its
-                // CreatorId equals that stored value.
-                var dataEntity = groupData.Find(m => m.ETypeID.Equals(item.CreatorId));
+                // becomes loginUserId. A later order joins an existing group when its key
+                // equals that stored value.
+                var dataEntity = groupData.Find(m => m.ETypeID.Equals(string.IsNullOrEmpty(loginUserId) ? item.CreatorId : loginUserId));
                 if (dataEntity == null)
                 {
                     dataEntity = new SyncUploadDataEntity<OrderShowEntity>();
