@@ -262,10 +262,10 @@ namespace Welrera.Retail.Services.Core.Biz
                 var ptypeUnitSkuBarcodesDetails = new List<PtypeUnitSkuBarcodesEntity>();
                 updateList.ForEach(item =>
                 {
-                    ptypeSkuDetails.AddRange(item.PTypeSkuList);
-                    ptypeUnitSkuDetails.AddRange(item.PTypeUnitSkuList);
-                    // Only the barcode list is checked for null here. The SKU and unit SKU lists
-                    // are passed to AddRange as they are.
+                    ptypeSkuDetails.AddRange(item.PTypeSkuList ?? new List<PtypeSkuEntity>());
+                    ptypeUnitSkuDetails.AddRange(item.PTypeUnitSkuList ?? new List<PTypeUnitSkuEntity>());
+                    // A missing child list adds nothing. The SKU and unit SKU lists fall back
+                    // to an empty list when null.
                     if (item.PTypeUnitSkuBarcodeList != null)
                     {
                         ptypeUnitSkuBarcodesDetails.AddRange(item.PTypeUnitSkuBarcodeList);
@@ -286,8 +286,8 @@ namespace Welrera.Retail.Services.Core.Biz
                 var insertptypeUnitSkuBarcodesDetails = new List<PtypeUnitSkuBarcodesEntity>();
                 insertList.ForEach(item =>
                 {
-                    insertPtypeSkuDetails.AddRange(item.PTypeSkuList);
-                    insertPtypeUnitSkuDetails.AddRange(item.PTypeUnitSkuList);
+                    insertPtypeSkuDetails.AddRange(item.PTypeSkuList ?? new List<PtypeSkuEntity>());
+                    insertPtypeUnitSkuDetails.AddRange(item.PTypeUnitSkuList ?? new List<PTypeUnitSkuEntity>());
                     if (item.PTypeUnitSkuBarcodeList != null)
                     {
                         insertptypeUnitSkuBarcodesDetails.AddRange(item.PTypeUnitSkuBarcodeList);
