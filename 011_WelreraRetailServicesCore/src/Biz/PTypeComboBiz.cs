@@ -179,20 +179,20 @@ namespace Welrera.Retail.Services.Core.Biz
                     });
 
                     //先更新组合品主表数据
-                    conn.Update(updateList);
+                    conn.Update(updateList, tran);
 
                     //先删除组合品详细表数据
-                    DeleteDetailsList(conn, comdoIdList);
-                    conn.Insert(detailList);
+                    DeleteDetailsList(conn, comdoIdList, tran);
+                    conn.Insert(detailList, tran);
                 }
 
                 if (insertList.Any())
                 {
                     insertList.ForEach(item => addDetails.AddRange(item.Details));
 
-                    conn.Insert(insertList);
+                    conn.Insert(insertList, tran);
                     //插入组合品数据
-                    conn.Insert(addDetails);
+                    conn.Insert(addDetails, tran);
                 }
                 tran.Commit();
             }
@@ -211,12 +211,12 @@ namespace Welrera.Retail.Services.Core.Biz
             return res;
         }
 
-        private List<string> DeleteDetailsList(IDbConnection conn, IList<string> cusids)
+        private List<string> DeleteDetailsList(IDbConnection conn, IList<string> cusids, IDbTransaction tran)
         {
             // Run through Query only to execute the delete; the returned list is empty and not
             // used.
             var sql = "delete from BF_PTypeComboDetail where companyid=@companyid and comboid in @ids";
-            List<string> res = conn.Query<string>(sql, new { companyid = companyId, ids = cusids }).ToList();
+            List<string> res = conn.Query<string>(sql, new { companyid = companyId, ids = cusids }, tran).ToList();
             return res;
         }
         #endregion
