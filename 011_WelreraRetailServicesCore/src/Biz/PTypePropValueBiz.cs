@@ -153,12 +153,12 @@ namespace Welrera.Retail.Services.Core.Biz
                 {
                     if (updateList.Any())
                     {
-                        conn.Update(updateList);
+                        conn.Update(updateList, trans);
                     }
 
                     if (insertList.Any())
                     {
-                        conn.Insert(insertList);
+                        conn.Insert(insertList, trans);
                     }
                     trans.Commit();
 
