@@ -123,24 +123,24 @@ namespace Welrera.Retail.Services.Core.Biz
                     if (paymentTypes != null && paymentTypes.Any())
                     {
                         //删除之前的数据
-                        DeleteExistPaymentType(conn);
+                        DeleteExistPaymentType(conn, tran);
                         //保存
-                        conn.Insert(paymentTypes);
+                        conn.Insert(paymentTypes, tran);
                     }
                     //反扫数据
                     if (isFullSync)
                     {
                         // On a full sync the scan-to-pay rows are cleared even when none arrived,
                         // which can leave the table empty for this company.
-                        DeleteExistF2fPay(conn);
+                        DeleteExistF2fPay(conn, tran);
                     }
                     //保存反扫数据
                     if (f2FPays != null && f2FPays.Any())
                     {
                         // Deleting again before insert keeps this step correct on incremental sync
                         // too; after a full sync the table is already empty.
-                        DeleteExistF2fPay(conn);
-                        conn.Insert(f2FPays);
+                        DeleteExistF2fPay(conn, tran);
+                        conn.Insert(f2FPays, tran);
                     }
                     tran.Commit();
                 }
@@ -167,19 +167,19 @@ namespace Welrera.Retail.Services.Core.Biz
         /// 删除反扫数据
         /// </summary>
         /// <param name="conn"></param>
-        private void DeleteExistF2fPay(IDbConnection conn)
+        private void DeleteExistF2fPay(IDbConnection conn, IDbTransaction tran)
         {
             var sql = "delete from BF_AtypeF2fPay where companyid=@companyid ";
-            conn.Execute(sql, new { companyid = companyId });
+            conn.Execute(sql, new { companyid = companyId }, tran);
         }
         /// <summary>
         /// 删除结算方式
         /// </summary>
         /// <param name="conn"></param>
-        private void DeleteExistPaymentType(IDbConnection conn)
+        private void DeleteExistPaymentType(IDbConnection conn, IDbTransaction tran)
         {
             var sql = "delete from BF_PaymentType where companyid=@companyid ";
-            conn.Execute(sql, new { companyid = companyId });
+            conn.Execute(sql, new { companyid = companyId }, tran);
         }
         #endregion
 
