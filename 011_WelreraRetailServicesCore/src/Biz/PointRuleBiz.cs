@@ -21,6 +21,8 @@ namespace Welrera.Retail.Services.Core.Biz
    /// </summary>
    public class PointRuleBiz: CommonEntitySyncBiz<GetPointsRuleResponse>
    {
+       private IDbTransaction currentTransaction;
+
        public PointRuleBiz(string companyId,string userToken):base(companyId,userToken)
        {
        }
@@ -75,6 +77,7 @@ namespace Welrera.Retail.Services.Core.Biz
            using (var conn = DbCreator.GetOpenConn())
            {
                var transaction = conn.BeginTransaction();
+               currentTransaction = transaction;
                // Looks up by the service's rule ID within this company. Only Id and ModifiedTime
                // are loaded, for the existence and time checks.
                PointRuleEntity rule = GetExistsEntity(conn, pointRule.ID);
@@ -82,7 +85,7 @@ namespace Welrera.Retail.Services.Core.Biz
                if (rule == null)
                {
                    
-                   conn.Insert<PointRuleEntity>(pointRule);
+                   conn.Insert<PointRuleEntity>(pointRule, transaction);
                    InserRulePtype(conn, pTypeList, pointRule.ID);
                }
                else
@@ -97,7 +100,7 @@ namespace Welrera.Retail.Services.Core.Biz
                        // every inserted row gets a fresh Cuid.
                        DeleteRulePtype(conn, rule.ID);
                        InserRulePtype(conn, pTypeList,pointRule.ID);
-		               conn.Update<PointRuleEntity>(pointRule);
+		               conn.Update<PointRuleEntity>(pointRule, transaction);
 	               }
                }
                transaction.Commit();
@@ -108,13 +111,13 @@ namespace Welrera.Retail.Services.Core.Biz
        {
            var sql = @"select Id,ModifiedTime from BF_PointRule where companyid=@companyid and id=@id";
 
-           return conn.QueryFirstOrDefault<PointRuleEntity>(sql,new{companyid=companyId,id=id});
+           return conn.QueryFirstOrDefault<PointRuleEntity>(sql,new{companyid=companyId,id=id},currentTransaction);
        }
 
        private void DeleteRulePtype(IDbConnection conn,string ruleId)
        {
            var sql = @"delete from BF_PointRulePtype where companyid=@companyid and RuleId=@ruleid";
-           conn.Execute(sql,new {companyid=this.companyId,ruleid=ruleId});
+           conn.Execute(sql,new {companyid=this.companyId,ruleid=ruleId},currentTransaction);
        }
 
        private void InserRulePtype(IDbConnection conn, IList<PointsPtypeRuleEntity> pTypeList,string ruleId)
@@ -133,7 +136,7 @@ namespace Welrera.Retail.Services.Core.Biz
                    CompanyID=this.companyId
                };
 
-               conn.Insert<PointRulePtypeEntity>(entity);
+               conn.Insert<PointRulePtypeEntity>(entity, currentTransaction);
            }
        }
    }
