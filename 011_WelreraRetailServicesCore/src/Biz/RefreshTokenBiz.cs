@@ -42,9 +42,22 @@ namespace Welrera.Retail.Services.Core.Biz
                 }
                 list.ToList().ForEach(item =>
                 {
-                    // A null response or a refresh exception aborts the loop, and no operator is
-                    // saved, including ones already refreshed.
-                    AuthTokenResponse resp = AuthBiz.Refresh(item.ID, item.RefreshToken, "");
+                    // A null response or a refresh exception skips that operator; the others are
+                    // still refreshed and saved.
+                    AuthTokenResponse resp;
+                    try
+                    {
+                        resp = AuthBiz.Refresh(item.ID, item.RefreshToken, "");
+                    }
+                    catch (Exception ex)
+                    {
+                        Msg = ex.Message;
+                        return;
+                    }
+                    if (resp == null)
+                    {
+                        return;
+                    }
                     item.AuthTime = resp.TimeStamp;
                     item.AuthToken = resp.Auth_Token;
                     item.RefreshToken = resp.Refresh_Token;
