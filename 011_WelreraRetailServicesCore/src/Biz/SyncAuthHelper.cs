@@ -86,6 +86,8 @@ namespace Welrera.Retail.Services.Core.Biz
             {
                 var refreshResult=AuthBiz.Refresh(curentEmployee.ID,curentEmployee.RefreshToken);
                 AuthBiz.UpdateOperatorToken(curentEmployee.ID, refreshResult);
+                InitSyncAuthData();
+                curentEmployee = employeeList.Find(e => e.ID.Equals(etypeid)) ?? curentEmployee;
                 curentEmployee.AuthToken = refreshResult.Auth_Token;
             }
             // Every call replaces the shared profile with this operator.
