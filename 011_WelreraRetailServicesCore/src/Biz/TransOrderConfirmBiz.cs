@@ -58,12 +58,16 @@ namespace Welrera.Retail.Services.Core.Biz
                 // group.
                 request.TransBills = transBills;
                 var result = ClientExcute(request, userToken);
-                // If a group has no Response, its bills appear in neither list. They are not
-                // counted as failed.
+                // If a group has no Response, its error is added as a failure entry, so the
+                // upload as a whole is marked as failed and the caller can show the message.
                 if (result.Response != null)
                 {
                     successUploadBills.AddRange(result.Response.SuccessedIds);
                     failList.AddRange(result.Response.FailedList);
+                }
+                else
+                {
+                    failList.Add(new SyncConfirmFailedEntity { SyncMessage = result.ErrorMessage });
                 }
                 // When there is more than one group, the code waits 2 seconds after each group,
                 // including the last one.
