@@ -203,10 +203,10 @@ w.etypeid as operatorid,
                     item.PointsExTotal = -item.PointsExTotal;
                     item.Points = -item.Points;
                     item.Balance = -item.Balance;
-                    // For a return, Total is rebuilt from the value already raised on the line
-                    // above, so InputPreference is counted twice before the sign flips. Example:
-                    // Total 100 and InputPreference 5 give 105 first, then -(105+5) = -110.
-                    item.Total = -(item.Total + item.InputPreference);
+                    // For a return, Total already includes InputPreference from the line above,
+                    // so only its sign flips. Example: Total 100 and InputPreference 5 give 105
+                    // first, then -105.
+                    item.Total = -item.Total;
                 }
                 // FixVipInfo may merge this customer into an existing duplicate. When it does, the
                 // order is re-pointed to the surviving record's ids before the upload check below
@@ -238,8 +238,8 @@ w.etypeid as operatorid,
                     }
                 }
 
-                // Failures while building details are only logged. The order then stays in the
-                // list with partial or empty details, and InputPeople and PosId are left unset.
+                // Failures while building details are logged and the order is left out of this
+                // upload, so it stays pending instead of being sent with partial details.
                 try
                 {
                     item.details = new List<VipMemberConsumeDetail>();
@@ -251,9 +251,9 @@ w.etypeid as operatorid,
                     entity.UnitRate = x.UnitRate;
                     entity.Qty = x.AssQty;
                     entity.SkuId = Convert.ToUInt64(x.SkuID);
-                    // InputPreference is added to every detail line, not spread across them. An
-                    // order with three lines carries it three times in the detail totals.
-                    entity.Total = x.Total + item.InputPreference;
+                    // Detail totals carry the line total only; InputPreference stays at order
+                    // level.
+                    entity.Total = x.Total;
                     entity.Price = x.Price;
                     entity.PtypeCode = x.UserCode;
                     entity.Fullname = x.PTypeName;
@@ -273,8 +273,10 @@ w.etypeid as operatorid,
                 catch (Exception ex)
                 {
                     Loger.WriteErrorLog("---------------------零售单上传失败--------------------", ex);
+                    item.details = null;
                 }
             });
+            vipConsumptionList.RemoveAll(x => x.details == null);
 
             return vipConsumptionList;
         }
