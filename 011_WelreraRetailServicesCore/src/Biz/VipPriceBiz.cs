@@ -113,7 +113,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 entity.SecondVipPrice = e.SecondVipPrice;
                 entity.ThirdVipPrice = e.ThirdVipPrice;
                 entity.FourthVipPrice = e.FourthVipPrice;
-                entity.FifthVipPrice = e.FirstVipPrice;
+                entity.FifthVipPrice = e.FifthVipPrice;
                 entity.StoreId = e.StoreId.ToString();
                 entityList.Add(entity);
             }
