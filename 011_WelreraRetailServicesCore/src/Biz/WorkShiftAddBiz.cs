@@ -50,6 +50,7 @@ namespace Welrera.Retail.Services.Core.Biz
             WelreraResult<WorkShiftResponse> response;
             foreach (var uploadgp in uploadGroupData)
             {
+                workShelftList = new List<WorkShiftRequestEntity>();
                 uploadgp.Data.ForEach(item =>
                 {
                     workShelftList.Add(new WorkShiftRequestEntity()
