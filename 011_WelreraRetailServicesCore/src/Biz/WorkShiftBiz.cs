@@ -181,7 +181,7 @@ namespace Welrera.Retail.Services.Core.Biz
         /// <returns></returns>
         public int CloseWork(WorkShiftsEntity entity)
         {
-            // Returns 0 only for a null entity; every other path returns 1.
+            // Returns 0 for a null entity or when closing the shift fails; otherwise returns 1.
             if (entity == null) return 0;
             using (IDbConnection conn = DbCreator.GetOpenConn())
             {
@@ -215,13 +215,14 @@ namespace Welrera.Retail.Services.Core.Biz
                         outCash = entity.OutCash,
                         companyId = entity.CompanyID,
                         workStatus = entity.WorkStatus
-                    });
+                    }, trans);
                     trans.Commit();
                 }
                 catch (Exception ex)
                 {
                     trans.Rollback();
                     Loger.WriteErrorLog("交班异常", ex);
+                    return 0;
                 }
                 //交班保存事件
                 var workShiftEntity = conn.Get<WorkShiftsEntity>(entity.ID);
