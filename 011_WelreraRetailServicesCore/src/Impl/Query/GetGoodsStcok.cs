@@ -6,6 +6,7 @@ using Welrera.Retail.Common.Utils;
 using CentralApiSdk.Request;
 using CentralApiSdk.Response;
 using Welrera.Retail.Services.Core.Utils;
+using System.Threading;
 using System.Threading.Tasks;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core.Biz;
@@ -19,12 +20,21 @@ namespace Welrera.Retail.Services.Core.Impl.Query
 {
     /// <summary>
     /// Stock cache shared by every instance through static fields. goodsstockList is also changed
-    /// from background tasks, and nothing here locks it.
+    /// from background tasks, so access here goes through stockLock.
     /// </summary>
     public class GetGoodsStcok
     {
         public static List<GoodsStockEntity> goodsstockList = new List<GoodsStockEntity>();
         public static int requestnum = 0;
+        private static readonly object stockLock = new object();
+
+        private static GoodsStockEntity FindStock(string ptypeId, string skuId)
+        {
+            lock (stockLock)
+            {
+                return goodsstockList.FirstOrDefault(x => x.Ptypeid == ptypeId && x.Skuid == skuId);
+            }
+        }
         /// <summary>
         /// Fetches stock for one SKU and stores it in the cache. Returns false when offline or when
         /// the request fails, and true otherwise, even if the server reports no success.
@@ -52,16 +62,19 @@ namespace Welrera.Retail.Services.Core.Impl.Query
 
               if (stockResult.Response.Successed)
               {
-                  var stockFirst = goodsstockList.FirstOrDefault(a => a.Ptypeid == ptypeId && a.Skuid == skuId);
-                  if (stockFirst != null)
+                  lock (stockLock)
                   {
-                      // An existing entry only has its quantity refreshed. StockPrice keeps the
-                      // value from the first fetch.
-                      stockFirst.StockNumer = stockResult.Response.StockNum;
-                  }
-                  else
-                  {
-                      goodsstockList.Add(new GoodsStockEntity() { Ptypeid = ptypeId, Skuid = skuId, StockNumer = stockResult.Response.StockNum,StockPrice=stockResult.Response.StockPrice }); 
+                      var stockFirst = goodsstockList.FirstOrDefault(a => a.Ptypeid == ptypeId && a.Skuid == skuId);
+                      if (stockFirst != null)
+                      {
+                          // An existing entry only has its quantity refreshed. StockPrice keeps the
+                          // value from the first fetch.
+                          stockFirst.StockNumer = stockResult.Response.StockNum;
+                      }
+                      else
+                      {
+                          goodsstockList.Add(new GoodsStockEntity() { Ptypeid = ptypeId, Skuid = skuId, StockNumer = stockResult.Response.StockNum,StockPrice=stockResult.Response.StockPrice }); 
+                      }
                   }
               }
               return true;
@@ -87,14 +100,17 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                     {
                         // requestnum counts in-flight fetches. On an exception the count and the
                         // whole cache are reset, so later checks fetch again.
-                        requestnum++;
+                        Interlocked.Increment(ref requestnum);
                         AllowStockOnHand(ptypeEntity.Id, ptypeEntity.SkuId);
-                        requestnum--;
+                        Interlocked.Decrement(ref requestnum);
                     }
                     catch (Exception ex)
                     {
-                        requestnum = 0;
-                        goodsstockList.Clear();
+                        Interlocked.Exchange(ref requestnum, 0);
+                        lock (stockLock)
+                        {
+                            goodsstockList.Clear();
+                        }
                         TipMessageManager.ShowMessage("库存读取失败,无法判断库存.请尝试重新选择商品或重新登录.");
                         Loger.WriteErrorLog("库存读取失败,无法判断库存.请尝试重新选择商品或重新登录.skuid:"+ptypeEntity.SkuId, ex);
                     }
@@ -134,7 +150,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
             groups = groups.OrderBy(x => x.Index);
             foreach (var item in groups)
             {
-                var stockFirst= goodsstockList.Where(x => x.Ptypeid == item.Id && x.Skuid == item.SkuId).FirstOrDefault();
+                var stockFirst= FindStock(item.Id, item.SkuId);
                 if (stockFirst != null)
                 {
                     if (stockFirst.StockNumer < item.Count)
@@ -153,7 +169,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                     // the SKU is still missing, it is reported in Goodsstocks instead of being
                     // counted as short.
                     AllowStockOnHand(item.Id, item.SkuId);
-                    var stock = goodsstockList.Where(x => x.Ptypeid == item.Id && x.Skuid == item.SkuId).FirstOrDefault();
+                    var stock = FindStock(item.Id, item.SkuId);
                     if (stock != null)
                     {
                         if (stock.StockNumer < item.Count)
@@ -225,7 +241,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
 
             foreach (var item in PTypeModelList)
             {
-                var stockFirst = goodsstockList.Where(x => x.Ptypeid == item.Id && x.Skuid == item.SkuId).FirstOrDefault();
+                var stockFirst = FindStock(item.Id, item.SkuId);
                 if (stockFirst != null)
                 {
                     // A cached hit compares cost against the per-base-unit price JPrice/UnitRate.
@@ -243,12 +259,12 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                 else
                 {
                     AllowStockOnHand(item.Id, item.SkuId);
-                    var stock = goodsstockList.Where(x => x.Ptypeid == item.Id && x.Skuid == item.SkuId).FirstOrDefault();
+                    var stock = FindStock(item.Id, item.SkuId);
                     if (stock != null)
                     {
-                        // After a fresh fetch, the comparison uses JPrice without dividing by
+                        // After a fresh fetch, the comparison also uses JPrice divided by
                         // UnitRate.
-                        if (stock.StockPrice >item.JPrice)
+                        if (stock.StockPrice >(item.JPrice / item.UnitRate))
                         {
                             if (!indexlist.Contains(item.Index))
                             {
