@@ -68,8 +68,8 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                 item.prop2_value = v.Prop2_value;
                 item.prop3_value = v.Prop3_value;
                 item.ptypeid = v.PtypeId;
-                // The int cast drops any fraction before widening back, e.g. 3.7 becomes 3.
-                item.saleQty = (decimal)(int)v.SaleQty;
+                // Convert to decimal directly so any fraction is kept, e.g. 3.7 stays 3.7.
+                item.saleQty = (decimal)v.SaleQty;
                 item.skuid = v.SkuId;
                 item.standard = v.Standard;
                 item.storeid = v.StoreId;
