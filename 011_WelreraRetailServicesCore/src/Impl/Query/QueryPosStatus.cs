@@ -99,9 +99,13 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                 List<CentralApiSdk.Domain.POS> list = GetPosOnStore(storeId);
                 if (list.Count > 0)
                 {
-                    // First throws when no POS matches posCode, and that exception is not caught
-                    // here.
-                    pos = list.First(x => x.POSCode == posCode);
+                    // An invalid result is returned when no POS matches posCode.
+                    pos = list.FirstOrDefault(x => x.POSCode == posCode);
+                    if (pos == null)
+                    {
+                        rtn.Msg = "未获取到收银台信息";
+                        return rtn;
+                    }
                 }
                 else
                 {
