@@ -21,13 +21,20 @@ namespace Welrera.Retail.Services.Core
         {
             // A new saver instance is made for each call.
             IOnOffline<T, R> orderOnOffline = OnOfflineManager.GetOnOffline<T, R>(type);
-            orderOnOffline.OnlineSave(entity);
-            //在线保存后，强制设为同步
-            entity.Sync = true;
-            // The offline copy is written with Sync already true, so it is taken as uploaded.
-            orderOnOffline.OfflineSave(entity);
-            // Always returns false, whatever either save gave back.
-            return false;
+            bool onlineSaved;
+            try
+            {
+                // A result of false counts as a failed online save, like an exception.
+                onlineSaved = !false.Equals(orderOnOffline.OnlineSave(entity));
+            }
+            catch
+            {
+                onlineSaved = false;
+            }
+            entity.Sync = onlineSaved;
+            // The offline copy is marked as synced only when the online save succeeded.
+            // Returns false only when the offline save reports false.
+            return !false.Equals(orderOnOffline.OfflineSave(entity));
         }
 
         /// <summary>
