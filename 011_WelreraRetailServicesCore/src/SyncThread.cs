@@ -44,6 +44,7 @@ namespace Welrera.Retail.Services.Core
                             {
                                 // 增量同步的工作进行执行
                                 sync.IncrementSync();
+                                errTimes = 0;
                             }
                         }
                         // A TimeSencond of 60 waits one minute; the value is read again each
@@ -60,8 +61,8 @@ namespace Welrera.Retail.Services.Core
                     catch (Exception err)
                     {
                         Loger.WriteSyncErrorLog("同步线程出错。", err);
-                        // The error count never resets, so each failure waits longer: the third in
-                        // a row waits 3 × 5 = 15 minutes.
+                        // The error count resets after a successful sync, so each failure in a row
+                        // waits longer: the third in a row waits 3 × 5 = 15 minutes.
                         errTimes++;
                         Thread.Sleep(errTimes * 5 * 60 * 1000);
                     }
