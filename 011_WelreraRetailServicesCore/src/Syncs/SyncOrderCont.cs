@@ -12,25 +12,30 @@ namespace Welrera.Retail.Services.Core.Syncs
     public class SyncOrderCont : ISync
     {
         /// <summary>
-        /// Callbacks keyed by name; written and read without locking while this sync runs on its
+        /// Callbacks keyed by name; written and read under noticeLock while this sync runs on its
         /// own thread.
         /// </summary>
         public static Dictionary<string, Action<object>> noticeActionList = null;
+
+        private static readonly object noticeLock = new object();
 
         /// <summary>
         /// Adding with a key that already exists replaces the old callback.
         /// </summary>
         public static void AddAction(string key, Action<object> ac)
         {
-            if (noticeActionList == null)
+            lock (noticeLock)
             {
-                noticeActionList = new Dictionary<string, Action<object>>();
+                if (noticeActionList == null)
+                {
+                    noticeActionList = new Dictionary<string, Action<object>>();
+                }
+                if (noticeActionList.ContainsKey(key))
+                {
+                    noticeActionList.Remove(key);
+                }
+                noticeActionList.Add(key, ac);
             }
-            if (noticeActionList.ContainsKey(key))
-            {
-                noticeActionList.Remove(key);
-            }
-            noticeActionList.Add(key, ac);
         }
         
         public void IncrementSync()
@@ -51,11 +56,19 @@ namespace Welrera.Retail.Services.Core.Syncs
             // Every callback gets the same JSON of the entity.
             string newjson = Newtonsoft.Json.JsonConvert.SerializeObject(e);
 
-            if (noticeActionList != null && noticeActionList.Any())
+            List<Action<object>> actions = null;
+            lock (noticeLock)
             {
-                foreach (var noticeItem in noticeActionList)
+                if (noticeActionList != null && noticeActionList.Any())
                 {
-                    noticeItem.Value.Invoke(newjson);
+                    actions = noticeActionList.Values.ToList();
+                }
+            }
+            if (actions != null)
+            {
+                foreach (var action in actions)
+                {
+                    action.Invoke(newjson);
                 }
             }
         }
