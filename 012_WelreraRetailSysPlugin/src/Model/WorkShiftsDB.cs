@@ -103,11 +103,11 @@ namespace Welrera.Retail.SysPlugin.Model
                         tran.Rollback();
                         return 0;
                     }
-                    // This check expects exactly one detail row per draft order. A draft with zero
-                    // or several detail lines makes the counts differ, and the close is rolled
-                    // back.
+                    // This check compares the deleted detail rows with the detail rows counted for
+                    // the draft orders, so a draft may have any number of detail lines.
+                    var detailCount = conn.ExecuteScalar<int>("Select Count(*) From BF_OrderDetail Where OrderId in @OrderIds", new { OrderIds = draftOrders }, tran);
                     orderDel = conn.Execute("Delete From BF_OrderDetail Where OrderId in @OrderIds", new { OrderIds = draftOrders }, tran);
-                    if (orderDel != draftOrders.Count)
+                    if (orderDel != detailCount)
                     {
                         tran.Rollback();
                         return 0;
@@ -118,7 +118,7 @@ namespace Welrera.Retail.SysPlugin.Model
                                Set EndTime=@EndTime,SaleCount=@SaleCount,SaleTotal=@SaleTotal,ReturnCount=@ReturnCount,ReturnTotal=@ReturnTotal,WorkStatus=@WorkStatus 
                                Where Id=@Id And CompanyId=@CompanyId";
 
-                // This update is not passed the transaction, so it does not run under tran.
+                // This update is passed the transaction, so it runs under tran with the deletes.
                 conn.Execute(Sql, new
                 {
                     EndTime = entity.EndTime,
@@ -129,7 +129,7 @@ namespace Welrera.Retail.SysPlugin.Model
                     Id = entity.ID,
                     CompanyId = entity.CompanyID,
                     WorkStatus = entity.WorkStatus
-                });
+                }, tran);
                 tran.Commit();
 
                 return 1;
