@@ -140,7 +140,7 @@ namespace Welrera.Retail.SysPlugin.View
                             Application.Current.MainWindow.Close();
                             Environment.Exit(Environment.ExitCode);
                         }
-                        catch (AggregateException ex)
+                        catch (Exception ex)
                         {
                             Loger.WriteErrorLog("系统重建失败。", ex);
                             TipMessageManager.ShowMessage("系统重建失败，请重试");
