@@ -80,6 +80,7 @@ namespace Welrera.Retail.SysPlugin.View
             }
             else
             {
+                sh = null;
                 if (dicShortcutTxt.Keys.Contains(txtModel))
                 {
                     sh = dicShortcutTxt[txtModel];
