@@ -27,8 +27,8 @@ namespace Welrera.Retail.SysPlugin.View
             {
                 SysViewModel vm = (SysViewModel) this.DataContext;
                 // IsOpenPrintWindow lives on the inherited SysViewModel and is shared by all four
-                // buttons, so only one designer opens at a time. It is cleared only after Design
-                // returns.
+                // buttons, so only one designer opens at a time. It is cleared after Design
+                // returns or when opening fails.
                 if (vm.IsOpenPrintWindow) return;
                 vm.IsOpenPrintWindow = true;
                 BillPrint bp = new BillPrint();
@@ -42,6 +42,8 @@ namespace Welrera.Retail.SysPlugin.View
             catch (System.Exception ex)
             {
                 Loger.WriteErrorLog(ex.Message, ex);
+                SysViewModel openVm = this.DataContext as SysViewModel;
+                if (openVm != null) openVm.IsOpenPrintWindow = false;
                 // The original exception is only logged here. The rethrown one carries a fixed
                 // message only.
                 throw new System.Exception("打开配置出错");
@@ -92,6 +94,8 @@ namespace Welrera.Retail.SysPlugin.View
             catch (System.Exception ex)
             {
                 Loger.WriteErrorLog(ex.Message, ex);
+                SysViewModel openVm = this.DataContext as SysViewModel;
+                if (openVm != null) openVm.IsOpenPrintWindow = false;
                 throw new System.Exception("打开配置出错");
             }
         }
@@ -113,6 +117,8 @@ namespace Welrera.Retail.SysPlugin.View
             catch (System.Exception ex)
             {
                 Loger.WriteErrorLog(ex.Message, ex);
+                SysViewModel openVm = this.DataContext as SysViewModel;
+                if (openVm != null) openVm.IsOpenPrintWindow = false;
                 throw new System.Exception("打开配置出错");
             }
         }
@@ -134,6 +140,8 @@ namespace Welrera.Retail.SysPlugin.View
             catch (System.Exception ex)
             {
                 Loger.WriteErrorLog(ex.Message, ex);
+                SysViewModel openVm = this.DataContext as SysViewModel;
+                if (openVm != null) openVm.IsOpenPrintWindow = false;
                 throw new System.Exception("打开配置出错");
             }
         }
