@@ -89,9 +89,9 @@ namespace Welrera.Retail.SysPlugin.View
         }
         private void POSSettings_OnClick(object sender, RoutedEventArgs e)
         {
+            var model = (SysViewModel)this.DataContext;
             try
             {
-                var model = (SysViewModel)this.DataContext;
                 if (model.IsOpenPrintWindow)
                 {
                     return;
@@ -104,6 +104,7 @@ namespace Welrera.Retail.SysPlugin.View
             }
             catch (System.Exception ex)
             {
+                model.IsOpenPrintWindow = false;
                 Loger.WriteErrorLog(ex.Message, ex);
                 throw new System.Exception("打开配置出错");
             }
@@ -111,9 +112,9 @@ namespace Welrera.Retail.SysPlugin.View
         }
         private void ReturnPrint_OnClick(object sender, RoutedEventArgs e)
         {
+            var model = (SysViewModel)this.DataContext;
             try
             {
-                var model = (SysViewModel)this.DataContext;
                 if (model.IsOpenPrintWindow)
                 {
                     return;
@@ -128,6 +129,7 @@ namespace Welrera.Retail.SysPlugin.View
             }
             catch (System.Exception ex)
             {
+                model.IsOpenPrintWindow = false;
                 Loger.WriteErrorLog(ex.Message, ex);
                 throw new System.Exception("打开配置出错");
             }
@@ -135,9 +137,9 @@ namespace Welrera.Retail.SysPlugin.View
 
         private void WorkShiftPrint_Click(object sender, RoutedEventArgs e)
         {
+            var model = (SysViewModel)this.DataContext;
             try
             {
-                var model = (SysViewModel)this.DataContext;
                 if (model.IsOpenPrintWindow)
                 {
                     return;
@@ -153,6 +155,7 @@ namespace Welrera.Retail.SysPlugin.View
             }
             catch (System.Exception ex)
             {
+                model.IsOpenPrintWindow = false;
                 Loger.WriteErrorLog(ex.Message, ex);
                 throw new System.Exception("打开配置出错");
             }
