@@ -344,7 +344,9 @@ namespace Welrera.Retail.SysPlugin.ViewModel
             // one place but not the other would turn off that guard.
             if (BtnPTypeIncrementSyncContent.Equals("正在更新单据")) return;
 
-            BtnPTypeIncrementSyncbg = new SolidColorBrush((Color)System.Windows.Media.ColorConverter.ConvertFromString("#4ea5e5"));
+            var bg = new SolidColorBrush((Color)System.Windows.Media.ColorConverter.ConvertFromString("#4ea5e5"));
+            bg.Freeze();
+            BtnPTypeIncrementSyncbg = bg;
             BtnPTypeIncrementSyncContent = "正在更新单据";
 
             this.CommonFix(typeName, new OrderFix(companyID, msg => CommCallbackAction(typeName, msg)));
@@ -405,6 +407,7 @@ namespace Welrera.Retail.SysPlugin.ViewModel
                 catch (Exception exVip)
                 {
                     ReportMessage(exVip.Message);
+                    BtnOrderAddSyncContent = typeName;
                     return;
                 }
                 //上传
