@@ -40,12 +40,13 @@ namespace Welrera.Retail.SysPlugin.ViewModel
 
         /// <summary>
         /// Reloads all three action lists; it is also called after a reset. dicShortcut and
-        /// dicShortcutText are only added to, never cleared, so keys already present keep their
-        /// earlier entities.
+        /// dicShortcutText are rebuilt on each call.
         /// </summary>
         private void LoadKeyActions()
         {
             List<ShortcutEntity> allShortcutEntity = KeyboardManager.Instance.GetAllShortcutEntity();
+            dicShortcut.Clear();
+            dicShortcutText.Clear();
             List<ShortcutEntity> menuShortcut = allShortcutEntity.FindAll(m => m.KeyType == 1).ToList();
             List<ShortcutEntity> funShortcut = allShortcutEntity.FindAll(m => m.KeyType == 2).ToList();
             LoadMenuKeyAction(menuShortcut);
