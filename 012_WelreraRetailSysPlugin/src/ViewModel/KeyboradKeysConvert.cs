@@ -18,8 +18,7 @@ namespace Welrera.Retail.SysPlugin.ViewModel
             FieldInfo[] fields = typeof(KeyboradKeysConvert.KeyboradEnum).GetFields();
             foreach (FieldInfo fieldInfo in fields)
             {
-                // A null value throws here. A value with no known name converts to an empty
-                // string, not to itself.
+                // A null value throws here. A value with no known name converts to itself.
                 if (value.ToString().Contains(fieldInfo.Name))
                 {
                     object[] customAttributes = fieldInfo.GetCustomAttributes(typeof(DescriptionAttribute), false);
@@ -29,7 +28,7 @@ namespace Welrera.Retail.SysPlugin.ViewModel
                     return value.ToString().Replace(fieldInfo.Name, descriptionAttribute.Description);
                 }
             }
-            return string.Empty;
+            return value.ToString();
         }
 
         /// <summary>
