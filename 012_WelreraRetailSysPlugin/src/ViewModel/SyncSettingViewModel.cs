@@ -464,7 +464,9 @@ namespace Welrera.Retail.SysPlugin.ViewModel
             {
                 return;
             }
-            BtnPTypeIncrementSyncbg = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#4ea5e5"));
+            var syncBg = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#4ea5e5"));
+            syncBg.Freeze();
+            BtnPTypeIncrementSyncbg = syncBg;
             BtnPTypeIncrementSyncContent = "正在更新商品";
             // Products are synced before product attribute values. Both calls report progress
             // under their own label.
@@ -691,8 +693,7 @@ namespace Welrera.Retail.SysPlugin.ViewModel
                 }
                 BtnOrderAddSyncContent = string.Format("正在上传{0}", typeName);
                 // Member consumption data is uploaded first. If that step throws, the error is
-                // logged and the order upload is skipped. The caption then stays on its busy text,
-                // and later calls return at the busy check above.
+                // logged, the caption is restored and the order upload is skipped.
                 try
                 {
                     var bll = new VipMemberConsumeBiz(companyID, Common.Business.CurrentAuthHelper.CurrentUser.AuthToken);
@@ -701,6 +702,7 @@ namespace Welrera.Retail.SysPlugin.ViewModel
                 catch (Exception ex)
                 {
                     ReportMessage(ex.Message);
+                    BtnOrderAddSyncContent = typeName;
                     return;
                 }
                 CommonUploadSync(typeName, new OrderAddBiz(companyID, Common.Business.CurrentAuthHelper.CurrentUser.UserID, (currentPage, pageCount) =>
