@@ -109,8 +109,8 @@ namespace ComPos
                 }
                 catch (Exception ex)
                 {
-                    // tryCount only drops on an empty read, so an exception that keeps repeating
-                    // never reaches zero and the loop does not end.
+                    // A failed read also uses up a try; the last exception is rethrown.
+                    tryCount--;
                     if (tryCount == 0)
                     {
                         throw ex;
