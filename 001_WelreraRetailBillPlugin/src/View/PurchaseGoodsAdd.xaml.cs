@@ -93,9 +93,9 @@ namespace Welrera.Retail.BillPlugin.View
                 timetimenext = timenext - time;
             }
 
-            // TimeSpan.Milliseconds is only the millisecond part, 0 to 999, not the total. An
-            // interval of 1.002 s gives 2 and passes as well as a 2 ms burst.
-            if (timetimenext.Milliseconds < 5)
+            // TimeSpan.TotalMilliseconds is the whole interval, so 1.002 s does not pass; only a
+            // burst under 5 ms does.
+            if (timetimenext.TotalMilliseconds < 5)
             {
                 if (timer.Enabled == false)
                 {

@@ -535,9 +535,9 @@ namespace Welrera.Retail.BillPlugin.View
                 this.timenext = DateTime.Now;
                 this.timetimenext = timenext - time;
             }
-            // TimeSpan.Milliseconds is only the millisecond part of the gap, 0 to 999, not the
-            // whole duration. A gap of 1.003 s therefore counts as 3 and starts the timer.
-            if (this.timetimenext.Milliseconds < 5)
+            // TimeSpan.TotalMilliseconds is the whole duration of the gap, so a gap of 1.003 s
+            // does not count as below 5 and does not start the timer.
+            if (this.timetimenext.TotalMilliseconds < 5)
             {
                 if (this.timer.Enabled == false)
                 {

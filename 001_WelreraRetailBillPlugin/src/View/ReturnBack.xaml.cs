@@ -560,9 +560,9 @@ namespace Welrera.Retail.BillPlugin.View
                 timenext = DateTime.Now;
                 timetimenext = this.timenext - this.time;
             }
-            // TimeSpan.Milliseconds is only the millisecond component (0–999), not the total
-            // duration.
-            if (timetimenext.Milliseconds < 5)
+            // TimeSpan.TotalMilliseconds is the total duration, not only the millisecond
+            // component.
+            if (timetimenext.TotalMilliseconds < 5)
             {
                 if (!timer.Enabled)
                 {
