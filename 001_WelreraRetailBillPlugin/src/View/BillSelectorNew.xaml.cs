@@ -101,7 +101,7 @@ namespace Welrera.Retail.BillPlugin.View
                             }
                             else
                             {
-                                dataContext.SelectItem = dataContext.BillList[index - 1];
+                                dataContext.SelectItem = dataContext.BillList[index < 0 ? count - 1 : index - 1];
                             }
                         }
                     }

@@ -107,7 +107,7 @@ namespace Welrera.Retail.BillPlugin.View
                 {
                     return;
                 }
-                itemsSource.CardInfoSelectedItem = itemsSource.CardDetails[index - 1];
+                itemsSource.CardInfoSelectedItem = itemsSource.CardDetails[index < 0 ? count - 1 : index - 1];
             }
             else if (e.Key == Key.Down)
             {

@@ -84,7 +84,7 @@ namespace Welrera.Retail.BillPlugin.View
                     {
                         return;
                     }
-                    model.SelectItem = model.PtypeList[index - 1];
+                    model.SelectItem = model.PtypeList[index < 0 ? ptypeCount - 1 : index - 1];
                 }
             }
             else if (e.Key == Key.Down)

@@ -54,7 +54,7 @@ namespace Welrera.Retail.BillPlugin.View
                     {
                         return;
                     }
-                    vm.SelectStoreItem = vm.StoresList[index - 1];
+                    vm.SelectStoreItem = vm.StoresList[index < 0 ? totalNumber - 1 : index - 1];
                 }
 
             }

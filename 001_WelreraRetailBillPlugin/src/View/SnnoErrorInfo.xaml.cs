@@ -97,7 +97,7 @@ namespace Welrera.Retail.BillPlugin.View
                     {
                         return;
                     }
-                    vm.SelectItem = vm.SnnoErrorInfoEntitys[index - 1];
+                    vm.SelectItem = vm.SnnoErrorInfoEntitys[index < 0 ? totalNumber - 1 : index - 1];
                 }
 
             }

@@ -103,7 +103,7 @@ namespace Welrera.Retail.BillPlugin.View
                             {
                                 return;
                             }
-                            vm.SelectItem = vm.UserModels[index - 1];
+                            vm.SelectItem = vm.UserModels[index < 0 ? totalNumber - 1 : index - 1];
                         }
                     }
                 }

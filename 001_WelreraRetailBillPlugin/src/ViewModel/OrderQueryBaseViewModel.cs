@@ -329,7 +329,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 {
                     return;
                 }
-                SelectItem = BillList[index - 1];
+                SelectItem = BillList[index < 0 ? count - 1 : index - 1];
             }
         }
 

@@ -105,7 +105,7 @@ namespace Welrera.Retail.MembersPlugin.View
                     }
                     else
                     {
-                        viewModel.SelectItem = viewModel.AtypeList[index - 1];
+                        viewModel.SelectItem = viewModel.AtypeList[index < 0 ? total - 1 : index - 1];
                     }
                 }
 

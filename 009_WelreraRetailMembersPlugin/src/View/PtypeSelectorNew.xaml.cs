@@ -90,7 +90,7 @@ namespace Welrera.Retail.MembersPlugin.View
                             }
                             else
                             {
-                                model.SelectItem = model.PtypeList[curIndex - 1];
+                                model.SelectItem = model.PtypeList[curIndex < 0 ? totalCount - 1 : curIndex - 1];
                             }
                         }
                     }
