@@ -490,8 +490,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             {
                 GetStandardAndType(item, dal);
                 item.OrderBillId = orderid;
-                // Index counts the blank rows still in the list, plus one.
-                item.Index = PTypeModelList.Count(p => string.IsNullOrEmpty(p.Id)) + 1;
+                // Index counts the filled rows already in the list, so it is the line's position.
+                item.Index = PTypeModelList.Count(p => !string.IsNullOrEmpty(p.Id)) + 1;
                 var dbModel = dbModels.FirstOrDefault(p => p.Id == item.Id && p.Unit == item.Unit&&p.SkuId==item.SkuId);
                 // A single detail missing from the local product data clears the whole cart and
                 // stops the load, so a saved bill is never half-loaded.
