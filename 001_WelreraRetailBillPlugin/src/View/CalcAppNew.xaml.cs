@@ -84,8 +84,8 @@ namespace Welrera.Retail.BillPlugin.View
         }
 
         /// <summary>
-        /// Drops the last character whenever the text fails the view model's decimal check, e.g.
-        /// with deci 3 "0.9555" becomes "0.955"; empty text is left alone.
+        /// Drops the character just before the caret whenever the text fails the view model's
+        /// decimal check, e.g. with deci 3 "0.9555" becomes "0.955"; empty text is left alone.
         /// </summary>
         private void SetTextChange(object sender, int deci)
         {
@@ -95,9 +95,10 @@ namespace Welrera.Retail.BillPlugin.View
            //deci是小数位的长度
             if (!model.IsNumberString(str, deci) && !string.IsNullOrEmpty(str))
             {
-                txt.Text = str.Substring(0, str.Length - 1);
+                int pos = txt.SelectionStart > 0 ? txt.SelectionStart : str.Length;
+                txt.Text = str.Remove(pos - 1, 1);
                 //SelectionStart用以设置或返回文本框文本内光标开始位置;
-                txt.SelectionStart = txt.Text.Length;
+                txt.SelectionStart = pos - 1;
                 return;
             }
         }
