@@ -65,7 +65,7 @@ namespace Welrera.Retail.Common {
                                     isOK = true;
                                 }
                             }
-                            if (isOK) {
+                            if (isOK && !type.IsAbstract) {
                                 IPlugin plugin = Activator.CreateInstance (type) as IPlugin;
                                 // Init runs before the plugin is added to the list, so a plugin
                                 // whose Init throws is never listed.
