@@ -110,9 +110,9 @@ namespace Welrera.Retail.Promo.PromoImps
                     dateworkItem.PromoName = PromoUtils.DelCommentPrefix(dateworkItem.PromoName);//取出备注
                 }
 
-                // Only the first line per Id, SkuId and Unit is kept, so duplicate lines
+                // Only the first line per Id and Unit is kept, so duplicate lines
                 // contribute once through their summed count.
-                if (splitList.Count(x => x.Id == entity.Id && x.SkuId == entity.SkuId && x.Unit == entity.Unit) == 0)
+                if (splitList.Count(x => x.Id == entity.Id && x.Unit == entity.Unit) == 0)
                     splitList.Add(dateworkItem);
 
                 //找到此次促销单据商品
