@@ -82,6 +82,7 @@ namespace Welrera.Retail.SysPlugin.View
                 e.Handled = true;
                 return;
             }
+            sh = null;
             if (dicShortcutTxt.Keys.Contains(txtModel))
             {
                 sh = dicShortcutTxt[txtModel];
