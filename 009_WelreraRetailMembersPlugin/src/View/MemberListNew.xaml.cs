@@ -91,7 +91,7 @@ namespace Welrera.Retail.MembersPlugin.View
             if (grid.IsFocused == true)
                 return false;
             if (grid.SelectedIndex == -1)
-                return false;
+                return true;
             // ContainerFromIndex returns null for rows that have no container, such as rows
             // virtualized off screen.
             DataGridRow row = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(grid.SelectedIndex);
