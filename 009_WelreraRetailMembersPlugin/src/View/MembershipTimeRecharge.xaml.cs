@@ -40,12 +40,11 @@ namespace Welrera.Retail.MembersPlugin.View
             if (String.IsNullOrWhiteSpace(e.Text))
                 e.Handled = true;
             var textBox = sender as TextBox;
-            // The check runs on the current text plus the new characters, so "123.45" passes but
-            // "1234" and "1.234" are refused. Text typed into the middle of the box is still
-            // tested as if appended.
+            // The check runs on the text as it would be with the new characters replacing the
+            // selection at the caret, so "123.45" passes but "1234" and "1.234" are refused.
             Regex regex = new Regex(@"^\d{1,3}\.{0,1}\d{0,2}$");
             //输入整数正常，输入小数，先判断整数是否 \d+，如果是\d+那么输入的只能为. \d \d，如果不是\d+，输入的只能为\d
-            e.Handled = !regex.IsMatch(textBox.Text + e.Text);
+            e.Handled = !regex.IsMatch(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text));
         }
 
         /// <summary>
@@ -58,7 +57,7 @@ namespace Welrera.Retail.MembersPlugin.View
             // Only whole numbers of one to five digits are accepted: "99999" passes, while a sixth
             // digit or any sign or point is refused.
             Regex regex = new Regex(@"^\d{1,5}$");
-            e.Handled = !regex.IsMatch(textBox.Text + e.Text);
+            e.Handled = !regex.IsMatch(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text));
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
