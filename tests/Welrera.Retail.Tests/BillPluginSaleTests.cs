@@ -282,6 +282,24 @@ namespace Welrera.Retail.Tests
         }
 
         /// <summary>
+        /// J28: the promotion check (PromoCheckViewModel) shows the lines as ParseResult leaves them: two breads on
+        /// special price total at the special price.
+        /// </summary>
+        [Fact]
+        public void ASpecialPriceLineIsTotalledAtTheSpecialPrice()
+        {
+            using (var s = Till())
+            {
+                Download(s, new PTypeBiz(C, s.Token, null), new ErpPromotionBiz(C, s.Token, "10"));
+                var lines = new List<PtypeShowEntity> { Line(Assert.Single(new PtypeBiz(C).GetPTypeModels("P2002")), 2, 1) };
+                var helper = new PromoBusiness();
+                var promo = PromoExecuter.InvokePromo(helper.PromoRuleToDto(new PromoBiz(C).GetAllErpPromoModels()), helper.VmToPromoPtype(lines), new PromoParam());
+                helper.ParseResult(promo.PtypeList, lines);
+                Assert.Equal((10.8m, 21.6m), (lines[0].Price, lines[0].LightTotal));
+            }
+        }
+
+        /// <summary>
         /// J34: the last sale of the shift as PrintBusiness.PrintLastOrder hands it to BillPrint: its lines (the combo
         /// printed by name in place of its parts), payments and totals in the JSON the print library loads.
         /// </summary>

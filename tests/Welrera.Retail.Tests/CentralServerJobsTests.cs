@@ -160,6 +160,24 @@ namespace Welrera.Retail.Tests
         }
 
         /// <summary>
+        /// The till's promotion list (PromoBiz.GetAllPromoModels → PromoDAL) holds a promotion for all tills once, also
+        /// when the back office lists it for several stores.
+        /// </summary>
+        [Fact]
+        public void APromotionForSeveralStoresIsListedOnce()
+        {
+            using (var s = new StandInServer())
+            {
+                lock (s.Server)
+                {
+                    s.Server.Data.PromotionNdxs.Single().StoreList.Add(new CentralApiSdk.Domain.PromotionStoresEntity { Id = 1722, Vchcode = 1701, StoreId = 11 });
+                }
+                new PromotionMessage().StartSync();
+                Assert.Equal("1701", Assert.Single(new PromoBiz(C).GetAllPromoModels()).Vchcode);
+            }
+        }
+
+        /// <summary>
         /// BackChangeSelector's query (SetQueryParams: this store, RetailBill) lists the day's uploaded sale and not the
         /// uploaded return; another store's query lists neither.
         /// </summary>

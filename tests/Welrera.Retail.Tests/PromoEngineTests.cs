@@ -176,6 +176,114 @@ namespace Welrera.Retail.Tests
             Assert.DoesNotContain(lines, x => x.IsCombos);
         }
 
+        private static PTypeComboEntity SkuCombo(PTypeComboTypeEnum type, string sku1, string sku2)
+        {
+            return new PTypeComboEntity
+            {
+                ID = "600", ComboName = "N", ComboCode = "N1", ComboType = (int)type, TotalPrice = 30,
+                Details = new List<PTypeComboDetailEntity>
+                {
+                    new PTypeComboDetailEntity { PTypeID = "1", SkuID = sku1, Unit = 1, Qty = 1, Price = 20, Total = 20 },
+                    new PTypeComboDetailEntity { PTypeID = "2", SkuID = sku2, Unit = 1, Qty = 2, Price = 5, Total = 10 }
+                }
+            };
+        }
+
+        private static PtypeShowEntity SkuLine(string id, string sku, decimal price, decimal count, int index)
+        {
+            var line = Line(id, price, count, index);
+            line.SkuId = sku;
+            return line;
+        }
+
+        private static void RunCombos(PTypeComboEntity combo, List<PtypeShowEntity> lines)
+        {
+            // Cuid's first use reads the Windows volume serial through kernel32, which Mono lacks: start it as initialised.
+            typeof(Cuid).GetField("inited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            foreach (var executer in new ComboFac().CreateComboExecuteList())
+            {
+                executer.OperateOrderPtype(combo, lines);
+            }
+        }
+
+        /// <summary>
+        /// A normal combo made once, then again after its parts are scanned anew: the two combo lines merge
+        /// into one line of 2 combos charged 2 x 30.
+        /// </summary>
+        [Fact]
+        public void ComboPromo_MergedComboLineIsChargedForEveryCombo()
+        {
+            var combo = SkuCombo(PTypeComboTypeEnum.CCC, "0", "0");
+            var lines = new List<PtypeShowEntity> { SkuLine("1", "0", 25, 1, 1), SkuLine("2", "0", 6, 2, 2) };
+            RunCombos(combo, lines);
+            lines.Add(SkuLine("1", "0", 25, 1, 3));
+            lines.Add(SkuLine("2", "0", 6, 2, 4));
+            RunCombos(combo, lines);
+
+            var comboLine = lines.Single(x => x.IsCombos);
+            Assert.Equal(new[] { 2m, 60m }, new[] { comboLine.Count, comboLine.LightTotal });
+        }
+
+        /// <summary>
+        /// A weighed (scale barcode) line of a combo part stays out of the normal combo: it is kept once,
+        /// beside the combo line.
+        /// </summary>
+        [Fact]
+        public void ComboPromo_ScaleLineStaysOnceBesideTheCombo()
+        {
+            var scale = SkuLine("1", "0", 25, 0.5m, 3);
+            scale.IsBarcodeScale = true;
+            var lines = new List<PtypeShowEntity> { SkuLine("1", "0", 25, 1, 1), SkuLine("2", "0", 6, 2, 2), scale };
+            RunCombos(SkuCombo(PTypeComboTypeEnum.CCC, "0", "0"), lines);
+
+            Assert.Single(lines, x => x.IsCombos);
+            Assert.Single(lines, x => x.IsBarcodeScale);
+        }
+
+        /// <summary>
+        /// A home-textile combo of product 1 in SKU 31: a sale holding product 1 only in SKU 39 makes no
+        /// combo and keeps its lines.
+        /// </summary>
+        [Fact]
+        public void ComboPromoJF_OtherSkuOfAPartMakesNoCombo()
+        {
+            var lines = new List<PtypeShowEntity> { SkuLine("1", "39", 25, 1, 1), SkuLine("2", "32", 6, 2, 2) };
+            RunCombos(SkuCombo(PTypeComboTypeEnum.JF, "31", "32"), lines);
+
+            Assert.Equal(new[] { "1:39", "2:32" }, lines.Select(x => x.Id + ":" + x.SkuId));
+            Assert.DoesNotContain(lines, x => x.IsCombos);
+        }
+
+        /// <summary>
+        /// A member at 90% whose two pieces at 50 reach the 100 tier on list price keeps the 15 off.
+        /// </summary>
+        [Fact]
+        public void OverTotal_MemberDiscountKeepsTheTierReachedOnListPrice()
+        {
+            var minus = Promo(PromoType.OverTotal, PromoResultType.Minus, new PromotionDlyShowEntity { Total = 100, Preference = 15 });
+            minus.VipuseType = (int)VipUseType.VipSum;
+            var prefs = new Dictionary<string, PromotiondlyEntity>();
+            var lines = new[] { Line("1", 50, 2, 1) };
+            foreach (var engine in new PromoFac().CreatePromoResultList())
+            {
+                engine.OperateOrderPtype(minus, lines, prefs, new CustomerEntity { ID = "9", Discount = 0.9m }, null, false, false);
+            }
+            Assert.Equal(15m, prefs["20"].Preference);
+        }
+
+        /// <summary>
+        /// A special price (limit 2) whose plan lists product 1 in two units: one piece does not meet it.
+        /// </summary>
+        [Fact]
+        public void SpecialPrice_ProductPlannedInTwoUnitsIsCountedOnce()
+        {
+            var special = Promo(PromoType.SPrice, PromoResultType.Discount, new PromotionDlyShowEntity(), 45);
+            special.PromoShowPlanList.Add(new PromotionPlanShowEntity { PtypeId = "1", Unit = 2, Price = 400 });
+            var a = Line("1", 60, 1, 1);
+            RunPromo(special, a);
+            Assert.Equal(60m, a.LightTotal);
+        }
+
         [Theory]
         [InlineData(false, VipUseType.All, true, false)]
         [InlineData(false, VipUseType.VipOnly, false, false)]
