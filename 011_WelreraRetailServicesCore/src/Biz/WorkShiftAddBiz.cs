@@ -346,9 +346,9 @@ namespace Welrera.Retail.Services.Core.Biz
                 var groupData = new List<SyncUploadDataEntity<WorkShiftsEntity>>();
                 datas.ForEach(item =>
                 {
-                    // Shifts are grouped by employee so each group is sent with that group's own
-                    // credentials.
-                    var uploadData = groupData.Find(m => m.ETypeID.Equals(item.ETypeID));
+                    // Shifts are grouped by employee, or all under loginUserId when it is set, so
+                    // each group is sent with that group's own credentials.
+                    var uploadData = groupData.Find(m => m.ETypeID.Equals(string.IsNullOrWhiteSpace(loginUserId) ? item.ETypeID : loginUserId.Trim()));
                     if (uploadData == null)
                     {
                         uploadData = new SyncUploadDataEntity<WorkShiftsEntity>();
