@@ -187,6 +187,22 @@ namespace Welrera.Retail.Tests
         }
 
         /// <summary>
+        /// J19: a scale-product download whose first page fails keeps the scale products already on the till.
+        /// </summary>
+        [Fact]
+        public void FailedScaleProductDownloadKeepsTheStoredScaleProducts()
+        {
+            using (var s = Till())
+            {
+                Download(s, new ScaleProductsBiz(C, s.Token, null));
+                AuthParameters.SignKey = "wrong";
+
+                Assert.False(new SyncFactory(C, s.Token).SyncData(new ScaleProductsBiz(C, s.Token, null), true).IsSuccessed);
+                Assert.Equal(2003UL, new Welrera.Retail.BillPlugin.Model.BarCodeScalePtypesBiz(C).GetBarCodeScalePtypesEntity("P2003").PtypeId);
+            }
+        }
+
+        /// <summary>
         /// J31: a member found by phone and refreshed from the server (VipMemberSelected) gets the VIP price of a line
         /// (DoVipPrice → VipPriceDB) and its card's points (SetAddPoints); paying from the balance needs the pay password
         /// check (VipMemberBusiness) and the upload of the sale takes the amount off the member's balance.

@@ -239,6 +239,42 @@ namespace Welrera.Retail.Tests
         }
 
         /// <summary>
+        /// Pending sales of two cashiers go up in one request each, under each cashier's token, and each sale only once.
+        /// </summary>
+        [Fact]
+        public void OrderUploadSendsEachCashiersSalesOnce()
+        {
+            var sent = new List<string>();
+            using (var server = new FakeCentral((method, form) =>
+            {
+                if (method != "central.order.addorders") return NoRebuild(method);
+                var numbers = JsonConvert.DeserializeObject<List<Order>>(form["orders"]).Select(o => o.LocalNumber).ToList();
+                lock (sent) sent.AddRange(numbers);
+                return new AddOrdersResponse { SuccessedIds = numbers, FailedList = new List<SyncOrderFailedEntity>() };
+            }))
+            {
+                SignIn("http://127.0.0.1:1/api/");
+                var other = Sale("LS-B");
+                other.CreatorId = other.ETypeId = "1002";
+                Assert.True(new OrderSaveImpl().Save(Sale("LS-A")));
+                Assert.True(new OrderSaveImpl().Save(other));
+                using (var conn = DbCreator.GetOpenConn())
+                {
+                    conn.Insert(new SysInitEnity { ID = "1", CompanyId = Company, ModifiedTime = DateTime.Now });
+                    conn.Execute("insert into BF_Operator (ID, CompanyID, AuthToken, RefreshToken, AuthTime, TokenExpires, ReExpiresTime) values ('1001', @Company, 'tok1', 'r', @now, @expires, @expires), ('1002', @Company, 'tok2', 'r', @now, @expires, @expires)",
+                        new { Company, now = DateTime.Now, expires = DateTime.Now.AddDays(7) });
+                }
+                UseServer(server.Url);
+                typeof(SyncAuthHelper).GetField("employeeList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+
+                SyncResultEntity result = new SyncFactory().SyncData(new OrderAddBiz(Company));
+
+                Assert.True(result.IsSuccessed, result.ResMessage);
+                Assert.Equal(new[] { "LS-A", "LS-B" }, sent.OrderBy(n => n));
+            }
+        }
+
+        /// <summary>
         /// After the first download the server reprices a product and adds another: the next run (the update path,
         /// whose unit SKUs and barcodes are deleted and written again) brings both to the till.
         /// </summary>
