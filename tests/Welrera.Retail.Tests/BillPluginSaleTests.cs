@@ -244,6 +244,22 @@ namespace Welrera.Retail.Tests
         }
 
         /// <summary>
+        /// A member on the fifth price level gets the fifth VIP price that VipPriceBiz downloaded (VipPriceDB).
+        /// </summary>
+        [Fact]
+        public void FifthLevelMemberGetsTheDownloadedFifthVipPrice()
+        {
+            using (var s = Till())
+            {
+                s.Server.Data.VipPrices.Add(new VipPriceEntity { Id = 1, PtypeId = 2002, Unit = 1, FirstVipPrice = 11m, FifthVipPrice = 9m, ModifiedTime = DateTime.Now, StoreId = 10 });
+                Download(s, new VipPriceBiz(C, s.Token, null));
+
+                var prices = new VipPriceDB();
+                Assert.Equal(9m, prices.GetPtypeVipPrice("FifthVipPrice", prices.GetVipPriceEntity("2002", 1, C)));
+            }
+        }
+
+        /// <summary>
         /// J26/J28/J68: two lines (a box of water, two breads on special price) and a scanned combo, checked out with
         /// cash and bank card: saved by OrderBiz/OrderSaveImpl with the day's number and uploaded to the stand-in.
         /// </summary>

@@ -126,6 +126,27 @@ namespace Welrera.Retail.Tests
         }
 
         [Fact]
+        public void ClosedShiftsOfTwoCashiersAreEachUploadedOnce()
+        {
+            using (var standIn = new StandInServer())
+            {
+                const string company = StandInServer.Company;
+                using (var conn = DbCreator.GetOpenConn())
+                {
+                    conn.Execute("insert into BF_Operator (ID, CompanyID, AuthToken, RefreshToken, AuthTime, TokenExpires, ReExpiresTime) values ('1003', @company, @Token, 'r', @now, @later, @later)",
+                        new { company, standIn.Token, now = DateTime.Now, later = DateTime.Now.AddDays(7) });
+                    conn.Execute(@"insert into BF_WorkShifts (ID, CompanyID, StoreID, POSId, ETypeID, WorkStatus, StartTime, EndTime, UploadStatus, RetryCount) values
+                        ('501', @company, '10', '30', '1002', 1, @start, @now, 0, 0), ('502', @company, '10', '30', '1003', 1, @start, @now, 0, 0)", new { company, start = DateTime.Now.AddHours(-8), now = DateTime.Now });
+                }
+
+                // the background shift upload (SyncWorkshiftAdd) sends each cashier's shifts with that cashier's token
+                Assert.True(new SyncFactory(company, standIn.Token).SyncData(new WorkShiftAddBiz(company)).IsSuccessed);
+
+                Assert.Equal(new[] { 501UL, 502UL }, standIn.Server.WorkShifts.Select(w => w.LocalID).OrderBy(id => id));
+            }
+        }
+
+        [Fact]
         public void FaceToFacePaymentPaysAGoodCodeAndReportsABadOne()
         {
             using (new StandInServer())

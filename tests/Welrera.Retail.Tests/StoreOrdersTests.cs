@@ -36,6 +36,17 @@ namespace Welrera.Retail.Tests
         }
 
         [Fact]
+        public void StoreStockOfWeighedGoodsKeepsItsFraction()
+        {
+            using (new StandInServer())
+            {
+                var row = Assert.Single(new QueryGoodsStockOneGroup().GetGoodsStock("散装苹果", "", 1002, "10"));
+
+                Assert.Equal(50.5m, row.saleQty);
+            }
+        }
+
+        [Fact]
         public void TransferIsSavedThenListedAndConfirmedByTheReceivingStore()
         {
             using (var standIn = new StandInServer())
