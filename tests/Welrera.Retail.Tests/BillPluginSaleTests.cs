@@ -187,6 +187,22 @@ namespace Welrera.Retail.Tests
         }
 
         /// <summary>
+        /// J19: a scale-product download whose first page fails keeps the scale products already on the till.
+        /// </summary>
+        [Fact]
+        public void FailedScaleProductDownloadKeepsTheStoredScaleProducts()
+        {
+            using (var s = Till())
+            {
+                Download(s, new ScaleProductsBiz(C, s.Token, null));
+                AuthParameters.SignKey = "wrong";
+
+                Assert.False(new SyncFactory(C, s.Token).SyncData(new ScaleProductsBiz(C, s.Token, null), true).IsSuccessed);
+                Assert.Equal(2003UL, new Welrera.Retail.BillPlugin.Model.BarCodeScalePtypesBiz(C).GetBarCodeScalePtypesEntity("P2003").PtypeId);
+            }
+        }
+
+        /// <summary>
         /// J31: a member found by phone and refreshed from the server (VipMemberSelected) gets the VIP price of a line
         /// (DoVipPrice → VipPriceDB) and its card's points (SetAddPoints); paying from the balance needs the pay password
         /// check (VipMemberBusiness) and the upload of the sale takes the amount off the member's balance.
@@ -224,6 +240,22 @@ namespace Welrera.Retail.Tests
 
                 var central = s.Server.Data.Members.Single(m => m.PhoneNumber == "13900000001");
                 Assert.Equal((78m, 72m), (central.Balance, central.Points));
+            }
+        }
+
+        /// <summary>
+        /// A member on the fifth price level gets the fifth VIP price that VipPriceBiz downloaded (VipPriceDB).
+        /// </summary>
+        [Fact]
+        public void FifthLevelMemberGetsTheDownloadedFifthVipPrice()
+        {
+            using (var s = Till())
+            {
+                s.Server.Data.VipPrices.Add(new VipPriceEntity { Id = 1, PtypeId = 2002, Unit = 1, FirstVipPrice = 11m, FifthVipPrice = 9m, ModifiedTime = DateTime.Now, StoreId = 10 });
+                Download(s, new VipPriceBiz(C, s.Token, null));
+
+                var prices = new VipPriceDB();
+                Assert.Equal(9m, prices.GetPtypeVipPrice("FifthVipPrice", prices.GetVipPriceEntity("2002", 1, C)));
             }
         }
 
@@ -278,6 +310,24 @@ namespace Welrera.Retail.Tests
                 Assert.Equal(4, uploaded.OrderDetails.Count);
                 Assert.Equal(74.6m, uploaded.OrderPayments.Sum(p => p.Total));
                 Assert.Equal(13m, Assert.Single(uploaded.OrderCombos).Total);
+            }
+        }
+
+        /// <summary>
+        /// J28: the promotion check (PromoCheckViewModel) shows the lines as ParseResult leaves them: two breads on
+        /// special price total at the special price.
+        /// </summary>
+        [Fact]
+        public void ASpecialPriceLineIsTotalledAtTheSpecialPrice()
+        {
+            using (var s = Till())
+            {
+                Download(s, new PTypeBiz(C, s.Token, null), new ErpPromotionBiz(C, s.Token, "10"));
+                var lines = new List<PtypeShowEntity> { Line(Assert.Single(new PtypeBiz(C).GetPTypeModels("P2002")), 2, 1) };
+                var helper = new PromoBusiness();
+                var promo = PromoExecuter.InvokePromo(helper.PromoRuleToDto(new PromoBiz(C).GetAllErpPromoModels()), helper.VmToPromoPtype(lines), new PromoParam());
+                helper.ParseResult(promo.PtypeList, lines);
+                Assert.Equal((10.8m, 21.6m), (lines[0].Price, lines[0].LightTotal));
             }
         }
 
