@@ -51,8 +51,8 @@ namespace Welrera.Retail.Common {
                         var assembly = Assembly.LoadFrom (file);
                         if (assembly == null)
                             continue;
-                        var pp = assembly.GetTypes ();
-                        foreach (Type type in pp) {
+                        var types = assembly.GetTypes ();
+                        foreach (Type type in types) {
                             var interfaces = type.GetInterfaces ();
                             if (interfaces.Count () < 1)
                                 continue;

@@ -50,8 +50,8 @@ namespace Welrera.Retail.BillPlugin.Bussiness
                 return false;
             }
 
-            var tt = sysconfigs.Find(m => m.ConfigName == "barcodescale_scaleflag");
-            if (tt == null)
+            var configEntity = sysconfigs.Find(m => m.ConfigName == "barcodescale_scaleflag");
+            if (configEntity == null)
             {
                 return false;
             }
@@ -59,27 +59,27 @@ namespace Welrera.Retail.BillPlugin.Bussiness
             // The first two characters must equal the configured scale flag, which keeps ordinary
             // product barcodes of the same length out of this path.
             var flag = ptypeStr.Substring(0, 2);
-            if (flag != tt.ConfigValue)
+            if (flag != configEntity.ConfigValue)
             {
                 return false;
             }
 
             // Precision defaults to 2 decimals when not configured; a non-numeric value throws
             // here rather than returning false.
-            tt = sysconfigs.Find(m => m.ConfigName == "barcodescale_precision");
-            if (tt != null)
+            configEntity = sysconfigs.Find(m => m.ConfigName == "barcodescale_precision");
+            if (configEntity != null)
             {
-                pricePrecision = int.Parse(tt.ConfigValue);
+                pricePrecision = int.Parse(configEntity.ConfigValue);
             }
 
-            tt = sysconfigs.Find(m => m.ConfigName == "barcodescale_weightprecision");
-            if (tt != null)
+            configEntity = sysconfigs.Find(m => m.ConfigName == "barcodescale_weightprecision");
+            if (configEntity != null)
             {
-                weightPrecision = int.Parse(tt.ConfigValue);
+                weightPrecision = int.Parse(configEntity.ConfigValue);
             }
 
-            tt = sysconfigs.Find(m => m.ConfigName == "barcodescale_style");
-            if (tt == null)
+            configEntity = sysconfigs.Find(m => m.ConfigName == "barcodescale_style");
+            if (configEntity == null)
             {
                 return false;
             }
@@ -87,7 +87,7 @@ namespace Welrera.Retail.BillPlugin.Bussiness
             // Style 0 price code, 1 weight code, 2 price then weight, 3 weight then price; each
             // handler rechecks the length it needs, so an 18 character code under style 0 or 1
             // fails.
-            var config = int.Parse(tt.ConfigValue);
+            var config = int.Parse(configEntity.ConfigValue);
             Boolean result = false;
             switch (config)
             {

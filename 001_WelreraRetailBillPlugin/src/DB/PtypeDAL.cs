@@ -402,8 +402,8 @@ namespace Welrera.Retail.BillPlugin.DB
                     var sql = @"SELECT p.*,p.FullName as PaymentName from BF_PaymentType as p
 	                           WHERE p.companyId=@companyid  And currencyid == '0' and Deleted=0 and (p.fullname =@filterstr or p.name=@filterstr) 
                             and id not in (select  xtypeid from BF_baseinfo_forbid where companyid = @companyid and etypeid = @etypeid)";
-                    var list = conn.QueryFirstOrDefault<PaymentShowEntity>(sql, new { companyid = companyId, filterstr = filter, etypeid = CurrentAuthHelper.CurrentUser.UserID });
-                    return list;
+                    var payment = conn.QueryFirstOrDefault<PaymentShowEntity>(sql, new { companyid = companyId, filterstr = filter, etypeid = CurrentAuthHelper.CurrentUser.UserID });
+                    return payment;
                 }
             }
             catch (Exception ex)
@@ -630,8 +630,8 @@ namespace Welrera.Retail.BillPlugin.DB
                 using (var conn = DbCreator.GetOpenConn())
                 {
                     var sql = @"SELECT b.* from BF_Store a left join  BF_Operator b on a.masterid=b.id and b.companyId=@companyid where a.companyId=@companyid and a.id=@storeid limit 1";
-                    var store = conn.QueryFirstOrDefault<OperatorEntity>(sql, new { companyid = companyId, storeid = storeId });
-                    return store;
+                    var master = conn.QueryFirstOrDefault<OperatorEntity>(sql, new { companyid = companyId, storeid = storeId });
+                    return master;
                 }
             }
             catch (Exception ex)

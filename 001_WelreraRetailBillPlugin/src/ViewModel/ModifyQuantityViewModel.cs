@@ -242,16 +242,16 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             if (NumType == "pos")
             {
                 //数量必须大于0
-                decimal ll = decimal.Parse(TxtDisOrPre);
-                if (ll < decimal.Zero)
+                decimal quantity = decimal.Parse(TxtDisOrPre);
+                if (quantity < decimal.Zero)
                 {
                     return "数量必须大于等于0";
                 }
             }
             //修改价格时价格验证
-            decimal jj = decimal.Parse(JPrice);
+            decimal returnPrice = decimal.Parse(JPrice);
             // JPrice must parse as a decimal, or the Parse call above throws.
-            if (jj < 0)
+            if (returnPrice < 0)
             {
                 return "退货单价不能小于0";
             }
@@ -275,8 +275,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // Accepts digits with an optional point and up to four decimals. "12", "12." and
             // "0.1234" pass; "-1", ".5" and "1.23456" fail.
             string pattr = @"^\d+(\.\d{0,4})?$";
-            bool stats = System.Text.RegularExpressions.Regex.IsMatch(num, pattr);
-            return stats;
+            return System.Text.RegularExpressions.Regex.IsMatch(num, pattr);
         }
         private string DeleteSelectString(string originalStr, string selStr)
         {

@@ -216,7 +216,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             item.LightTotal = item.LightTotal.GetDecimalFormat(2);
             // JPrice is the unit price after discount, 4 places, for example 10.00 / 3 = 3.3333; a
             // zero Count throws DivideByZeroException.
-            item.JPrice = (item.LightTotal / (decimal)item.Count).GetDecimalFormat(4);
+            item.JPrice = (item.LightTotal / item.Count).GetDecimalFormat(4);
             item.OldDiscount = item.Discount;
             item.Discount = item.Discount.GetDecimalFormat(3);
             item.Count = item.Count.GetDecimalFormat(4);
@@ -251,9 +251,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             model.PrintTimes = 0;
             // Blank preference means 0 and blank discount means 1, that is, no discount; any other
             // text that is not a number throws.
-            var p = string.IsNullOrWhiteSpace(this.InputPreference) ? 0 : decimal.Parse(this.InputPreference);
-            model.Preference = p;
-            model.InputPreference = p;
+            var preference = string.IsNullOrWhiteSpace(this.InputPreference) ? 0 : decimal.Parse(this.InputPreference);
+            model.Preference = preference;
+            model.InputPreference = preference;
             model.Discount = string.IsNullOrWhiteSpace(this.InputDiscount) ? 1 : decimal.Parse(this.InputDiscount);
             model.OrderType = (int)VchTypes.RetailChangeBill;
             model.ReturnType = 0;

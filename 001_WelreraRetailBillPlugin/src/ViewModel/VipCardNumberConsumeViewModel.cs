@@ -479,22 +479,22 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 return;
             }
             int i = 0;
-            foreach (var oo in result)
+            foreach (var prop in result)
             {
                 if (i == 0)
                 {
-                    Prop1Enabled = oo.Enabled ? Visibility.Visible : Visibility.Collapsed;
-                    Prop1Title = oo.Title;
+                    Prop1Enabled = prop.Enabled ? Visibility.Visible : Visibility.Collapsed;
+                    Prop1Title = prop.Title;
                 }
                 else if (i == 1)
                 {
-                    Prop2Enabled = oo.Enabled ? Visibility.Visible : Visibility.Collapsed;
-                    Prop2Title = oo.Title;
+                    Prop2Enabled = prop.Enabled ? Visibility.Visible : Visibility.Collapsed;
+                    Prop2Title = prop.Title;
                 }
                 else if (i == 2)
                 {
-                    Prop3Enabled = oo.Enabled ? Visibility.Visible : Visibility.Collapsed;
-                    Prop3Title = oo.Title;
+                    Prop3Enabled = prop.Enabled ? Visibility.Visible : Visibility.Collapsed;
+                    Prop3Title = prop.Title;
                 }
                 i++;
             }

@@ -105,7 +105,7 @@ namespace Welrera.Retail.Common.Business
         /// </summary>
         public bool HaveLimitForbidden(string companyid, string userid, BaseInfoType xtype)
         {
-            bool rr = false;
+            bool hasLimit = false;
 
             using (IDbConnection conn = DbCreator.GetOpenConn())
             {
@@ -131,10 +131,10 @@ namespace Welrera.Retail.Common.Business
 
                 // Dapper sends the enum as its underlying number, so those values must match the
                 // xtype column.
-                rr = conn.Query(hql, new { etypeId = userid, companyid = companyid, type = xtype }, null, true, null, null).ToList().Count > 0;
+                hasLimit = conn.Query(hql, new { etypeId = userid, companyid = companyid, type = xtype }, null, true, null, null).ToList().Count > 0;
             }
 
-            return rr;
+            return hasLimit;
         }
 
         /// <summary>

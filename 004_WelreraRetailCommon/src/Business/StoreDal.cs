@@ -148,8 +148,8 @@ namespace Welrera.Retail.Common.Business
                     // company.
                     string strSql = @"SELECT a.* from BF_POS a  where a.companyId=@companyid and a.storeid=@storeid and a.poscode=@poscode limit 1";
                     var storeValue = new { companyid = companyid, storeid = storeId, poscode = poscode };
-                    var storeEntity = conn.QueryFirstOrDefault<CentralApiSdk.Domain.POS>(strSql, storeValue);
-                    return storeEntity;
+                    var posEntity = conn.QueryFirstOrDefault<CentralApiSdk.Domain.POS>(strSql, storeValue);
+                    return posEntity;
                 }
             }
             catch (Exception ex)
@@ -175,8 +175,8 @@ namespace Welrera.Retail.Common.Business
                     // Same lookup as GetPOS but by the till id kept in the session.
                     string strSql = @"SELECT a.* from BF_POS a  where a.companyId=@companyid and a.storeid=@storeid and a.id=@id limit 1";
                     var storeValue = new { companyid = companyid, storeid = storeId, id = posId };
-                    var storeEntity = conn.QueryFirstOrDefault<CentralApiSdk.Domain.POS>(strSql, storeValue);
-                    return storeEntity;
+                    var posEntity = conn.QueryFirstOrDefault<CentralApiSdk.Domain.POS>(strSql, storeValue);
+                    return posEntity;
                 }
             }
             catch (Exception ex)

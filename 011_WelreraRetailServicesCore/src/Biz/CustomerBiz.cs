@@ -224,8 +224,8 @@ namespace Welrera.Retail.Services.Core.Biz
             using (var conn = DbCreator.GetOpenConn())
             {
                 var sql = @"select count(*) from BF_Customer where companyid=@companyid and NeedUpload=1";
-                var customer = conn.ExecuteScalar<int>(sql, new { companyid = companyId });
-                return customer > 0;
+                var count = conn.ExecuteScalar<int>(sql, new { companyid = companyId });
+                return count > 0;
             }
         }
         public int ExistsNotUploadedCount()
@@ -233,8 +233,8 @@ namespace Welrera.Retail.Services.Core.Biz
             using (var conn = DbCreator.GetOpenConn())
             {
                 var sql = @"select count(*) from BF_Customer where companyid=@companyid and NeedUpload=1";
-                var customer = conn.ExecuteScalar<int>(sql, new { companyid = companyId });
-                return customer;
+                var count = conn.ExecuteScalar<int>(sql, new { companyid = companyId });
+                return count;
             }
         }
         /// <summary>
@@ -245,8 +245,8 @@ namespace Welrera.Retail.Services.Core.Biz
             using (var conn = DbCreator.GetOpenConn())
             {
                 var sql = @"select count(*) from BF_Customer where companyid=@companyid and NeedUpload=1 and ID=@id";
-                var customer = conn.ExecuteScalar<int>(sql, new { companyid = companyId,id=ID });
-                return customer;
+                var count = conn.ExecuteScalar<int>(sql, new { companyid = companyId,id=ID });
+                return count;
             }
         }
 

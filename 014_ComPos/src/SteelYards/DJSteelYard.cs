@@ -136,14 +136,14 @@ namespace ComPos.SteelYards
         public decimal GetSteelWeight()
         {
             Boolean returnFlag = false;
-            string rr = string.Empty;
+            string rawWeight = string.Empty;
             try
             {
                 // The values read into r and r1 are not used.
                 string result = GetWeight();
                 string r = GetAllValue();
                 string r1 = GetTotalValue();
-                rr = result;
+                rawWeight = result;
 
                 // Set before parsing, so the finally block throws only when a native call itself
                 // fails.
@@ -163,7 +163,7 @@ namespace ComPos.SteelYards
             }
             catch (Exception ex)
             {
-                throw new Exception(ex.Message + rr);
+                throw new Exception(ex.Message + rawWeight);
             }
             finally
             {
