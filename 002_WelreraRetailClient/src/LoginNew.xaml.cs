@@ -292,8 +292,7 @@ namespace Welrera.Retail.Client
             {
                 try
                 {
-                    var sb = (Storyboard)shakeSb;
-                    return sb;
+                    return (Storyboard)shakeSb;
                 }
                 catch (Exception ex)
                 {

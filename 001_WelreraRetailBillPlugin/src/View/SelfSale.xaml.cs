@@ -222,7 +222,7 @@ namespace Welrera.Retail.BillPlugin.View {
             DataGrid grid = control.FindName("dataGrid") as DataGrid;
             if (grid == null) return false;
             // Returns true only when focus actually moved to the first cell of the selected row.
-            if ((bool)grid.IsFocused) return false;
+            if (grid.IsFocused) return false;
             if (grid.SelectedIndex == -1) return false;
             // The container is null when the row is virtualized out of view, so nothing is
             // focused.
@@ -232,7 +232,7 @@ namespace Welrera.Retail.BillPlugin.View {
             if (presenter == null) return false;
             DataGridCell cell = presenter.ItemContainerGenerator.ContainerFromIndex(0) as DataGridCell;
             if (cell != null) {
-                if ((bool)cell.IsFocused) {
+                if (cell.IsFocused) {
                     return false;
                 }
                 cell.Focus();

@@ -182,8 +182,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // Accepts one or more digits, optionally followed by a dot and up to 4 decimals; "5."
             // passes, while ".5" and "-1" fail.
             string pattern = @"^\d+(\.\d{0,4})?$";
-            bool b = Regex.IsMatch(num, pattern);
-            return b;
+            return Regex.IsMatch(num, pattern);
         }
 
         /// <summary>

@@ -28,13 +28,13 @@ namespace Welrera.Retail.Common.Controls
 
         public double Canvas_Top
         {
-            get { return (double)Canvas.GetTop(this); }
+            get { return Canvas.GetTop(this); }
             set { Canvas.SetTop(this, value); }
         }
 
         public double Canvas_Left
         {
-            get { return (double)Canvas.GetLeft(this); }
+            get { return Canvas.GetLeft(this); }
             set { Canvas.SetLeft(this, value); }
         }
 

@@ -907,8 +907,7 @@ namespace Welrera.Retail.Common.ViewModel
         public bool IsNumberString(string num, int deci)
         {
             string isnum = @"^\d+(\.\d{0," + deci.ToString() + "})?$";
-            bool flag = Regex.IsMatch(num, isnum);
-            return flag;
+            return Regex.IsMatch(num, isnum);
         }
     }
 }

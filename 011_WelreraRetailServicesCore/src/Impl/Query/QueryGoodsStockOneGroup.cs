@@ -68,8 +68,8 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                 item.prop2_value = v.Prop2_value;
                 item.prop3_value = v.Prop3_value;
                 item.ptypeid = v.PtypeId;
-                // Convert to decimal directly so any fraction is kept, e.g. 3.7 stays 3.7.
-                item.saleQty = (decimal)v.SaleQty;
+                // Copied as is, so any fraction is kept, e.g. 3.7 stays 3.7.
+                item.saleQty = v.SaleQty;
                 item.skuid = v.SkuId;
                 item.standard = v.Standard;
                 item.storeid = v.StoreId;
