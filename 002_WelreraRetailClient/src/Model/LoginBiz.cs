@@ -8,6 +8,7 @@ using Welrera.Retail.Common.Business.Entity;
 using Welrera.Retail.Common.Helper;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
+using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk.Response;
@@ -277,7 +278,7 @@ namespace Welrera.Retail.Client.Model
                 ETypeName = CurrentAuthHelper.CurrentUser.UserName,
                 StoreID = CurrentAuthHelper.CurrentUser.StoreID,
                 POSId = CurrentAuthHelper.CurrentUser.PosID,
-                WorkStatus = 0,
+                WorkStatus = (int)WorkStatusEnum.Start,
                 StartTime = DateTime.Now,
                 SaleCount = 0,
                 SaleTotal = 0,
@@ -339,7 +340,7 @@ namespace Welrera.Retail.Client.Model
             model.EndTime = DateTime.Now;
             model.SaleCount = result.SaleCount;
             model.SaleTotal = result.SaleTotal;
-            model.WorkStatus = 1;
+            model.WorkStatus = (int)WorkStatusEnum.End;
             model.ReturnCount = result.ReturnCount;
             model.ReturnTotal = result.ReturnTotal;
             int rint = biz.CloseWork(model);

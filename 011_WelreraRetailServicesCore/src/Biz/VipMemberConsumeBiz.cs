@@ -197,7 +197,7 @@ w.etypeid as operatorid,
                 item.Points = item.Points;
                 item.Balance = -item.Balance;
                 item.Total = item.Total + item.InputPreference;
-                if (item.OrderType == 13)
+                if (item.OrderType == ConstKey.ORDERTYPE_RETURN)
                 {
                     item.PointsExChange = -item.PointsExChange;
                     item.PointsExTotal = -item.PointsExTotal;

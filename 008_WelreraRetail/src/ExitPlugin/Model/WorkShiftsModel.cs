@@ -4,6 +4,7 @@ using Welrera.Retail.Common.Business;
 using Welrera.Retail.ExitPlugin.DB;
 using Welrera.Retail.Entity;
 using Welrera.Retail.ExitPlugin.ViewModel;
+using Welrera.Retail.Services.Core;
 using Welrera.Retail.Services.Core.Biz;
 using Welrera.Retail.Services.Core.Utils;
 
@@ -35,10 +36,10 @@ namespace Welrera.Retail.ExitPlugin.Model
             var db = new WorkShiftsDB();
             var orderModel = new OrderModel();
             //获取收款
-            var saleEntitys = db.GetOrderPaymentsEntities(companyId, workId, 13);
+            var saleEntitys = db.GetOrderPaymentsEntities(companyId, workId, ConstKey.ORDERTYPE_RETURN);
             var totalCash = saleEntitys.Where(o => o.FullName == "现金").Sum(o => o.Total);
             //退款笔数
-            orderModel.ReturnCount = db.GetReturnCount(companyId, workId, 13);
+            orderModel.ReturnCount = db.GetReturnCount(companyId, workId, ConstKey.ORDERTYPE_RETURN);
 
             //备用金
             var reserveFund = new WorkShiftAddBiz(companyId, null).GetGlobalMoney().GlobalMoney;
@@ -48,8 +49,8 @@ namespace Welrera.Retail.ExitPlugin.Model
             var orderEntitys = db.GetOrderToday(companyId, workId);
             // Order type 12 is taken as a sale and 13 as a return throughout this class and the
             // queries it calls.
-            var saleOrders = orderEntitys.Where(p => p.OrderType == 12).ToList();
-            var returnOrders = orderEntitys.Where(p => p.OrderType == 13).ToList();
+            var saleOrders = orderEntitys.Where(p => p.OrderType == ConstKey.ORDERTYPE_SALE).ToList();
+            var returnOrders = orderEntitys.Where(p => p.OrderType == ConstKey.ORDERTYPE_RETURN).ToList();
             orderModel.CashTotal = reserveFund;
             orderModel.SaleTotal = saleOrders.Sum(o => o.SettleTotal);
             orderModel.ReturnTotal = returnOrders.Sum(o => o.SettleTotal);
@@ -61,10 +62,10 @@ namespace Welrera.Retail.ExitPlugin.Model
             orderModel.AllSaleTotal = orderModel.SaleTotal - orderModel.ReturnTotal;
             // A sale counts here only when part of it was paid by stored-value card, but the total
             // sums that amount over all sales, where zero amounts add nothing.
-            orderModel.BalanceCount = orderEntitys.Count(p => p.VipcardAmount > 0 && p.OrderType == 12);
-            orderModel.BalanceTotal = orderEntitys.Where(p => p.OrderType == 12).Select(p => p.VipcardAmount).Sum();
-            orderModel.BalanceReturnCount = orderEntitys.Count(p => p.VipcardAmount > 0 && p.OrderType == 13);
-            orderModel.BalanceReturnTotal = orderEntitys.Where(p => p.OrderType == 13).Select(p => p.VipcardAmount).Sum();
+            orderModel.BalanceCount = orderEntitys.Count(p => p.VipcardAmount > 0 && p.OrderType == ConstKey.ORDERTYPE_SALE);
+            orderModel.BalanceTotal = orderEntitys.Where(p => p.OrderType == ConstKey.ORDERTYPE_SALE).Select(p => p.VipcardAmount).Sum();
+            orderModel.BalanceReturnCount = orderEntitys.Count(p => p.VipcardAmount > 0 && p.OrderType == ConstKey.ORDERTYPE_RETURN);
+            orderModel.BalanceReturnTotal = orderEntitys.Where(p => p.OrderType == ConstKey.ORDERTYPE_RETURN).Select(p => p.VipcardAmount).Sum();
             return orderModel;
         }
 
@@ -74,7 +75,7 @@ namespace Welrera.Retail.ExitPlugin.Model
             var returnPayEntitys = new List<OrderPaymentsEntity>();
             var others = new List<OrderPaymentsEntity>();
             var salePayEntitys = db.GetOrderPaymentsEntities(companyId, workId);
-            var refundPayEntitys = db.GetOrderPaymentsEntities(companyId, workId, 13);
+            var refundPayEntitys = db.GetOrderPaymentsEntities(companyId, workId, ConstKey.ORDERTYPE_RETURN);
             // Refund totals are negated so that adding them to the sale totals for the same
             // payment type gives the net takings.
             refundPayEntitys.ForEach(o => o.Total = o.Total * -1);

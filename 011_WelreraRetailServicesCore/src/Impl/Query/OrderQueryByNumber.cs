@@ -271,7 +271,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                 // AppendType carries the requested voucher type so the server filters by it.
                 orderReq.AppendType =(int)request.VchType;//解决query单据查询不全问题，修改后过亮平板也可相应查询
 
-            }else if((int)request.VchType == 142)//可退货自助单Query
+            }else if(request.VchType == VchTypes.RetailChangeBill)//可退货自助单Query
             {
                 orderReq.StartDate = request.BeginDate;
                 orderReq.EndDate = request.EndDate;
