@@ -1,10 +1,10 @@
 #!/usr/bin/env bash
-# Checks that the shipped 002_WelreraRetailClient/assets/BFRetailInit.db is what BFRetailInit.sql makes:
+# Checks that the shipped Welrera.Retail.Client/assets/BFRetailInit.db is what BFRetailInit.sql makes:
 # the same schema and the same rows (the seed rows). Exits non-zero when they differ.
 set -e
 cd "$(dirname "$0")/.."
-sql=002_WelreraRetailClient/assets/BFRetailInit.sql
-db=002_WelreraRetailClient/assets/BFRetailInit.db
+sql=Welrera.Retail.Client/assets/BFRetailInit.sql
+db=Welrera.Retail.Client/assets/BFRetailInit.db
 tmp=$(mktemp -d)
 trap 'rm -rf "$tmp"' EXIT
 

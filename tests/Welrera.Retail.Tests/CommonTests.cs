@@ -15,7 +15,7 @@ using Xunit;
 namespace Welrera.Retail.Tests
 {
     /// <summary>
-    /// 004 Common: the crypto behind login and sign, the local DALs against the real schema, and the printer JSON.
+    /// Welrera.Retail.Common: the crypto behind login and sign, the local DALs against the real schema, and the printer JSON.
     /// </summary>
     public class CommonTests
     {

@@ -13,8 +13,8 @@ using Xunit;
 namespace Welrera.Retail.Tests
 {
     /// <summary>
-    /// The engines the sales screen runs over the lines of a sale: back-office promotions (007),
-    /// promotions (010) and combos (003).
+    /// The engines the sales screen runs over the lines of a sale: back-office promotions (ErpPromo),
+    /// promotions (Promo) and combos (Combo).
     /// </summary>
     public class PromoEngineTests
     {
