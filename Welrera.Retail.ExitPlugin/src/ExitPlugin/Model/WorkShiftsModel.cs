@@ -3,6 +3,7 @@ using System.Linq;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.ExitPlugin.DB;
 using Welrera.Retail.Entity;
+using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.ExitPlugin.ViewModel;
 using Welrera.Retail.Services.Core;
 using Welrera.Retail.Services.Core.Biz;
@@ -134,7 +135,7 @@ namespace Welrera.Retail.ExitPlugin.Model
             entity.EndTime = System.DateTime.Now;
             entity.SaleCount = viewModel.SalesCount;
             entity.SaleTotal = viewModel.SalesToday;
-            entity.WorkStatus = 1;
+            entity.WorkStatus = (int)WorkStatusEnum.End;
             entity.ReturnCount = viewModel.ReturnCount;
             entity.ReturnTotal = viewModel.ReturnTotal;
             // Outgoing cash is stored with its sign flipped.

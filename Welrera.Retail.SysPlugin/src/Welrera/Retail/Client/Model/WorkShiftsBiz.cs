@@ -3,6 +3,7 @@ using System.Linq;
 using Welrera.Retail.Common.Business;
 using Welrera.Retail.Common.Message;
 using Welrera.Retail.Entity;
+using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.SysPlugin.Model;
 
 namespace Welrera.Retail.Client.Model
@@ -60,7 +61,7 @@ namespace Welrera.Retail.Client.Model
             wse.EndTime = System.DateTime.Now;
             wse.SaleCount = om.SaleCount;
             wse.SaleTotal = om.SaleTotal;
-            wse.WorkStatus=1;//关班
+            wse.WorkStatus=(int)WorkStatusEnum.End;//关班
             wse.ReturnCount = p.Count; //退货
             wse.ReturnTotal = p.Sum(o => o.Total); //退货
             return db.CloseWork(wse);
