@@ -46,14 +46,14 @@ namespace Welrera.Retail.Services.Core.Biz
             var workShiftResult = new WorkShiftResponse();
             List<SyncWorkShiftFailedEntity> ret = new List<SyncWorkShiftFailedEntity>();
             List<ulong> ok = new List<ulong>();
-            List<WorkShiftRequestEntity> workShelftList = new List<WorkShiftRequestEntity>();
+            List<WorkShiftRequestEntity> workShiftList = new List<WorkShiftRequestEntity>();
             WelreraResult<WorkShiftResponse> response;
             foreach (var uploadgp in uploadGroupData)
             {
-                workShelftList = new List<WorkShiftRequestEntity>();
+                workShiftList = new List<WorkShiftRequestEntity>();
                 uploadgp.Data.ForEach(item =>
                 {
-                    workShelftList.Add(new WorkShiftRequestEntity()
+                    workShiftList.Add(new WorkShiftRequestEntity()
                     {
                         LocalID = ulong.Parse(item.ID),
                         EndTime = item.EndTime?.ToString() ?? string.Empty,
@@ -76,7 +76,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 // Credentials are fetched per group because each group may belong to a different
                 // employee.
                 userToken = GetAuthData(uploadgp.ETypeID);
-                request.WorkShifts = workShelftList;
+                request.WorkShifts = workShiftList;
 
                 response = ClientExcute(request, userToken);
                 // Failed and successful ids from every group are merged into one response, which
@@ -207,7 +207,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 //修改成功
                 if (uploadedList.Count > 0)
                 {
-                    UpdateCustomerUploaded(conn, uploadedList);
+                    UpdateWorkShiftUploaded(conn, uploadedList);
                 }
             }
         }
@@ -216,12 +216,12 @@ namespace Welrera.Retail.Services.Core.Biz
         /// Marks both the shift and all its cash entries as uploaded, so both tables leave the
         /// pending state together.
         /// </summary>
-        private void UpdateCustomerUploaded(IDbConnection conn, IList<string> cusList)
+        private void UpdateWorkShiftUploaded(IDbConnection conn, IList<string> shiftIds)
         {
             //更新到成功状态
-            string sql_customer = "update BF_WorkShifts set UploadStatus=@UploadStatus,UploadTime=@UploadTime where companyid=@companyid and id=@id;";
+            string sql_workShift = "update BF_WorkShifts set UploadStatus=@UploadStatus,UploadTime=@UploadTime where companyid=@companyid and id=@id;";
             List<object> sqlParams = new List<object>();
-            cusList.ToList().ForEach(item =>
+            shiftIds.ToList().ForEach(item =>
             {
                 sqlParams.Add(new
                 {
@@ -232,10 +232,10 @@ namespace Welrera.Retail.Services.Core.Biz
                 });
             });
             // Dapper runs the statement once for each parameter object in the list.
-            conn.Execute(sql_customer, sqlParams);
-            sql_customer = "update BF_WorkShift_InOutCash set UploadStatus=@UploadStatus,UploadTime=@UploadTime where companyid=@companyid and WorkShiftID=@id;";
+            conn.Execute(sql_workShift, sqlParams);
+            sql_workShift = "update BF_WorkShift_InOutCash set UploadStatus=@UploadStatus,UploadTime=@UploadTime where companyid=@companyid and WorkShiftID=@id;";
             sqlParams = new List<object>();
-            cusList.ToList().ForEach(item =>
+            shiftIds.ToList().ForEach(item =>
             {
                 sqlParams.Add(new
                 {
@@ -245,7 +245,7 @@ namespace Welrera.Retail.Services.Core.Biz
                     id = item
                 });
             });
-            conn.Execute(sql_customer, sqlParams);
+            conn.Execute(sql_workShift, sqlParams);
         }
 
         public void UpdateGlobalMoney(decimal money)
