@@ -64,7 +64,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
               {
                   lock (stockLock)
                   {
-                      var stockFirst = goodsstockList.FirstOrDefault(a => a.Ptypeid == ptypeId && a.Skuid == skuId);
+                      var stockFirst = FindStock(ptypeId, skuId);
                       if (stockFirst != null)
                       {
                           // An existing entry only has its quantity refreshed. StockPrice keeps the
