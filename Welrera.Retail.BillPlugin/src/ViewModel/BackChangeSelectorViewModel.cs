@@ -89,7 +89,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 }
                 var originList = SelectItem.OrderDetails;
                 // Only checked lines with a positive quantity are exchanged.
-                var list = OrderDetailList.Where(x => x.IsSelected && x.Count > 0).Select(x => CopyObject(x)).ToList();
+                var list = OrderDetailList.Where(x => x.IsSelected && x.Count > 0).Select(x => x.CloneEntity()).ToList();
                 if (list == null || list.Count() == 0)
                 {
                     TipMessageManager.ShowMessage("没有需要换货的明细,请重新选择!");
