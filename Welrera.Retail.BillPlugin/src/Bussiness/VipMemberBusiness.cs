@@ -168,7 +168,7 @@ namespace Welrera.Retail.BillPlugin.Bussiness
                 request.PayPassWord = PayPassWord;
                 // CustomerID must parse as an unsigned integer or this throws.
                 request.VipCardID = Convert.ToUInt64(arg.CustomerID);
-                paypassBiz = new VipMemberPaypassBiz(user.CompanyID, user.AuthToken, request) as VipMemberPaypassBiz;
+                paypassBiz = new VipMemberPaypassBiz(user.CompanyID, user.AuthToken, request);
                 // The second argument to SyncData is passed as true, and the response is read
                 // right after, so it is expected to be filled once this returns.
                 factory.SyncData(paypassBiz, true);

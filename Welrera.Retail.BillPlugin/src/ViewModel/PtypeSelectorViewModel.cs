@@ -231,7 +231,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             DataGridVisiblity = Visibility.Visible;
             // Focus is queued on the UI dispatcher so the search box gets it after the grid
             // becomes visible.
-            DispatcherHelper.CheckBeginInvokeOnUI((Action)(() => { txtSearch.Focus(); }));
+            DispatcherHelper.CheckBeginInvokeOnUI(() => { txtSearch.Focus(); });
         }
 
         public void AlterSnno()
@@ -306,7 +306,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                         GoodStockhRequest request = new GoodStockhRequest()
                         {
                             StoreId = Convert.ToUInt64(CurrentAuthHelper.CurrentUser.StoreID),
-                            PtypeId = Convert.ToUInt64((SelectItem as PtypesEntity).Id),
+                            PtypeId = Convert.ToUInt64(SelectItem.Id),
                             Skuid = Convert.ToUInt64(SelectItem.SkuId)
                         };
                         var goodStockRes = pTypeStockBiz.GetGoodStock(request);

@@ -746,7 +746,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 entity.StoreName = CurrentAuthHelper.CurrentUser.StoreName;
             }
             // Zero marks the requisition as having no chosen salesperson.
-            entity.EtypeId = (ulong)(etypeEntity != null ? Convert.ToUInt64(etypeEntity.ID) : 0);
+            entity.EtypeId = etypeEntity != null ? Convert.ToUInt64(etypeEntity.ID) : 0;
             entity.OrderDetails = OrderDetailList.ToList();
             return entity;
         }

@@ -204,8 +204,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 ClearPage(false);
                 if (arg != null)
                 {
-                    IntegralAmount = ((OrderBillEntity)arg).IntegralAmount;
-                    IntegralExchange = ((OrderBillEntity)arg).IntegralExchange;
+                    IntegralAmount = arg.IntegralAmount;
+                    IntegralExchange = arg.IntegralExchange;
                 }
                 OrderBiz orderBiz = new OrderBiz(companyId);
 
@@ -214,13 +214,13 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 // A non-empty ID means the sale is stored locally and is re-read in full;
                 // otherwise the passed-in online bill is used, and its member and employee are
                 // looked up by ID, skipping blank or "0".
-                if (!string.IsNullOrEmpty(((OrderBillEntity)arg).ID)) //线下交易单据
+                if (!string.IsNullOrEmpty(arg.ID)) //线下交易单据
                 {
-                    bill = orderBiz.GetOrderBillDetail(((OrderBillEntity)arg).ID, VchTypes.RetailBackBill);
+                    bill = orderBiz.GetOrderBillDetail(arg.ID, VchTypes.RetailBackBill);
                 }
                 else //线上交易单据
                 {
-                    bill = ((OrderBillEntity)arg);                    
+                    bill = arg;                    
                     if (!string.IsNullOrWhiteSpace(bill.CustomerId)&& bill.CustomerId!="0")
                     {
                         bill.VipMemerEntity = orderBiz.GetCustomerEntityById(bill.CustomerId);

@@ -152,7 +152,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 txtPtypeBox.Focus();
                 return;
             }
-            PtypeShowEntity ptype = this.SelectItem as PtypeShowEntity;
+            PtypeShowEntity ptype = this.SelectItem;
             // A line is never reduced below 1 with this command. Removing a line goes through
             // DeletePtype.
             if (ptype.Count == 1)

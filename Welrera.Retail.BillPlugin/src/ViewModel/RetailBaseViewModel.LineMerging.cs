@@ -66,7 +66,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     {
                         // FirstOrDefault cannot be null here, because every item in list passed
                         // the same Id and Unit match against PromoShowPlanList above.
-                        item.Count = (decimal)RetailBaseViewModel.SelectedPromoModel.PromoShowPlanList.Where<PromotionPlanShowEntity>((PromotionPlanShowEntity x) => x.PtypeId.ToString() == item.Id && x.Unit == item.Unit).FirstOrDefault<PromotionPlanShowEntity>().Num;
+                        item.Count = RetailBaseViewModel.SelectedPromoModel.PromoShowPlanList.Where<PromotionPlanShowEntity>((PromotionPlanShowEntity x) => x.PtypeId.ToString() == item.Id && x.Unit == item.Unit).FirstOrDefault<PromotionPlanShowEntity>().Num;
                     }
                 }
             }

@@ -156,7 +156,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 // Each entry is cast to RetailPromotionRule. An element of another type throws
                 // InvalidCastException. Rules are matched by Id text against the line codes. For
                 // example, lines coded "12" and "31" list those two rules: "促销：RuleA;RuleB;".
-                var VchcodeStr = PromoList.Where(x => (VchCodeList.Contains(((RetailPromotionRule)x).Id.ToString()))).Select(x => ((RetailPromotionRule)x).RuleName + ";").ToList();
+                var VchcodeStr = PromoList.Where(x => (VchCodeList.Contains(x.Id.ToString()))).Select(x => x.RuleName + ";").ToList();
                 VchcodeStr.ForEach(x => { str += x; });
                 str += "   套餐：";
                 // Every loaded combo is listed whether or not it is in the cart. The result looks

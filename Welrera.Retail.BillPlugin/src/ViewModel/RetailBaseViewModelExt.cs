@@ -231,7 +231,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 }
             });
             //若根据过滤条件，选择器只有一条匹配的结果，那么直接选中该条记录。
-            var vm = (frmSelector as FrameworkElement).DataContext as EmployeeSelectorViewModel;
+            var vm = frmSelector.DataContext as EmployeeSelectorViewModel;
             // A non-empty filter that matches exactly one employee is applied directly, with no
             // popup.
             if (!string.IsNullOrWhiteSpace(filter) && vm.EtypeList != null && vm.EtypeList.Count == 1)

@@ -25,7 +25,7 @@ namespace Welrera.Retail.Common.Controls
             var grid = sender as DataGrid;
             if (grid == null)
                 return;
-            var gridLocal = grid as DataGrid;
+            var gridLocal = grid;
             if (gridLocal.Items.Count == 1 || loadIndex == -1)
             {
                 if (loadIndex == -1)

@@ -831,11 +831,11 @@ namespace Welrera.Retail.Common.ViewModel
             }
             // The minimum-price floor applies only to sale bills, and not when only the count is
             // edited. ptypeModel must actually be a PtypesEntity, or this cast throws.
-            if (Convert.ToDecimal(JPrice) < ((PtypesEntity)this.ptypeModel).MinPrice
+            if (Convert.ToDecimal(JPrice) < this.ptypeModel.MinPrice
                 && this.orderType == Entity.Enum.VchTypes.RetailBill
                 && this.type != "数量")
             {
-                return String.Format("折后单价不能小于最低售价【{0}】", ((PtypesEntity)this.ptypeModel).MinPrice);
+                return String.Format("折后单价不能小于最低售价【{0}】", this.ptypeModel.MinPrice);
             }
 
             decimal newCount = decimal.Parse(this.InputCount);

@@ -680,10 +680,10 @@ namespace Welrera.Retail.MembersPlugin.ViewModel
             {
                 if (arg != null)
                 {
-                    CollectionAccount = (arg as PaymentTypeEntity).FullName;
+                    CollectionAccount = arg.FullName;
                     // The chosen account id is kept in the static AtypeId, which ReChargeToERP and
                     // SettlementCommand read later.
-                    AtypeId = Convert.ToUInt64((arg as PaymentTypeEntity).ID);
+                    AtypeId = Convert.ToUInt64(arg.ID);
                 }
             });
 

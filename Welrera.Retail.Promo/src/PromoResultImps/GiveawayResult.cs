@@ -76,12 +76,12 @@ namespace Welrera.Retail.Promo.PromoResultImps
             // Qualifying lines are the non-gift lines tagged with this promotion's voucher code,
             // ordered by largest count first.
             List<PtypeShowEntity> promoPtypes = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(ptypeEntityListall, x => x.PromoVchCode == dly.Vchcode && !x.IsGiveaway), o => o.Count));
-            if (((PromotionNdxEntity)promo).Type == 3)
+            if (promo.Type == 3)
             {
                 decimal prmoentitynum = promoPtypes == null ? 0M : Enumerable.Sum(promoPtypes, s => s.Count);
                 // Tiers at or below the triggering tier, highest Num first. FirstOrDefault over
                 // this list therefore picks the best tier the bill still reaches.
-                List<PromotionDlyShowEntity> sendrules = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => ((PromotiondlyEntity)x).Num <= dly.Num), x => ((PromotiondlyEntity)x).Num));
+                List<PromotionDlyShowEntity> sendrules = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => x.Num <= dly.Num), x => x.Num));
                 if (ptype != null)
                 {
                     // Below the triggering threshold, no gift is marked. The qualifying lines are
@@ -96,16 +96,16 @@ namespace Welrera.Retail.Promo.PromoResultImps
                     // units from the count, so the tier must be strictly below the total. For
                     // example, with Num 3 and a total of 3 including ptype, nothing is granted.
                     // With a total of 4, the tier is granted.
-                    if (promoPtypes != null && Enumerable.ToList(Enumerable.Where(promoPtypes, x => ((PtypesEntity)x).Id == ((PtypesEntity)ptype).Id)).Count > 0)
-                        orignentity = Enumerable.FirstOrDefault(Enumerable.Where(sendrules, x => ((PromotiondlyEntity)x).GiveawayId == ((PtypesEntity)ptype).Id && ((PromotiondlyEntity)x).Num < prmoentitynum));
+                    if (promoPtypes != null && Enumerable.ToList(Enumerable.Where(promoPtypes, x => x.Id == ptype.Id)).Count > 0)
+                        orignentity = Enumerable.FirstOrDefault(Enumerable.Where(sendrules, x => x.GiveawayId == ptype.Id && x.Num < prmoentitynum));
                     else
-                        orignentity = Enumerable.FirstOrDefault(Enumerable.Where(sendrules, x => ((PromotiondlyEntity)x).GiveawayId == ((PtypesEntity)ptype).Id && ((PromotiondlyEntity)x).Num <= prmoentitynum));
+                        orignentity = Enumerable.FirstOrDefault(Enumerable.Where(sendrules, x => x.GiveawayId == ptype.Id && x.Num <= prmoentitynum));
                     if (orignentity == null)
                     {
                         GiveawayResult.AddSatosfyGiveawayflag(ptypeEntityListall, dly);
                         // This only re-runs the tier search when no tier gives ptype away at all,
                         // so gifts for another item are still assigned.
-                        if (Enumerable.ToList(Enumerable.Where(sendrules, x => ((PromotiondlyEntity)x).GiveawayId == ((PtypesEntity)ptype).Id)).Count == 0)
+                        if (Enumerable.ToList(Enumerable.Where(sendrules, x => x.GiveawayId == ptype.Id)).Count == 0)
                             this.refreshsendinfo(ptypeEntityListall, sendrules);
                         return;
                     }
@@ -128,10 +128,10 @@ namespace Welrera.Retail.Promo.PromoResultImps
             }
             // Only the Type 3 branch runs before this point, and this return ends the method for
             // every type except 4.
-            if (((PromotionNdxEntity)promo).Type != 4)
+            if (promo.Type != 4)
                 return;
             decimal prmoentitytotal = promoPtypes == null ? 0M : Enumerable.Sum(promoPtypes, s => s.Price * s.Count);
-            List<PromotionDlyShowEntity> totalsendrules = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => ((PromotiondlyEntity)x).Total <= dly.Total), x => ((PromotiondlyEntity)x).Total));
+            List<PromotionDlyShowEntity> totalsendrules = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => x.Total <= dly.Total), x => x.Total));
             if (ptype != null)
             {
                 if (prmoentitytotal < dly.Total)
@@ -144,14 +144,14 @@ namespace Welrera.Retail.Promo.PromoResultImps
                 // qualifying total when it becomes a gift. For example, with a total of 100, a
                 // price of 20 and a tier Total of 80, the check is 80 <= 80, so the tier is
                 // granted.
-                if (promoPtypes != null && Enumerable.ToList(Enumerable.Where(promoPtypes, x => ((PtypesEntity)x).Id == ((PtypesEntity)ptype).Id)).Count > 0)
-                    dlyorder = Enumerable.FirstOrDefault(Enumerable.Where(totalsendrules, x => ((PromotiondlyEntity)x).GiveawayId == ((PtypesEntity)ptype).Id && ((PromotiondlyEntity)x).Total <= prmoentitytotal - ptype.Price));
+                if (promoPtypes != null && Enumerable.ToList(Enumerable.Where(promoPtypes, x => x.Id == ptype.Id)).Count > 0)
+                    dlyorder = Enumerable.FirstOrDefault(Enumerable.Where(totalsendrules, x => x.GiveawayId == ptype.Id && x.Total <= prmoentitytotal - ptype.Price));
                 else
-                    dlyorder = Enumerable.FirstOrDefault(Enumerable.Where(totalsendrules, x => ((PromotiondlyEntity)x).GiveawayId == ((PtypesEntity)ptype).Id && ((PromotiondlyEntity)x).Total <= prmoentitytotal));
+                    dlyorder = Enumerable.FirstOrDefault(Enumerable.Where(totalsendrules, x => x.GiveawayId == ptype.Id && x.Total <= prmoentitytotal));
                 if (dlyorder == null)
                 {
                     GiveawayResult.AddSatosfyGiveawayflag(ptypeEntityListall, dly);
-                    if (Enumerable.ToList(Enumerable.Where(totalsendrules, x => ((PromotiondlyEntity)x).GiveawayId == ((PtypesEntity)ptype).Id)).Count == 0)
+                    if (Enumerable.ToList(Enumerable.Where(totalsendrules, x => x.GiveawayId == ptype.Id)).Count == 0)
                         this.refreshsendinfo(ptypeEntityListall, totalsendrules);
                 }
                 else
@@ -175,7 +175,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
         /// </summary>
         private static void Refreshsendlisttodly(IList<PtypeShowEntity> ptypeEntityListall, PromotiondlyEntity sendruleforptype)
         {
-            List<PtypeShowEntity> list = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == sendruleforptype.GiveawayId && x.PromoVchCode == sendruleforptype.Vchcode && x.IsGiveaway));
+            List<PtypeShowEntity> list = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => x.Id == sendruleforptype.GiveawayId && x.PromoVchCode == sendruleforptype.Vchcode && x.IsGiveaway));
             foreach (PtypeShowEntity ptypeShowEntity in list)
             {
                 ptypeShowEntity.PromoDlyOrder = sendruleforptype.Dlyorder;
@@ -212,39 +212,39 @@ namespace Welrera.Retail.Promo.PromoResultImps
         private bool ChangeRuesltValue(IList<PtypeShowEntity> ptypeEntityListall, PromotionDlyShowEntity sendruleforptype, bool ischangecount)
         {
             PtypeShowEntity ptypeShowEntity1 = null;
-            List<PtypeShowEntity> tobeAppliedPtypes = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == ((PromotiondlyEntity)sendruleforptype).GiveawayId && x.PromoVchCode == ((PromotiondlyEntity)sendruleforptype).Vchcode && x.IsGiveaway));
+            List<PtypeShowEntity> tobeAppliedPtypes = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => x.Id == sendruleforptype.GiveawayId && x.PromoVchCode == sendruleforptype.Vchcode && x.IsGiveaway));
             decimal oldsendcount = Enumerable.Sum(tobeAppliedPtypes, x => x.Count);
             if (ischangecount)
             {
                 // Only single-unit lines (Unit == 1) that are not already counted toward a
                 // giveaway can become gifts. Lines with the largest count are tried first.
-                List<PtypeShowEntity> ratiolist = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == ((PromotiondlyEntity)sendruleforptype).GiveawayId && !x.IsSatisfyGiveaway && x.Unit == 1), x => x.Count));
+                List<PtypeShowEntity> ratiolist = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(ptypeEntityListall, x => x.Id == sendruleforptype.GiveawayId && !x.IsSatisfyGiveaway && x.Unit == 1), x => x.Count));
                 // This drops lines tied to another promotion's voucher code, unless they are
                 // non-gift lines there.
-                ratiolist = Enumerable.ToList(Enumerable.Where(ratiolist, x => !(x.PromoVchCode != ((PromotiondlyEntity)sendruleforptype).Vchcode && x.PromoVchCode != null) || x.PromoVchCode != null && !x.IsGiveaway));
-                ptypeShowEntity1 = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(ratiolist, x => x.Count <= ((PromotiondlyEntity)sendruleforptype).GiveawayNum - oldsendcount && (x.PromoVchCode == null || x.PromoVchCode != null && !x.IsGiveaway)), x => x.Count));
+                ratiolist = Enumerable.ToList(Enumerable.Where(ratiolist, x => !(x.PromoVchCode != sendruleforptype.Vchcode && x.PromoVchCode != null) || x.PromoVchCode != null && !x.IsGiveaway));
+                ptypeShowEntity1 = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(ratiolist, x => x.Count <= sendruleforptype.GiveawayNum - oldsendcount && (x.PromoVchCode == null || x.PromoVchCode != null && !x.IsGiveaway)), x => x.Count));
                 // The fallback ignores gifts already given. It accepts only a line already tagged
                 // with this voucher code, so an existing gift can be re-selected against the full
                 // GiveawayNum.
                 if (ptypeShowEntity1 == null)
-                    ptypeShowEntity1 = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(ratiolist, x => x.Count <= ((PromotiondlyEntity)sendruleforptype).GiveawayNum && x.PromoVchCode == ((PromotiondlyEntity)sendruleforptype).Vchcode), x => x.Count));
+                    ptypeShowEntity1 = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(ratiolist, x => x.Count <= sendruleforptype.GiveawayNum && x.PromoVchCode == sendruleforptype.Vchcode), x => x.Count));
             }
             else
             {
-                ptypeShowEntity1 = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == ((PromotiondlyEntity)sendruleforptype).GiveawayId && !x.IsGiveaway && (x.PromoVchCode == ((PromotiondlyEntity)sendruleforptype).Vchcode || x.PromoVchCode == null || x.PromoVchCode != null && !x.IsGiveaway && !x.IsSatisfyGiveaway) && (!x.IsSatisfyGiveaway && x.Count <= ((PromotiondlyEntity)sendruleforptype).GiveawayNum - oldsendcount) && x.Unit == 1), x => x.Count));
+                ptypeShowEntity1 = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(ptypeEntityListall, x => x.Id == sendruleforptype.GiveawayId && !x.IsGiveaway && (x.PromoVchCode == sendruleforptype.Vchcode || x.PromoVchCode == null || x.PromoVchCode != null && !x.IsGiveaway && !x.IsSatisfyGiveaway) && (!x.IsSatisfyGiveaway && x.Count <= sendruleforptype.GiveawayNum - oldsendcount) && x.Unit == 1), x => x.Count));
             }
             if (ptypeShowEntity1 != null)
             {
                 // Discount is reset to 1 so the gift is charged exactly GiveawayPrice. Any VIP
                 // discount applied earlier is removed.
                 ptypeShowEntity1.Discount = Decimal.One;
-                ptypeShowEntity1.Price = ((PromotiondlyEntity)sendruleforptype).GiveawayPrice;
+                ptypeShowEntity1.Price = sendruleforptype.GiveawayPrice;
                 ptypeShowEntity1.Count = ptypeShowEntity1.Count;
                 ptypeShowEntity1.JPrice = ptypeShowEntity1.Price * ptypeShowEntity1.Discount;
                 ptypeShowEntity1.lightTotal = ptypeShowEntity1.JPrice * ptypeShowEntity1.Count;
                 ptypeShowEntity1.PromoName = PromoUtils.AddCommentPrefix("赠送商品", ptypeShowEntity1.PromoName);
-                ptypeShowEntity1.PromoVchCode = ((PromotiondlyEntity)sendruleforptype).Vchcode;
-                ptypeShowEntity1.PromoDlyOrder = ((PromotiondlyEntity)sendruleforptype).Dlyorder;
+                ptypeShowEntity1.PromoVchCode = sendruleforptype.Vchcode;
+                ptypeShowEntity1.PromoDlyOrder = sendruleforptype.Dlyorder;
                 ptypeShowEntity1.IsCombos = false;
                 ptypeShowEntity1.IsGiveaway = true;
             }
@@ -254,8 +254,8 @@ namespace Welrera.Retail.Promo.PromoResultImps
             // not in it. Only earlier gifts are repriced to the tier.
             foreach (PtypeShowEntity ptypeShowEntity2 in tobeAppliedPtypes)
             {
-                ptypeShowEntity2.PromoDlyOrder = ((PromotiondlyEntity)sendruleforptype).Dlyorder;
-                ptypeShowEntity2.Price = ((PromotiondlyEntity)sendruleforptype).GiveawayPrice;
+                ptypeShowEntity2.PromoDlyOrder = sendruleforptype.Dlyorder;
+                ptypeShowEntity2.Price = sendruleforptype.GiveawayPrice;
                 ptypeShowEntity2.Count = ptypeShowEntity2.Count;
                 ptypeShowEntity2.JPrice = ptypeShowEntity2.Price * ptypeShowEntity2.Discount;
                 ptypeShowEntity2.lightTotal = ptypeShowEntity2.JPrice * ptypeShowEntity2.Count;
@@ -293,7 +293,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
         {
             foreach (PtypeShowEntity ptypeShowEntity in Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => x.PromoVchCode == sendruleforptype.Vchcode && x.IsGiveaway && string.IsNullOrEmpty(x.PromoDlyOrder))))
             {
-                if (((PtypesEntity)ptypeShowEntity).Id == sendruleforptype.GiveawayId)
+                if (ptypeShowEntity.Id == sendruleforptype.GiveawayId)
                     ptypeShowEntity.PromoDlyOrder = sendruleforptype.Dlyorder;
             }
         }
@@ -317,39 +317,39 @@ namespace Welrera.Retail.Promo.PromoResultImps
             List<PtypeShowEntity> promoPtypes = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(ptypeEntityListall, x => x.PromoVchCode == dly.Vchcode && !x.IsGiveaway), o => o.Count));
             decimal prmoentitynum = promoPtypes == null ? 0M : Enumerable.Sum(promoPtypes, s => s.Count);
             decimal prmoentitytotal = promoPtypes == null ? 0M : Enumerable.Sum(promoPtypes, s => s.Price * s.Count);
-            List<PtypeShowEntity> giveawayPtypes = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == dly.GiveawayId && x.PromoVchCode == dly.Vchcode && x.IsGiveaway));
+            List<PtypeShowEntity> giveawayPtypes = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => x.Id == dly.GiveawayId && x.PromoVchCode == dly.Vchcode && x.IsGiveaway));
             decimal prmogiveawaylistbasenum = giveawayPtypes == null ? 0M : Enumerable.Sum(giveawayPtypes, x => x.Count);
             // Counts lines of the gift item that are either untagged or already a gift for this
             // voucher. Zero allows a lower tier even when its gift item differs from findptypeid.
-            int giveawayptypecount = Enumerable.Count(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == dly.GiveawayId && (string.IsNullOrEmpty(x.PromoVchCode) || x.PromoVchCode == dly.Vchcode && x.IsGiveaway)));
+            int giveawayptypecount = Enumerable.Count(Enumerable.Where(ptypeEntityListall, x => x.Id == dly.GiveawayId && (string.IsNullOrEmpty(x.PromoVchCode) || x.PromoVchCode == dly.Vchcode && x.IsGiveaway)));
             PtypeShowEntity basePtype = null;
             string findptypeid = dly.GiveawayId;
             // A changed line overrides the tier's gift item only when some tier of the promotion
             // actually gives that item away.
-            if (ptype != null && Enumerable.ToList(Enumerable.Where(promo.PromoShowDlyList, x => ((PromotiondlyEntity)x).GiveawayId == ((PtypesEntity)ptype).Id)).Count > 0)
-                findptypeid = ((PtypesEntity)ptype).Id;
-            if (prmoentitynum >= dly.Num && ((PromotionNdxEntity)promo).Type == 3)
+            if (ptype != null && Enumerable.ToList(Enumerable.Where(promo.PromoShowDlyList, x => x.GiveawayId == ptype.Id)).Count > 0)
+                findptypeid = ptype.Id;
+            if (prmoentitynum >= dly.Num && promo.Type == 3)
             {
-                PromotionDlyShowEntity previouspromo = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => ((PromotiondlyEntity)x).Num < dly.Num && ((PromotiondlyEntity)x).GiveawayId == findptypeid), x => ((PromotiondlyEntity)x).Num));
+                PromotionDlyShowEntity previouspromo = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => x.Num < dly.Num && x.GiveawayId == findptypeid), x => x.Num));
                 // A lower tier is not used when its gift quantity is already covered, or when the
                 // count is above the triggering threshold.
-                if (previouspromo != null && (((PromotiondlyEntity)previouspromo).GiveawayNum <= prmogiveawaylistbasenum || prmoentitynum > dly.Num))
+                if (previouspromo != null && (previouspromo.GiveawayNum <= prmogiveawaylistbasenum || prmoentitynum > dly.Num))
                     previouspromo = null;
                 if (previouspromo != null)
                 {
-                    decimal previousdlynum = ((PromotiondlyEntity)previouspromo).Num;
-                    decimal previousdlygiveawaynum = ((PromotiondlyEntity)previouspromo).GiveawayNum;
-                    bool isrightrule = Enumerable.ToList(Enumerable.Where(promo.PromoShowPlanList, x => ((PromotionPlanEntity)x).PtypeId == ((PromotiondlyEntity)previouspromo).GiveawayId)).Count > 0;
-                    if (((PromotionNdxEntity)promo).AllPtype)
+                    decimal previousdlynum = previouspromo.Num;
+                    decimal previousdlygiveawaynum = previouspromo.GiveawayNum;
+                    bool isrightrule = Enumerable.ToList(Enumerable.Where(promo.PromoShowPlanList, x => x.PtypeId == previouspromo.GiveawayId)).Count > 0;
+                    if (promo.AllPtype)
                         isrightrule = true;
                     if (isrightrule && prmogiveawaylistbasenum >= previousdlygiveawaynum)
                         isrightrule = false;
                     // Stepping down requires at least one unit beyond the lower tier's Num,
                     // because the changed line may itself become a gift.
-                    if (prmoentitynum - Decimal.One >= previousdlynum && isrightrule && (findptypeid == ((PromotiondlyEntity)previouspromo).GiveawayId || giveawayptypecount == 0))
+                    if (prmoentitynum - Decimal.One >= previousdlynum && isrightrule && (findptypeid == previouspromo.GiveawayId || giveawayptypecount == 0))
                     {
                         dly = previouspromo;
-                        giveawayPtypes = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == findptypeid && x.PromoVchCode == dly.Vchcode && x.IsGiveaway));
+                        giveawayPtypes = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => x.Id == findptypeid && x.PromoVchCode == dly.Vchcode && x.IsGiveaway));
                         prmogiveawaylistbasenum = giveawayPtypes == null ? 0M : Enumerable.Sum(giveawayPtypes, x => x.Count);
                     }
                 }
@@ -364,42 +364,42 @@ namespace Welrera.Retail.Promo.PromoResultImps
                 }
                 // The first attempt prefers a line not yet tied to any gift. The fallback accepts
                 // a line already tagged with this voucher code.
-                basePtype = Enumerable.FirstOrDefault(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == findptypeid && !x.IsGiveaway && !x.IsSatisfyGiveaway && x.Count <= dly.GiveawayNum - prmogiveawaylistbasenum && x.Unit == 1));
+                basePtype = Enumerable.FirstOrDefault(Enumerable.Where(ptypeEntityListall, x => x.Id == findptypeid && !x.IsGiveaway && !x.IsSatisfyGiveaway && x.Count <= dly.GiveawayNum - prmogiveawaylistbasenum && x.Unit == 1));
                 if (basePtype == null)
-                    basePtype = Enumerable.FirstOrDefault(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == findptypeid && x.PromoVchCode == dly.Vchcode && !x.IsSatisfyGiveaway && x.Count <= dly.GiveawayNum - prmogiveawaylistbasenum && x.Unit == 1));
+                    basePtype = Enumerable.FirstOrDefault(Enumerable.Where(ptypeEntityListall, x => x.Id == findptypeid && x.PromoVchCode == dly.Vchcode && !x.IsSatisfyGiveaway && x.Count <= dly.GiveawayNum - prmogiveawaylistbasenum && x.Unit == 1));
             }
-            if (prmoentitytotal >= dly.Total && ((PromotionNdxEntity)promo).Type == 4)
+            if (prmoentitytotal >= dly.Total && promo.Type == 4)
             {
-                PtypeShowEntity basemallptype = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(promoPtypes, x => ((PtypesEntity)x).Id == findptypeid), x => x.Count));
+                PtypeShowEntity basemallptype = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(promoPtypes, x => x.Id == findptypeid), x => x.Count));
                 // With no qualifying line of the gift item, the price is 0 and the spending checks
                 // below use the full total.
                 decimal mallptypeprice = basemallptype == null ? 0M : basemallptype.Price;
                 if (ptype != null)
                     mallptypeprice = ptype.Price;
-                PromotionDlyShowEntity previouspromo = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => ((PromotiondlyEntity)x).Total < dly.Total && ((PromotiondlyEntity)x).GiveawayId == findptypeid), x => ((PromotiondlyEntity)x).Total));
+                PromotionDlyShowEntity previouspromo = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => x.Total < dly.Total && x.GiveawayId == findptypeid), x => x.Total));
                 // && binds tighter than ||, so a changed line that is the tier's own gift item
                 // clears the lower tier by itself. That happens whenever spending exceeds Total
                 // plus its price.
-                if (previouspromo != null && ((PromotiondlyEntity)previouspromo).GiveawayNum <= prmogiveawaylistbasenum || ptype != null && ((PtypesEntity)ptype).Id == dly.GiveawayId && prmoentitytotal > dly.Total + mallptypeprice)
+                if (previouspromo != null && previouspromo.GiveawayNum <= prmogiveawaylistbasenum || ptype != null && ptype.Id == dly.GiveawayId && prmoentitytotal > dly.Total + mallptypeprice)
                     previouspromo = null;
                 if (previouspromo != null)
                 {
-                    decimal previousdlytotal = ((PromotiondlyEntity)previouspromo).Total;
-                    decimal previousdlygiveawaynum = ((PromotiondlyEntity)previouspromo).GiveawayNum;
+                    decimal previousdlytotal = previouspromo.Total;
+                    decimal previousdlygiveawaynum = previouspromo.GiveawayNum;
                     bool isrightrule = true;
-                    if (((PromotionNdxEntity)promo).AllPtype)
+                    if (promo.AllPtype)
                         isrightrule = true;
                     if (isrightrule && prmogiveawaylistbasenum >= previousdlygiveawaynum)
                         isrightrule = false;
-                    if (isrightrule && prmoentitytotal - mallptypeprice >= previousdlytotal && (giveawayptypecount == 0 || findptypeid == ((PromotiondlyEntity)previouspromo).GiveawayId))
+                    if (isrightrule && prmoentitytotal - mallptypeprice >= previousdlytotal && (giveawayptypecount == 0 || findptypeid == previouspromo.GiveawayId))
                     {
                         dly = previouspromo;
-                        giveawayPtypes = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => ((PtypesEntity)x).Id == findptypeid && x.PromoVchCode == dly.Vchcode && x.IsGiveaway));
+                        giveawayPtypes = Enumerable.ToList(Enumerable.Where(ptypeEntityListall, x => x.Id == findptypeid && x.PromoVchCode == dly.Vchcode && x.IsGiveaway));
                         prmogiveawaylistbasenum = giveawayPtypes == null ? 0M : Enumerable.Sum(giveawayPtypes, x => x.Count);
                     }
                 }
                 // Reference comparison: this is true only when the step-down above replaced dly.
-                if ((object)dly == (object)previouspromo)
+                if (dly == previouspromo)
                 {
                     // Qualifying lines are flagged only when the remaining spending, after
                     // removing one or two gift prices, still lands at or above the lower tier. For
@@ -418,9 +418,9 @@ namespace Welrera.Retail.Promo.PromoResultImps
                 }
                 // For spending tiers, any item named as a gift by any tier of the promotion can be
                 // picked, not only findptypeid.
-                basePtype = Enumerable.FirstOrDefault(Enumerable.Where(ptypeEntityListall, x => Enumerable.Contains(Enumerable.Select(promo.PromoShowDlyList, s => ((PromotiondlyEntity)s).GiveawayId), ((PtypesEntity)x).Id) && !x.IsGiveaway && !x.IsSatisfyGiveaway && x.Count <= dly.GiveawayNum - prmogiveawaylistbasenum && x.Unit == 1));
+                basePtype = Enumerable.FirstOrDefault(Enumerable.Where(ptypeEntityListall, x => Enumerable.Contains(Enumerable.Select(promo.PromoShowDlyList, s => s.GiveawayId), x.Id) && !x.IsGiveaway && !x.IsSatisfyGiveaway && x.Count <= dly.GiveawayNum - prmogiveawaylistbasenum && x.Unit == 1));
                 if (basePtype == null)
-                    basePtype = Enumerable.FirstOrDefault(Enumerable.Where(ptypeEntityListall, x => Enumerable.Contains(Enumerable.Select(promo.PromoShowDlyList, s => ((PromotiondlyEntity)s).GiveawayId), ((PtypesEntity)x).Id) && x.PromoVchCode == dly.Vchcode && !x.IsSatisfyGiveaway && x.Count <= dly.GiveawayNum - prmogiveawaylistbasenum && x.Unit == 1));
+                    basePtype = Enumerable.FirstOrDefault(Enumerable.Where(ptypeEntityListall, x => Enumerable.Contains(Enumerable.Select(promo.PromoShowDlyList, s => s.GiveawayId), x.Id) && x.PromoVchCode == dly.Vchcode && !x.IsSatisfyGiveaway && x.Count <= dly.GiveawayNum - prmogiveawaylistbasenum && x.Unit == 1));
             }
             // Gifts already meet or exceed the tier quantity, so no new gift is marked. Existing
             // gifts are only re-priced and re-stamped.
@@ -519,28 +519,28 @@ namespace Welrera.Retail.Promo.PromoResultImps
         {
             // The service object is built from the signed-in user, and each line triggers one
             // promotion lookup by voucher code.
-            PromotionBiz promotionBiz = new PromotionBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken, CurrentAuthHelper.CurrentUser.StoreID, (Action<int, int>)null);
+            PromotionBiz promotionBiz = new PromotionBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.AuthToken, CurrentAuthHelper.CurrentUser.StoreID, null);
             foreach (PtypeShowEntity ptype in promptypelist)
             {
                 PromotionShowEntity promotion = promotionBiz.GetDlyListByVchcodes(ptype.PromoVchCode);
                 // When a line's promotion is not a giveaway result, that line is skipped and the
                 // remaining lines are still checked.
-                if (((PromotionNdxEntity)promotion).ResultType != 5)
+                if (promotion.ResultType != 5)
                     continue;
-                PromotionDlyShowEntity promoshowdly = Enumerable.FirstOrDefault(Enumerable.Where(promotion.PromoShowDlyList, x => ((PromotiondlyEntity)x).Dlyorder == ptype.PromoDlyOrder));
+                PromotionDlyShowEntity promoshowdly = Enumerable.FirstOrDefault(Enumerable.Where(promotion.PromoShowDlyList, x => x.Dlyorder == ptype.PromoDlyOrder));
                 // A gift with no tier order cannot be matched to any rule and fails the check.
                 if (checksign == "giveaway" && string.IsNullOrEmpty(ptype.PromoDlyOrder))
                 {
                     result = false;
                     break;
                 }
-                if (promoshowdly != null && ((PromotionNdxEntity)promotion).Type == 3)
+                if (promoshowdly != null && promotion.Type == 3)
                 {
                     List<PtypeShowEntity> items;
                     if (checksign == "giveaway")
-                        items = Enumerable.ToList(Enumerable.Where(unpromptypelist, x => x.PromoVchCode == ((PromotiondlyEntity)promoshowdly).Vchcode && x.PromoDlyOrder == ((PromotiondlyEntity)promoshowdly).Dlyorder && !GiveawayResult.promogivelist.Contains(x)));
+                        items = Enumerable.ToList(Enumerable.Where(unpromptypelist, x => x.PromoVchCode == promoshowdly.Vchcode && x.PromoDlyOrder == promoshowdly.Dlyorder && !GiveawayResult.promogivelist.Contains(x)));
                     else
-                        items = Enumerable.ToList(Enumerable.Where(unpromptypelist, x => x.PromoVchCode == ((PromotiondlyEntity)promoshowdly).Vchcode && x.PromoDlyOrder == ((PromotiondlyEntity)promoshowdly).Dlyorder));
+                        items = Enumerable.ToList(Enumerable.Where(unpromptypelist, x => x.PromoVchCode == promoshowdly.Vchcode && x.PromoDlyOrder == promoshowdly.Dlyorder));
                     decimal gzAmount = items == null ? 0M : Enumerable.Sum(items, s => s.Count);
                     // This sums the count of every line under the same voucher code, so split
                     // lines for one promotion are measured together.
@@ -549,14 +549,14 @@ namespace Welrera.Retail.Promo.PromoResultImps
                     {
                         // The threshold is met by all lines combined, but more gifts are attached
                         // to this tier than it allows.
-                        if (quotiptypeamount >= ((PromotiondlyEntity)promoshowdly).Num && gzAmount > ((PromotiondlyEntity)promoshowdly).GiveawayNum)
+                        if (quotiptypeamount >= promoshowdly.Num && gzAmount > promoshowdly.GiveawayNum)
                         {
                             result = false;
                             break;
                         }
                         // A single line meeting Num on its own claims the tier's gifts, which
                         // removes them from the second pass.
-                        if (ptype.Count >= ((PromotiondlyEntity)promoshowdly).Num && gzAmount <= ((PromotiondlyEntity)promoshowdly).GiveawayNum)
+                        if (ptype.Count >= promoshowdly.Num && gzAmount <= promoshowdly.GiveawayNum)
                         {
                             GiveawayResult.promogivelist.Add(ptype);
                             GiveawayResult.givelist.AddRange(items);
@@ -571,13 +571,13 @@ namespace Welrera.Retail.Promo.PromoResultImps
                         break;
                     }
                 }
-                if (promoshowdly != null && ((PromotionNdxEntity)promotion).Type == 4)
+                if (promoshowdly != null && promotion.Type == 4)
                 {
                     List<PtypeShowEntity> items;
                     if (checksign == "giveaway")
-                        items = Enumerable.ToList(Enumerable.Where(unpromptypelist, x => x.PromoVchCode == ((PromotiondlyEntity)promoshowdly).Vchcode && x.PromoDlyOrder == ((PromotiondlyEntity)promoshowdly).Dlyorder && !GiveawayResult.promogivelist.Contains(x)));
+                        items = Enumerable.ToList(Enumerable.Where(unpromptypelist, x => x.PromoVchCode == promoshowdly.Vchcode && x.PromoDlyOrder == promoshowdly.Dlyorder && !GiveawayResult.promogivelist.Contains(x)));
                     else
-                        items = Enumerable.ToList(Enumerable.Where(unpromptypelist, x => x.PromoVchCode == ((PromotiondlyEntity)promoshowdly).Vchcode && x.PromoDlyOrder == ((PromotiondlyEntity)promoshowdly).Dlyorder));
+                        items = Enumerable.ToList(Enumerable.Where(unpromptypelist, x => x.PromoVchCode == promoshowdly.Vchcode && x.PromoDlyOrder == promoshowdly.Dlyorder));
                     decimal gzAmount = items == null ? 0M : Enumerable.Sum(items, s => s.Count);
                     decimal quotiptypeamount = Enumerable.Sum(Enumerable.Where(promptypelist, x => x.PromoVchCode == ptype.PromoVchCode), s => s.Count);
                     if (checksign == "giveaway" && gzAmount == 0M)
@@ -589,14 +589,14 @@ namespace Welrera.Retail.Promo.PromoResultImps
                     {
                         // Spending is this line's Price times the combined count of the voucher,
                         // not each line's own Price*Count.
-                        if (ptype.Price * quotiptypeamount >= ((PromotiondlyEntity)promoshowdly).Total && gzAmount > ((PromotiondlyEntity)promoshowdly).GiveawayNum)
+                        if (ptype.Price * quotiptypeamount >= promoshowdly.Total && gzAmount > promoshowdly.GiveawayNum)
                         {
                             result = false;
                             break;
                         }
                         // Unlike the Type 3 branch, there is no continue here. The loop simply
                         // moves on after the claim.
-                        if (ptype.Price * quotiptypeamount >= ((PromotiondlyEntity)promoshowdly).Total && gzAmount <= ((PromotiondlyEntity)promoshowdly).GiveawayNum)
+                        if (ptype.Price * quotiptypeamount >= promoshowdly.Total && gzAmount <= promoshowdly.GiveawayNum)
                         {
                             GiveawayResult.promogivelist.Add(ptype);
                             GiveawayResult.givelist.AddRange(items);

@@ -248,7 +248,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                                         // For example, a running sum of 5 against a target of 3
                                         // leaves a clone of 2.
                                         decimal numless = shimnum-faddcount;
-                                        var obj = promoptypelist[i].DeepClone() as PtypeShowEntity;
+                                        var obj = promoptypelist[i].DeepClone();
                                         obj.Count = numless;
                                         promoptypelist[i].Count = promoptypelist[i].Count - numless;
                                         ptypeEntityListall.Add(obj);
@@ -302,7 +302,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                                     // as gifts. For example, with a running sum of 7 and Num of 4,
                                     // the clone gets 3.
                                     numless = shimnum - useRule.Num;
-                                    var obj = promoptypelist[i].DeepClone() as PtypeShowEntity;
+                                    var obj = promoptypelist[i].DeepClone();
                                     obj.Count = numless;
                                     promoptypelist[i].Count = promoptypelist[i].Count - numless;
                                     SetGiveawayEntity(obj, useRule);
@@ -340,7 +340,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                                     if (shimnum > useRule.GiveawayNum)
                                     {
                                         numless = shimnum - useRule.GiveawayNum;
-                                        var obj = promoptypelist[i].DeepClone() as PtypeShowEntity;
+                                        var obj = promoptypelist[i].DeepClone();
                                         obj.Count = numless;
                                         promoptypelist[i].Count = useRule.GiveawayNum;
                                         SetGiveawayEntity(promoptypelist[i], useRule);
@@ -395,7 +395,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                                 if (shimnum > useRule.GiveawayNum)
                                 {
                                     numless = shimnum - useRule.GiveawayNum;
-                                    var obj = promoptypelist[i].DeepClone() as PtypeShowEntity;
+                                    var obj = promoptypelist[i].DeepClone();
                                     // A line already marked as a gift is repriced whole and not
                                     // split. Only a normal line has its surplus moved into a
                                     // clone.

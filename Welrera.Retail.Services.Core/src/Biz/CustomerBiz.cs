@@ -202,12 +202,12 @@ namespace Welrera.Retail.Services.Core.Biz
         public void DeleteVipStores(IDbConnection conn,IList<string> cusids)
         {
             var deletesql = @"delete from BF_VipUserCard_store where companyid=@companyid and vipcardid in @ids";
-            var vx=conn.ExecuteScalar(deletesql, new { companyid = companyId, ids = cusids });
+            conn.ExecuteScalar(deletesql, new { companyid = companyId, ids = cusids });
         }
         public void DeleteVipStoresByLocalIds(IDbConnection conn, IList<string> localids)
         {
             var deletesql = @"delete from BF_VipUserCard_store where companyid=@companyid and localcusid in @ids";
-            var vx = conn.ExecuteScalar(deletesql, new { companyid = companyId, ids = localids });
+            conn.ExecuteScalar(deletesql, new { companyid = companyId, ids = localids });
         }
 
         private List<CustomerEntity> GetExistsList(IDbConnection conn, IEnumerable<string> cusids)

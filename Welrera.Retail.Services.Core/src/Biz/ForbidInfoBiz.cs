@@ -176,7 +176,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 IDbTransaction tran = conn.BeginTransaction();
                 try
                 {
-                    SaveData(conn, (List<ForbidEntity>)remoteList);
+                    SaveData(conn, remoteList);
                     tran.Commit();
                 }
                 catch (Exception ex)

@@ -186,7 +186,7 @@ namespace Welrera.Retail.Services.Core.Biz
                 IDbTransaction tran = conn.BeginTransaction();
                 try
                 {
-                    SaveData(conn, (List<PtypeLimitScopeEntity>)remoteList);
+                    SaveData(conn, remoteList);
                     tran.Commit();
                 }
                 catch (Exception ex)

@@ -73,7 +73,7 @@ namespace Welrera.Retail.SysPlugin.ViewModel
                 }
                 AtypeKeyActions.Add(new KeyAction
                 {
-                    Name = ((PaymentTypeEntity)payment).FullName,
+                    Name = payment.FullName,
                     DefaultKeys = defkey
                 });
                 index++;

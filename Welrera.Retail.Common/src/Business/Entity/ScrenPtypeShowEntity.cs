@@ -253,7 +253,7 @@ namespace Welrera.Retail.Common.Business.Entity
             Prop3Name = string.Empty;
             Unit1 = entity.UnitName;
             // CastNumbers needs an explicit conversion to fit the decimal Count.
-            Count = (decimal)entity.CastNumbers;
+            Count = entity.CastNumbers;
             Price = entity.NumberPrice;
             // Discount is fixed at one and NumberPrice serves as both Price and JPrice. LightTotal
             // is copied from UseTotal, not computed from Count and Price.

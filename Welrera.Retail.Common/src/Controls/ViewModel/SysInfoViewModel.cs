@@ -213,7 +213,7 @@ namespace Welrera.Retail.Common.Controls.ViewModel
             //生成屏幕镜像
             var border = new Border();
             var vb = new VisualBrush();
-            vb.Visual = MainCanvas.Children[0] as Visual;
+            vb.Visual = MainCanvas.Children[0];
             vb.Stretch = Stretch.Uniform;
             ////生成灰色背景
             rect = new Rectangle();

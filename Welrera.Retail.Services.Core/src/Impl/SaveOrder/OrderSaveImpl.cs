@@ -53,7 +53,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
                 IDbTransaction transaction = conn.BeginTransaction();
                 try
                 {
-                    OrderEntity order = orderShow as OrderEntity;
+                    OrderEntity order = orderShow;
                     // A duplicate ID is rejected rather than overwritten, so saving the same order
                     // twice fails the second time.
                     bool haveOrder = CheckHaveOrder(order.ID, conn, order.CompanyID);
@@ -82,14 +82,14 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
 
                     //订单编号
                     if (orderShow.NeedUpdateNum)
-                        UpdateMaxNumber(conn, ((OrderEntity)orderShow).CompanyID, ((OrderEntity)orderShow).OrderType);
+                        UpdateMaxNumber(conn, orderShow.CompanyID, orderShow.OrderType);
 
                     // This check runs after the header insert, but the throw rolls that insert
                     // back. Details are always required. Payments may be empty only for a zero
                     // total or a draft.
-                    if (orderShow.OrderDetails.Count == 0 || (orderShow.OrderPayments.Count == 0 && order.SettleTotal != 0 && !((OrderEntity)orderShow).IsDraft))
+                    if (orderShow.OrderDetails.Count == 0 || (orderShow.OrderPayments.Count == 0 && order.SettleTotal != 0 && !orderShow.IsDraft))
                     {
-                        throw new Exception("商品明细为空或支付金额有异常：" + ((OrderEntity)orderShow).ID);
+                        throw new Exception("商品明细为空或支付金额有异常：" + orderShow.ID);
                     }
 
                     //更新单据详情，组合
@@ -166,7 +166,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
                 OrderAddBiz biz = new OrderAddBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.UserID, null);
 
                 var datas = new List<SyncUploadDataEntity<OrderShowEntity>>();
-                datas.Add(new SyncUploadDataEntity<OrderShowEntity>() { ETypeID = ((OrderEntity)order).CreatorId, Data = new List<OrderShowEntity> { order } });
+                datas.Add(new SyncUploadDataEntity<OrderShowEntity>() { ETypeID = order.CreatorId, Data = new List<OrderShowEntity> { order } });
 
                 response = biz.SaveData(datas);
             }
@@ -179,7 +179,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
                     FailedList = new List<SyncOrderFailedEntity>() { 
                         new SyncOrderFailedEntity(){
                             FailedType = 1,
-                            LocalNumber = ((OrderEntity)order).LocalNumber,
+                            LocalNumber = order.LocalNumber,
                             SyncMessage = ex.Message
                         }
                     }
@@ -232,10 +232,10 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
             {
                 // Parked sales are uploaded synchronously. A null response makes Save return
                 // false, although the local copy is already committed.
-                if (((OrderEntity)orderShowEntity).IsDraft)
+                if (orderShowEntity.IsDraft)
                 {
 
-                    RetailBillDraftBiz biz = new RetailBillDraftBiz(CurrentAuthHelper.CurrentUser.CompanyID, ((OrderEntity)orderShowEntity).CreatorId, VipNumberId);
+                    RetailBillDraftBiz biz = new RetailBillDraftBiz(CurrentAuthHelper.CurrentUser.CompanyID, orderShowEntity.CreatorId, VipNumberId);
                     var respose = OnlineSaveRetailBillDraft(biz, orderShowEntity);
                     if (respose != null)
                     {
@@ -255,13 +255,13 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
                         try
                         {
                             OrderAddBiz biz = new OrderAddBiz(CurrentAuthHelper.CurrentUser.CompanyID, CurrentAuthHelper.CurrentUser.UserID, null);
-                            Loger.WriteErrorLog(string.Format("结算保存，单据编号：{0}，抵扣积分：{1}，积分抵扣金额：{2}，储值消费：{3}，赠送积分：{4}", ((OrderEntity)orderShowEntity).LocalNumber, ((OrderEntity)orderShowEntity).IntegralExchange, ((OrderEntity)orderShowEntity).IntegralAmount, ((OrderEntity)orderShowEntity).VipcardAmount, ((OrderEntity)orderShowEntity).BonusPoints));
+                            Loger.WriteErrorLog(string.Format("结算保存，单据编号：{0}，抵扣积分：{1}，积分抵扣金额：{2}，储值消费：{3}，赠送积分：{4}", orderShowEntity.LocalNumber, orderShowEntity.IntegralExchange, orderShowEntity.IntegralAmount, orderShowEntity.VipcardAmount, orderShowEntity.BonusPoints));
 
                             AddOrdersResponse respose = OnlineSave(orderShowEntity);
                             biz.UpdateData(respose);
 
                             //更新挂单单号
-                            RetailBillDraftBiz drafBiz = new RetailBillDraftBiz(CurrentAuthHelper.CurrentUser.CompanyID, ((OrderEntity)orderShowEntity).CreatorId, VipNumberId);
+                            RetailBillDraftBiz drafBiz = new RetailBillDraftBiz(CurrentAuthHelper.CurrentUser.CompanyID, orderShowEntity.CreatorId, VipNumberId);
                             // Runs after the order upload so the parked sale's voucher code is
                             // updated from the uploaded order.
                             drafBiz.UpdateVchCode(orderShowEntity);
@@ -292,7 +292,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
             {
                 // The IsDraft=0 condition leaves parked sales untouched.
                 var sql = "update BF_Orders set IsLocalSaving=0 where id=@orderid and companyid=@companyid and IsDraft=0";
-                conn.Execute(sql, new { orderid = ((OrderEntity)orderShow).ID, companyid = ((OrderEntity)orderShow).CompanyID });
+                conn.Execute(sql, new { orderid = orderShow.ID, companyid = orderShow.CompanyID });
             }
         }
 
@@ -316,7 +316,7 @@ namespace Welrera.Retail.Services.Core.Impl.SaveOrder
             try
             {
                 var datas = new List<SyncUploadDataEntity<OrderShowEntity>>();
-                datas.Add(new SyncUploadDataEntity<OrderShowEntity>() { ETypeID = ((OrderEntity)order).CreatorId, Data = new List<OrderShowEntity> { order } });
+                datas.Add(new SyncUploadDataEntity<OrderShowEntity>() { ETypeID = order.CreatorId, Data = new List<OrderShowEntity> { order } });
 
                 response = biz.SaveData(datas);
             }
