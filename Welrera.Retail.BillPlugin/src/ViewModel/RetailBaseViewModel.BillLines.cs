@@ -325,7 +325,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         {
             // The dialog appears only when the product is serial-tracked, has no serial yet and
             // the serial field is shown; otherwise the item is added directly.
-            if ((pmodel.SnEnabled != 0) && string.IsNullOrWhiteSpace(pmodel.Snno) && (VisiSnno == Visibility.Visible))
+            if ((pmodel.SnEnabled != (int)SnEnableTypeEnum.UnEnable) && string.IsNullOrWhiteSpace(pmodel.Snno) && (VisiSnno == Visibility.Visible))
             {
                 var view = new InputSnno(
                     pmodel,
@@ -435,7 +435,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             }
             // Serial-tracked goods with serials on become Count single units, each with its own
             // UniqueNo. A fractional count gives only the whole units, e.g. 2.5 makes 2 lines.
-            if (IsEnableSerialNo() && pmodel.SnEnabled != 0)
+            if (IsEnableSerialNo() && pmodel.SnEnabled != (int)SnEnableTypeEnum.UnEnable)
             {
                 // Clones are made of pmodel, so the original object is not among the returned
                 // items.
@@ -463,7 +463,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         /// <param name="ptype">商品实体</param>
         private void SplitPtypeCount(PtypeShowEntity ptype)
         {
-            if (IsEnableSerialNo() && ptype.SnEnabled != 0)
+            if (IsEnableSerialNo() && ptype.SnEnabled != (int)SnEnableTypeEnum.UnEnable)
             {
                 if (!ptype.IsBarcodeScale && !ptype.IsWeight && !CurrentAuthHelper.CurrentUser.IsHomeTextile)
                 {

@@ -116,18 +116,18 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 // or a missing one, uses the lenient branch.
                 if (sysConfig != null && !string.IsNullOrWhiteSpace(sysConfig.ConfigValue) && sysConfig.ConfigValue.ToString() == "1")
                 {
-                    var enableList = PTypeModelList.Where(a => a.SnEnabled != 0);
+                    var enableList = PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable);
                     if (enableList == null || !enableList.Any()) return true;
 
                     //判断启用了序列号的商品是否录入序列号
-                    var nullSnno = PTypeModelList.Where(a => a.SnEnabled != 0 && string.IsNullOrWhiteSpace(a.Snno));
+                    var nullSnno = PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable && string.IsNullOrWhiteSpace(a.Snno));
                     if (nullSnno != null && nullSnno.Any())
                     {
                         TipMessageManager.ShowMessage("启用了序列号的商品未录入序列号，不能结算。");
                         return false;
                     }
 
-                    var tempList = PTypeModelList.Where(a => a.SnEnabled != 0).Select(a => a.Snno).ToList();
+                    var tempList = PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable).Select(a => a.Snno).ToList();
                     SerialNoBiz serialNoBiz = new SerialNoBiz(companyId);
                     if (orderType == VchTypes.RetailBill)
                     {
@@ -154,7 +154,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     else if ((int)orderType == (int)VchTypes.RetailChangeBill)
                     {
                         //非选中的商品判断是否在本店库存中
-                        tempList = PTypeModelList.Where(a => a.SnEnabled != 0 && !a.IsSelected).Select(a => a.Snno).ToList();
+                        tempList = PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable && !a.IsSelected).Select(a => a.Snno).ToList();
                         if (tempList.Count() != 0)
                         {
                             var storeSerilalNos = serialNoBiz.GetInStockSnnos(Convert.ToUInt64(CurrentAuthHelper.CurrentUser.StoreID), tempList.ToList());
@@ -164,7 +164,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                                 return false;
                             }
                         }
-                        tempList = PTypeModelList.Where(a => a.SnEnabled != 0 && a.IsSelected).Select(a => a.Snno).ToList();
+                        tempList = PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable && a.IsSelected).Select(a => a.Snno).ToList();
                         if (tempList.Count() != 0)
                         {
                             var serialNos = serialNoBiz.GetInStockSnnos(0, tempList);
@@ -179,12 +179,12 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 }
                 else
                 {
-                    var enableList = PTypeModelList.Where(a => a.SnEnabled != 0);
+                    var enableList = PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable);
                     if (enableList == null || !enableList.Any()) return true;
 
                     // In lenient mode, lines with no serial number are allowed. Only the serial
                     // numbers that were entered are checked.
-                    var tempList = PTypeModelList.Where(a => a.SnEnabled != 0 && !string.IsNullOrWhiteSpace(a.Snno)).Select(a => a.Snno);
+                    var tempList = PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable && !string.IsNullOrWhiteSpace(a.Snno)).Select(a => a.Snno);
                     if (tempList == null || !tempList.Any()) return true;
 
                     List<string> snnoList = tempList.ToList();
@@ -211,7 +211,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     else if ((int)orderType == (int)VchTypes.RetailChangeBill)
                     {
                         //非选中的商品判断是否在本店库存中
-                        tempList = PTypeModelList.Where(a => a.SnEnabled != 0 && !string.IsNullOrWhiteSpace(a.Snno) && !a.IsSelected).Select(a => a.Snno).ToList();
+                        tempList = PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable && !string.IsNullOrWhiteSpace(a.Snno) && !a.IsSelected).Select(a => a.Snno).ToList();
                         if (tempList.Count() != 0)
                         {
                             var storeSerilalNos = serialNoBiz.GetInStockSnnos(Convert.ToUInt64(CurrentAuthHelper.CurrentUser.StoreID), tempList.ToList());
@@ -221,7 +221,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                                 return false;
                             }
                         }
-                        tempList = PTypeModelList.Where(a => a.SnEnabled != 0 && !string.IsNullOrWhiteSpace(a.Snno) && a.IsSelected).Select(a => a.Snno).ToList();
+                        tempList = PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable && !string.IsNullOrWhiteSpace(a.Snno) && a.IsSelected).Select(a => a.Snno).ToList();
                         if (tempList.Count() != 0)
                         {
                             var serialNos = serialNoBiz.GetInStockSnnos(0, tempList.ToList());

@@ -160,7 +160,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 txtPtypeBox.Focus();
                 return;
             }
-            if (IsEnableSerialNo() && this.SelectItem.SnEnabled != 0)
+            if (IsEnableSerialNo() && this.SelectItem.SnEnabled != (int)SnEnableTypeEnum.UnEnable)
             {
                 TipMessageManager.ShowMessage("序列号商品不能修改数量");
                 txtPtypeBox.Focus();
@@ -282,7 +282,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
 
             // Serial editing applies only to serial-tracked, non-combo lines, and only while the
             // serial column is visible.
-            if (this.SelectItem.SnEnabled == 0) return;
+            if (this.SelectItem.SnEnabled == (int)SnEnableTypeEnum.UnEnable) return;
             if (this.SelectItem.IsCombos) return;
             InputSnno inpSnno = new InputSnno(this.SelectItem, new Action<PtypeShowEntity>(arg =>
             {
@@ -315,7 +315,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         {
             // When serial numbers are enabled, serial-tracked lines cannot change quantity. Each
             // unit carries its own serial number.
-            if (IsEnableSerialNo() && this.SelectItem != null && this.SelectItem.SnEnabled != 0 && type == "数量")
+            if (IsEnableSerialNo() && this.SelectItem != null && this.SelectItem.SnEnabled != (int)SnEnableTypeEnum.UnEnable && type == "数量")
             {
                 TipMessageManager.ShowMessage("序列号商品不能修改数量");
             }          
@@ -695,7 +695,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // Serial entry is asked for only when serial numbers are enabled in the system config,
             // the item is serial-tracked and it has no serial yet.
             if (snflag != null && !string.IsNullOrWhiteSpace(snflag.ConfigValue) && snflag.ConfigValue == "1"
-                && ptype.SnEnabled != 0 && string.IsNullOrWhiteSpace(ptype.Snno))
+                && ptype.SnEnabled != (int)SnEnableTypeEnum.UnEnable && string.IsNullOrWhiteSpace(ptype.Snno))
             {
                 EditSnno editSnno = new EditSnno();
                 editSnno.AddOk(new Action<object>(par =>

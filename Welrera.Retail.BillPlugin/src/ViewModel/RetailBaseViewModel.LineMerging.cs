@@ -93,7 +93,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
         /// </summary>
         private bool IsHasSamePtype()
         {
-            var snnoList = this.PTypeModelList.Where(a => a.SnEnabled != 0 && !string.IsNullOrWhiteSpace(a.Snno)).Select(a => a.Snno);
+            var snnoList = this.PTypeModelList.Where(a => a.SnEnabled != (int)SnEnableTypeEnum.UnEnable && !string.IsNullOrWhiteSpace(a.Snno)).Select(a => a.Snno);
             if (snnoList == null || !snnoList.Any()) return false;
             SerialNoBiz serialNoBiz = new SerialNoBiz(RetailBaseViewModel.companyId);
             var serialnoList = serialNoBiz.GetSnnoList(orderType, Convert.ToUInt64(CurrentAuthHelper.CurrentUser.StoreID), snnoList.ToList());

@@ -632,8 +632,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // An empty discount means 1, that is, no discount.
             model.Discount = string.IsNullOrWhiteSpace(InputDiscount) ? 1 : decimal.Parse(InputDiscount);
             model.OrderType = (int)VchTypes.RetailBill;
-            model.ReturnType = 0;
-            model.UploadStatus = 0;
+            model.ReturnType = (int)ReturnTypeEnum.UnKnow;
+            model.UploadStatus = (int)UploadStatusEnum.UnUpload;
             model.OriginalOrderID = string.Empty;
             model.BonusPoints = decimal.Parse(AddPoints.ToString());
             model.IntegralAmount = 0;

@@ -184,7 +184,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     this.NowPoints = VipMemberBusiness.VipMemberEntity.Points.GetDecimalFormat(4);
                     // Stored balance can only be used for members with PlatformType -1, and only
                     // while online.
-                    if (VipMemberBusiness.VipMemberEntity.PlatformType == -1)
+                    if (VipMemberBusiness.VipMemberEntity.PlatformType == (int)Common.CommonEnums.PlatformTypeEnum.LocalVip)
                     {
                         if (ClientUtils.ServerConnected())
                         {
@@ -256,8 +256,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             model.InputPreference = preference;
             model.Discount = string.IsNullOrWhiteSpace(this.InputDiscount) ? 1 : decimal.Parse(this.InputDiscount);
             model.OrderType = (int)VchTypes.RetailChangeBill;
-            model.ReturnType = 0;
-            model.UploadStatus = 0;
+            model.ReturnType = (int)ReturnTypeEnum.UnKnow;
+            model.UploadStatus = (int)UploadStatusEnum.UnUpload;
             model.OriginalOrderID = orderid;
             model.BonusPoints = decimal.Parse(this.AddPoints.ToString());
             model.IntegralAmount = 0;

@@ -114,9 +114,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 {
                     // Platform type -1 is shown as local and 17 as online; any other value shows a
                     // blank label.
-                    if (item.PlatformType == -1)
+                    if (item.PlatformType == (int)Common.CommonEnums.PlatformTypeEnum.LocalVip)
                         item.PlatformTypeName = "本地";
-                    else if (item.PlatformType == 17)
+                    else if (item.PlatformType == (int)Common.CommonEnums.PlatformTypeEnum.OnLineVip)
                         item.PlatformTypeName = "线上";
                     else
                         item.PlatformTypeName = "";

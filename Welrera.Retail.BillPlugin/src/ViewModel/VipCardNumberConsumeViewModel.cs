@@ -682,9 +682,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             model.InputPreference = decimal.Zero;//输入金额的优惠
             model.Discount = decimal.One;//单据折扣
             // Order type 12 marks this local order as a card-visit consumption.
-            model.OrderType = 12;//次卡消费
-            model.ReturnType = 0;
-            model.UploadStatus = 0;
+            model.OrderType = (int)VchTypes.RetailBill;//次卡消费
+            model.ReturnType = (int)ReturnTypeEnum.UnKnow;
+            model.UploadStatus = (int)UploadStatusEnum.UnUpload;
             model.OriginalOrderID = string.Empty;//原单号
             model.BonusPoints = decimal.Zero;
             model.IntegralAmount = decimal.Zero;

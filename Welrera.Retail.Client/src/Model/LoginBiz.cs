@@ -10,6 +10,7 @@ using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Entity.Enum;
 using Welrera.Retail.Services.Core.Biz;
+using Welrera.Retail.Services.Core.Entity;
 using Welrera.Retail.Services.Core.Utils;
 using CentralApiSdk.Response;
 
@@ -284,7 +285,7 @@ namespace Welrera.Retail.Client.Model
                 SaleTotal = 0,
                 ReturnCount = 0,
                 ReturnTotal = 0,
-                UploadStatus = 0,
+                UploadStatus = (int)WorkShiftUploadStatus.Uploading,
                 EndTime = null
             };
 

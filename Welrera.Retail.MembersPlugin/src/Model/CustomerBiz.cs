@@ -74,7 +74,7 @@ namespace Welrera.Retail.MembersPlugin.Model
                 ModifiedTime = DateTime.Now,
                 NeedUpload = true,
                 CreatorID = CurrentAuthHelper.CurrentUser.UserID,
-                PlatformType = -1,
+                PlatformType = (int)Common.CommonEnums.PlatformTypeEnum.LocalVip,
                 PhoneNumber = model.PhoneNumber,
                 VipPassword = model.VipPassWord,
                 StoreIds = model.OtBeds.Where(x => x.IsSelected == true && x.Title != "全部").Select(x => Convert.ToUInt64(x.Id)).ToList()
@@ -163,9 +163,9 @@ namespace Welrera.Retail.MembersPlugin.Model
             foreach (var item in entities)
             {
                 // -1 is shown as 本地 and 17 as 线上. Any other platform gets a blank name.
-                if (item.PlatformType == -1)
+                if (item.PlatformType == (int)Common.CommonEnums.PlatformTypeEnum.LocalVip)
                     item.PlatformTypeName = "本地";
-                else if (item.PlatformType == 17)
+                else if (item.PlatformType == (int)Common.CommonEnums.PlatformTypeEnum.OnLineVip)
                     item.PlatformTypeName = "线上";
                 else
                     item.PlatformTypeName = "";

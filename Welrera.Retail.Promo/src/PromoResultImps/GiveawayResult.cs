@@ -76,7 +76,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
             // Qualifying lines are the non-gift lines tagged with this promotion's voucher code,
             // ordered by largest count first.
             List<PtypeShowEntity> promoPtypes = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(ptypeEntityListall, x => x.PromoVchCode == dly.Vchcode && !x.IsGiveaway), o => o.Count));
-            if (promo.Type == 3)
+            if (promo.Type == (int)PromoType.OverNum)
             {
                 decimal prmoentitynum = promoPtypes == null ? 0M : Enumerable.Sum(promoPtypes, s => s.Count);
                 // Tiers at or below the triggering tier, highest Num first. FirstOrDefault over
@@ -128,7 +128,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
             }
             // Only the Type 3 branch runs before this point, and this return ends the method for
             // every type except 4.
-            if (promo.Type != 4)
+            if (promo.Type != (int)PromoType.OverTotal)
                 return;
             decimal prmoentitytotal = promoPtypes == null ? 0M : Enumerable.Sum(promoPtypes, s => s.Price * s.Count);
             List<PromotionDlyShowEntity> totalsendrules = Enumerable.ToList(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => x.Total <= dly.Total), x => x.Total));
@@ -328,7 +328,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
             // actually gives that item away.
             if (ptype != null && Enumerable.ToList(Enumerable.Where(promo.PromoShowDlyList, x => x.GiveawayId == ptype.Id)).Count > 0)
                 findptypeid = ptype.Id;
-            if (prmoentitynum >= dly.Num && promo.Type == 3)
+            if (prmoentitynum >= dly.Num && promo.Type == (int)PromoType.OverNum)
             {
                 PromotionDlyShowEntity previouspromo = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(promo.PromoShowDlyList, x => x.Num < dly.Num && x.GiveawayId == findptypeid), x => x.Num));
                 // A lower tier is not used when its gift quantity is already covered, or when the
@@ -368,7 +368,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                 if (basePtype == null)
                     basePtype = Enumerable.FirstOrDefault(Enumerable.Where(ptypeEntityListall, x => x.Id == findptypeid && x.PromoVchCode == dly.Vchcode && !x.IsSatisfyGiveaway && x.Count <= dly.GiveawayNum - prmogiveawaylistbasenum && x.Unit == 1));
             }
-            if (prmoentitytotal >= dly.Total && promo.Type == 4)
+            if (prmoentitytotal >= dly.Total && promo.Type == (int)PromoType.OverTotal)
             {
                 PtypeShowEntity basemallptype = Enumerable.FirstOrDefault(Enumerable.OrderByDescending(Enumerable.Where(promoPtypes, x => x.Id == findptypeid), x => x.Count));
                 // With no qualifying line of the gift item, the price is 0 and the spending checks
@@ -525,7 +525,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                 PromotionShowEntity promotion = promotionBiz.GetDlyListByVchcodes(ptype.PromoVchCode);
                 // When a line's promotion is not a giveaway result, that line is skipped and the
                 // remaining lines are still checked.
-                if (promotion.ResultType != 5)
+                if (promotion.ResultType != (int)PromoResultType.Giveaway)
                     continue;
                 PromotionDlyShowEntity promoshowdly = Enumerable.FirstOrDefault(Enumerable.Where(promotion.PromoShowDlyList, x => x.Dlyorder == ptype.PromoDlyOrder));
                 // A gift with no tier order cannot be matched to any rule and fails the check.
@@ -534,7 +534,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                     result = false;
                     break;
                 }
-                if (promoshowdly != null && promotion.Type == 3)
+                if (promoshowdly != null && promotion.Type == (int)PromoType.OverNum)
                 {
                     List<PtypeShowEntity> items;
                     if (checksign == "giveaway")
@@ -571,7 +571,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                         break;
                     }
                 }
-                if (promoshowdly != null && promotion.Type == 4)
+                if (promoshowdly != null && promotion.Type == (int)PromoType.OverTotal)
                 {
                     List<PtypeShowEntity> items;
                     if (checksign == "giveaway")

@@ -73,7 +73,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
             // plus the lines being updated.
             var unpromoptypelist = ptypeEntityListall.Where(x => (x.PromoVchCode == promo.Vchcode && x.IsGiveaway) || updatePtypeList.Contains(x)).ToList();
             var unpromoptypetypeids = unpromoptypelist.Select(x => x.Id).ToList();
-            if (promo.Type == 3)
+            if (promo.Type == (int)PromoType.OverNum)
             {
                 foreach (var item in useRuleList.OrderBy(x => x.GiveawayNum))
                 {
@@ -98,7 +98,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
                 }
                 HandleGiveaway(ptypeEntityListall, availableRuleList, updatePtypeList);
             }
-            if (promo.Type == 4)
+            if (promo.Type == (int)PromoType.OverTotal)
             {                
                 foreach (var item in useRuleList.OrderBy(x => x.GiveawayNum))
                 {

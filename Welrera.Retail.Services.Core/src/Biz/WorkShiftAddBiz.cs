@@ -239,7 +239,7 @@ namespace Welrera.Retail.Services.Core.Biz
             {
                 sqlParams.Add(new
                 {
-                    UploadStatus = 1,
+                    UploadStatus = (int)WorkShiftUploadStatus.Uploaded,
                     UploadTime = Convert.ToDateTime(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")),
                     companyid = companyId,
                     id = item

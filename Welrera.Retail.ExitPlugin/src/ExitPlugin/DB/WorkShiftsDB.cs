@@ -4,6 +4,7 @@ using System.Linq;
 using Welrera.Retail.Common;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
+using Welrera.Retail.Services.Core;
 using Welrera.Retail.Services.Core.Impl.SaveWorkShift;
 using Dapper;
 using Dapper.Contrib.Extensions;
@@ -40,7 +41,7 @@ namespace Welrera.Retail.ExitPlugin.DB
                                           @"Select orders.*,pay.total as CashTotal From BF_Orders orders 
                                           Inner Join BF_OrderPayments pay On orders.id=pay.orderid And paymenttypeid=@PayId
                                           Where orders.workId=@WorkId And orders.CompanyId=@CompanyId And orders.OrderType=@OrderType And orders.IsDraft=0",
-                    new { PayId = cashId, WorkId = workId, OrderType = 12, CompanyId = companyId }).ToList();
+                    new { PayId = cashId, WorkId = workId, OrderType = ConstKey.ORDERTYPE_SALE, CompanyId = companyId }).ToList();
                 return result;
             }
         }
@@ -56,7 +57,7 @@ namespace Welrera.Retail.ExitPlugin.DB
             }
         }
 
-        public List<OrderPaymentsEntity> GetOrderPaymentsEntities(string companyId, string workId, int orderType = 12)
+        public List<OrderPaymentsEntity> GetOrderPaymentsEntities(string companyId, string workId, int orderType = ConstKey.ORDERTYPE_SALE)
         {
             using (var conn = DbCreator.GetOpenConn())
             {

@@ -12,6 +12,7 @@ using Welrera.Retail.Common.Utils;
 using System.Data;
 using Welrera.Retail.Services.Core.Utils;
 using Welrera.Retail.Entity;
+using Welrera.Retail.Entity.Enum;
 using Dapper;
 
 namespace Welrera.Retail.Services.Core.Impl.Query
@@ -56,7 +57,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                 GetPGRequest.StoreId = storeid;
                 // Document type 62 is the same type ID used for the local number counter after a
                 // successful add.
-                GetPGRequest.Vchtype = 62;
+                GetPGRequest.Vchtype = (int)VchTypes.RetailPurchaseGoods;
 
                 var rst = client.Execute(GetPGRequest, userToken);
                 if (rst != null && rst.Response != null && rst.Response.Status)

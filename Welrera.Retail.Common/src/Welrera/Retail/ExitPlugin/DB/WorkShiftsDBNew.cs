@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
+using Welrera.Retail.Entity.Enum;
 using Dapper;
 
 namespace Welrera.Retail.ExitPlugin.DB {
@@ -41,7 +42,7 @@ namespace Welrera.Retail.ExitPlugin.DB {
                         @"Select orders.*,pay.total as CashTotal From BF_Orders orders 
                                           Inner Join BF_OrderPayments pay On orders.id=pay.orderid And paymenttypeid=@PayId
                                           Where orders.workId=@WorkId And orders.CompanyId=@CompanyId And orders.OrderType=@OrderType And orders.IsDraft=0",
-                        new {PayId = payId, WorkId = workId, OrderType = 12, CompanyId = companyId}).ToList();
+                        new {PayId = payId, WorkId = workId, OrderType = (int)VchTypes.RetailBill, CompanyId = companyId}).ToList();
             }
         }
 
@@ -60,7 +61,7 @@ namespace Welrera.Retail.ExitPlugin.DB {
         /// Sums payments per payment type for one order type (12 by default) in one shift, skipping
         /// drafts.
         /// </summary>
-        public List<OrderPaymentsEntity> GetOrderPaymentsEntities(string companyId, string workId, int orderType = 12) {
+        public List<OrderPaymentsEntity> GetOrderPaymentsEntities(string companyId, string workId, int orderType = (int)VchTypes.RetailBill) {
             using (var conn = DbCreator.GetOpenConn()) {
                 // Totals are summed as total*100.0, then cast and divided by 100. For example,
                 // 0.10 + 0.20 is summed as 10 + 20 = 30 and returned as 0.30. An order with no
