@@ -173,7 +173,7 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 }
             }
             PtypeShowEntity gobi = null;
-            //BUG21552 存在套餐商品的情况强制不排序
+            //存在套餐商品的情况强制不排序
             bool isHaveCombos = ptypeEntityList.Where(x => x.IsCombos).Any();
             // Non-short-circuit & is used, but both operands are plain bools, so the result is the
             // same as &&.

@@ -385,7 +385,6 @@ namespace Welrera.Retail.Promo.PromoResultImps
                         decimal shimnum = 0;
                         decimal allpromonum = updateList.Sum(x => x.Count);
                         i = 0;
-                        //wan-5845--begin   
                         for (; i < promoptypelist.Count; i++)
                         {
                             shimnum += promoptypelist[i].Count;
@@ -419,7 +418,6 @@ namespace Welrera.Retail.Promo.PromoResultImps
                                 useRule.GiveawayNum -= entity.Count;
                             }
                         }
-                        //wan-5845--end
                     }
                     if (isexit)
                     {
@@ -443,7 +441,7 @@ namespace Welrera.Retail.Promo.PromoResultImps
             addEntity.PromoVchCode = useRule.Vchcode;
             addEntity.PromoDlyOrder = useRule.Dlyorder;
             addEntity.IsCombos = false;
-            /*wan-5469 psst添加商品时里面携带的字段影响了之后不同数量的添加(rule limit)*/
+            /*psst添加商品时里面携带的字段影响了之后不同数量的添加(rule limit)*/
             addEntity.IsGiveaway = true;
             addEntity.LightTotal = addEntity.JPrice * addEntity.Count;
             return addEntity;
