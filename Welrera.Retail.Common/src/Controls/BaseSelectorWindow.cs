@@ -25,13 +25,12 @@ namespace Welrera.Retail.Common.Controls
             var grid = sender as DataGrid;
             if (grid == null)
                 return;
-            var gridLocal = grid;
-            if (gridLocal.Items.Count == 1 || loadIndex == -1)
+            if (grid.Items.Count == 1 || loadIndex == -1)
             {
                 if (loadIndex == -1)
                     loadIndex = 0;
                 // The container can be null if row 0 is not yet generated; then nothing is selected.
-                var targetRow = (DataGridRow)gridLocal.ItemContainerGenerator.ContainerFromIndex(0);
+                var targetRow = (DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(0);
                 if (targetRow == null)
                 {
                     if (loadIndex == 0)
@@ -39,7 +38,7 @@ namespace Welrera.Retail.Common.Controls
                     return;
                 }
                 targetRow.IsSelected = true;
-                if (gridLocal.Items.Count == 1)
+                if (grid.Items.Count == 1)
                 {
                     // While a row is still loading its cells are usually not built, so a null
                     // presenter sends focus to btnInput instead.
