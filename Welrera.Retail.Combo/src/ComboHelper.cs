@@ -137,9 +137,9 @@ namespace Welrera.Retail.Combo
         }
 
         /// <summary>
-        /// 达到促销条件后重建数据！
+        /// 达到促销条件后重建数据！返回选中行的新序号
         /// </summary>
-        public static void RebuildByAddList(IList<PtypeShowEntity> ptypeEntityList, List<PtypeShowEntity> addList, List<PtypeShowEntity> notPromoList, int Gobindex)
+        public static int RebuildByAddList(IList<PtypeShowEntity> ptypeEntityList, List<PtypeShowEntity> addList, List<PtypeShowEntity> notPromoList, int Gobindex)
         {
             // 将原商品列表临时保存
             var tempptypelist = ptypeEntityList.DeepClone();
@@ -190,7 +190,7 @@ namespace Welrera.Retail.Combo
                     }
                 }
             }
-
+            return Gobindex;
         }
 
         /// <summary>

@@ -112,9 +112,9 @@ namespace Welrera.Retail.Entity
             return this.MemberwiseClone();
         }
 
-        public PtypeShowEntity CloneEntity()
+        public DlyOtherObShowEntity CloneEntity()
         {
-            return this.Clone() as PtypeShowEntity;
+            return this.Clone() as DlyOtherObShowEntity;
         }
 
         /// <summary>

@@ -166,6 +166,11 @@ namespace Welrera.Retail.Tests
             var draft = Assert.Single(server.Drafts);
             Assert.Equal(online.VchCode, draft.VchCode.ToString());
             Assert.Equal(24m, draft.Total);
+            // a draft that the server sends without its lines is still listed
+            var draftLines = draft.Details;
+            draft.Details = null;
+            Assert.Single(orders.GetBills(new QueryOrderBillParam(VchTypes.BillDraft) { StoreId = 10 }));
+            draft.Details = draftLines;
             var fromServer = Assert.Single(orders.GetBills(new QueryOrderBillParam(VchTypes.BillDraft) { StoreId = 10 }));
             Assert.Equal(online.ID, fromServer.ID);
             Assert.Equal(2m, Assert.Single(fromServer.OrderDetails).Count);

@@ -135,6 +135,8 @@ namespace Welrera.Retail.Tests
             {
                 Assert.Equal(1, conn.ExecuteScalar<int>("select UploadStatus from BF_Orders where ID='11'"));
             }
+            // this till holds no product 2001: the line keeps the brand the server sends
+            server.Orders.Single().OrderDetails.Single().Brand = "农夫";
             var found = new OrderQueryByNumber().OnlineExcute(new QueryOrderBillParam(VchTypes.RetailBill)
             {
                 Number = "LS0001", StoreId = 10, CompanyId = Company, BeginDate = DateTime.Now.AddDays(-1), EndDate = DateTime.Now.AddDays(1)
@@ -142,6 +144,7 @@ namespace Welrera.Retail.Tests
             var order = Assert.Single(found);
             Assert.Equal(14m, order.Total);
             Assert.Equal(7m, Assert.Single(order.OrderDetails).Count);
+            Assert.Equal("农夫", order.OrderDetails[0].Brand);
         }
 
         [Fact]

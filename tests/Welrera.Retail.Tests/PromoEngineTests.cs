@@ -113,6 +113,8 @@ namespace Welrera.Retail.Tests
             Assert.Equal(15m, RunPromo(minus, Line("1", 60, 2, 1))["20"].Preference);
             var overNum = Promo(PromoType.OverNum, PromoResultType.Minus, new PromotionDlyShowEntity { Num = 2, Preference = 5 });
             Assert.Equal(5m, RunPromo(overNum, Line("1", 60, 2, 1))["20"].Preference);
+            // the quantity tier counts pieces, not money: two pieces at 0.50 meet it as well
+            Assert.Equal(5m, RunPromo(overNum, Line("1", 0.5m, 2, 1))["20"].Preference);
 
             var special = Promo(PromoType.SPrice, PromoResultType.Discount, new PromotionDlyShowEntity(), 45);
             a = Line("1", 60, 2, 1);
@@ -196,14 +198,17 @@ namespace Welrera.Retail.Tests
             return line;
         }
 
-        private static void RunCombos(PTypeComboEntity combo, List<PtypeShowEntity> lines)
+        private static List<ICombo> RunCombos(PTypeComboEntity combo, List<PtypeShowEntity> lines, int selectedIndex = 0)
         {
             // Cuid's first use reads the Windows volume serial through kernel32, which Mono lacks: start it as initialised.
             typeof(Cuid).GetField("inited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-            foreach (var executer in new ComboFac().CreateComboExecuteList())
+            var executers = new ComboFac().CreateComboExecuteList();
+            foreach (var executer in executers)
             {
+                executer.Gobindex = selectedIndex;
                 executer.OperateOrderPtype(combo, lines);
             }
+            return executers;
         }
 
         /// <summary>
@@ -234,10 +239,13 @@ namespace Welrera.Retail.Tests
             var scale = SkuLine("1", "0", 25, 0.5m, 3);
             scale.IsBarcodeScale = true;
             var lines = new List<PtypeShowEntity> { SkuLine("1", "0", 25, 1, 1), SkuLine("2", "0", 6, 2, 2), scale };
-            RunCombos(SkuCombo(PTypeComboTypeEnum.CCC, "0", "0"), lines);
+            // the weighed line is the selected one (Index 3)
+            var normal = RunCombos(SkuCombo(PTypeComboTypeEnum.CCC, "0", "0"), lines, 3).Single(x => x is Welrera.Retail.Combo.ComboImps.ComboPromo);
 
             Assert.Single(lines, x => x.IsCombos);
             Assert.Single(lines, x => x.IsBarcodeScale);
+            // the selection follows the weighed line to its new number
+            Assert.Equal(scale.Index, normal.Gobindex);
         }
 
         /// <summary>

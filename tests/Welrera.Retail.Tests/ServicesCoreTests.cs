@@ -18,6 +18,7 @@ using Welrera.Retail.Common.Utils;
 using Welrera.Retail.Entity;
 using Welrera.Retail.Services.Core;
 using Welrera.Retail.Services.Core.Biz;
+using Welrera.Retail.Services.Core.Entity;
 using Welrera.Retail.Services.Core.Impl.SaveOrder;
 using Welrera.Retail.Services.Core.Utils;
 using Xunit;
@@ -125,6 +126,40 @@ namespace Welrera.Retail.Tests
             return order;
         }
 
+        /// <summary>
+        /// An order-upload sync that only runs the given work; onThirdLook runs at its third look at its type, which
+        /// SyncData takes after reading the status of a full sync and before marking it running.
+        /// </summary>
+        private sealed class WatchedSync : IBaseSyncBiz
+        {
+            private readonly Action onThirdLook, work;
+            private int looks;
+
+            public WatchedSync(Action onThirdLook, Action work)
+            {
+                this.onThirdLook = onThirdLook;
+                this.work = work;
+            }
+
+            public SyncType GetSyncType
+            {
+                get
+                {
+                    if (++looks == 3 && onThirdLook != null) onThirdLook();
+                    return SyncType.OrdersAdd;
+                }
+            }
+
+            public string Msg { get; set; }
+            public int ErrorCode { get; set; }
+
+            public bool DoSyncData(SyncCurrentStatusEntity syncStatusEntity)
+            {
+                work();
+                return true;
+            }
+        }
+
         [Fact]
         public void DownloadSyncWritesWatermarkAndLogAndRefusesASecondRunWhileRunning()
         {
@@ -163,6 +198,22 @@ namespace Welrera.Retail.Tests
                 Assert.Equal("已存在同步实例，本次跳过", nested.ResMessage);
                 Assert.Equal(4, server.Calls.Count);
             }
+
+            // a second caller that comes while the first has read the status but not yet marked it running is skipped
+            int runs = 0;
+            new SyncFactory(Company, "tok").SyncData(new WatchedSync(null, () => runs++));
+            var paused = new ManualResetEventSlim();
+            var secondRan = new ManualResetEventSlim();
+            var secondAnswered = new ManualResetEventSlim();
+            var firstRun = System.Threading.Tasks.Task.Run(() => new SyncFactory(Company, "tok").SyncData(
+                new WatchedSync(() => { paused.Set(); secondRan.Wait(1000); }, () => { Interlocked.Increment(ref runs); secondAnswered.Wait(5000); }), true));
+            paused.Wait();
+            SyncResultEntity secondRun = new SyncFactory(Company, "tok").SyncData(new WatchedSync(null, () => { Interlocked.Increment(ref runs); secondRan.Set(); }));
+            secondAnswered.Set();
+
+            Assert.True(firstRun.Result.IsSuccessed, firstRun.Result.ResMessage);
+            Assert.Equal("已存在同步实例，本次跳过", secondRun.ResMessage);
+            Assert.Equal(2, runs);
         }
 
         [Fact]

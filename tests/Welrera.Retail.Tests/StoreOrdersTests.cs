@@ -98,7 +98,7 @@ namespace Welrera.Retail.Tests
         [Fact]
         public void SelfPickupOrderIsSentOnlyWithItsPickupCode()
         {
-            using (new StandInServer())
+            using (var standIn = new StandInServer())
             {
                 var biz = new OrderNoticeBiz();
                 var query = new EshopDeliverQueryParam { StoreId = "10", SendType = 7, QueryType = EshopDeliveryQueryType.Mobile, BeginTime = DateTime.Now.AddDays(-7).Date, EndTime = DateTime.Now };
@@ -110,6 +110,11 @@ namespace Welrera.Retail.Tests
                 send.QR = "123456";
                 Assert.True(biz.OrderVerify(send, out error), error);
                 Assert.Equal(EshopDeliveryProcessStatus.Sent, Assert.Single(biz.GetOrdersByCondition(query)).ProcessStatus);
+
+                // an order that failed the audit (status -1) is listed with that status
+                standIn.Server.Data.EshopOrders.Single(o => o.SendType == 8).OrderStatus = -1;
+                query.SendType = 8;
+                Assert.Equal(-1, Assert.Single(biz.GetOrdersByCondition(query)).OrderStatus);
             }
         }
 

@@ -36,7 +36,7 @@ namespace CentralApiSdk.Domain
         /// <summary>
         /// 当前订单状态（0：未审核；1：已审核;2：已导入；-1：审核失败）
         /// </summary>
-        public uint OrderStatus { get; set; }
+        public int OrderStatus { get; set; }
 
         /// <summary>
         /// 处理状态（0：未处理 10：已处理全部订单 11：已处理部分订单 20：订单全部失败 21：订中部分失败）

@@ -156,7 +156,7 @@ namespace CentralApiSdk.Domain
         /// <summary>
         /// 成分0-销售折扣 1-是赠品 2-是捡货
         /// </summary>
-        public bool pstatus { set; get; }
+        public int pstatus { set; get; }
 
         /// <summary>
         /// 换算数量

@@ -70,9 +70,9 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             string strQty = (value != null ? value.ToString() : null) ?? "";
             if (string.IsNullOrEmpty(strQty))
             {
-                // Empty input converts back to zero, mirroring Convert where zero is shown as
-                // empty. This returns a boxed int, not a decimal.
-                return 0;
+                // Empty input converts back to a decimal zero, mirroring Convert where zero is
+                // shown as empty.
+                return 0m;
             }
             // Uses the current thread culture, not the culture argument; text that is not a number
             // throws a FormatException.

@@ -63,7 +63,12 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             // cleared so the exchange gets a number of its own.
             viewEntity.Message = "--原单号-" + order.LocalNumber;
             order.LocalNumber = string.Empty;
-            order.EtypeEntity = RetailBaseViewModel.SelectedEmployeeEntity;
+            // The order's own employee, looked up on confirm, is kept; the selected one stands in
+            // only where the order has none.
+            if (order.EtypeEntity == null || string.IsNullOrEmpty(order.EtypeEntity.ID))
+            {
+                order.EtypeEntity = RetailBaseViewModel.SelectedEmployeeEntity;
+            }
             viewEntity.View = new ReturnBack(order);
             MessagerManager.SendMessage(new MainMessage { Type = MessageType.反向操作, Sender = viewEntity });
         }

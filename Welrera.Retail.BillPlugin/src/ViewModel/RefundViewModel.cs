@@ -161,28 +161,28 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                     AddPoints = StringUtils.GetDecimalFormat(billModel.BonusPoints, 4);
                 }
                 else SetAddPoints(VchTypes.RetailBackBill);
-
-                // A recalled bill is locked against free editing, and that locked state (CanEnable
-                // false) is what later makes SetOrderCombos copy the bill's combos.
-                SetEnable(false);
-                // Combo lines come first, then lines grouped by promotion code and Prop1Id, which
-                // keeps the rows of one bundle together in the grid.
-                billModel.OrderDetails = billModel.OrderDetails.OrderByDescending(x => x.IsCombos).ThenByDescending(x => x.PromoVchCode).ThenByDescending(x => x.Prop1Id).ToList();
-
-                if (billModel.ComboShowEntities != null)
-                {
-                    GetBillCombos = billModel.ComboShowEntities;
-                }
-                // Without combo records the IsCombos flags on the lines cannot be matched to any
-                // bundle, so they are cleared.
-                if(billModel.ComboShowEntities == null || billModel.ComboShowEntities.Count()==0)
-                {
-                    billModel.OrderDetails.ForEach(x => { x.IsCombos = false;});
-                }
-
-                PTypeModelList = new System.Collections.ObjectModel.ObservableCollection<PtypeShowEntity>(billModel.OrderDetails);
-                InitIndex();
             }
+
+            // A recalled bill is locked against free editing, and that locked state (CanEnable
+            // false) is what later makes SetOrderCombos copy the bill's combos.
+            SetEnable(false);
+            // Combo lines come first, then lines grouped by promotion code and Prop1Id, which
+            // keeps the rows of one bundle together in the grid.
+            billModel.OrderDetails = billModel.OrderDetails.OrderByDescending(x => x.IsCombos).ThenByDescending(x => x.PromoVchCode).ThenByDescending(x => x.Prop1Id).ToList();
+
+            if (billModel.ComboShowEntities != null)
+            {
+                GetBillCombos = billModel.ComboShowEntities;
+            }
+            // Without combo records the IsCombos flags on the lines cannot be matched to any
+            // bundle, so they are cleared.
+            if(billModel.ComboShowEntities == null || billModel.ComboShowEntities.Count()==0)
+            {
+                billModel.OrderDetails.ForEach(x => { x.IsCombos = false;});
+            }
+
+            PTypeModelList = new System.Collections.ObjectModel.ObservableCollection<PtypeShowEntity>(billModel.OrderDetails);
+            InitIndex();
         }
 
         /// <summary>

@@ -143,7 +143,7 @@ namespace Welrera.Retail.Combo.ComboImps
             #endregion
             #region 重新构造列表
             // Rebuilds the checkout list from mergeList plus the lines that no detail controls.
-            ComboHelper.RebuildByAddList(ptypeEntityList, mergeList, noVouchPtypes, Gobindex);
+            Gobindex = ComboHelper.RebuildByAddList(ptypeEntityList, mergeList, noVouchPtypes, Gobindex);
 
             #endregion
 

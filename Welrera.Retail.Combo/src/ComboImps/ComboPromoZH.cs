@@ -116,7 +116,7 @@ namespace Welrera.Retail.Combo.ComboImps
             ExecuteNormalCombo(ptypeEntityList, splitList, alteredAddList, combo, combocount);
 
             //重建列表
-            ComboHelper.RebuildByAddList(ptypeEntityList, alteredAddList, notPromoList, Gobindex);
+            Gobindex = ComboHelper.RebuildByAddList(ptypeEntityList, alteredAddList, notPromoList, Gobindex);
         }
 
 

@@ -130,7 +130,8 @@ namespace Welrera.Retail.Common.Utils
 
         /// <summary>
         /// Refreshes every operator whose refresh token is still valid and whose access token
-        /// expires within 3 days. Refreshes run one per second and their responses are discarded.
+        /// expires within 3 days. Refreshes run one per second; the tokens of each answered
+        /// refresh are stored, and an operator whose refresh fails keeps the old ones.
         /// </summary>
         internal void GetNeedRefreshToken()
         {
@@ -144,7 +145,18 @@ namespace Welrera.Retail.Common.Utils
                 }
                 expireOper.ToList().ForEach(item =>
                 {
-                    AuthUtils.Refresh(item.RefreshToken);
+                    var res = AuthUtils.Refresh(item.RefreshToken);
+                    var reply = string.IsNullOrWhiteSpace(res) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<Business.Entity.AuthToken>(res);
+                    if (reply != null && !reply.IsError && reply.Response != null)
+                    {
+                        var resp = Newtonsoft.Json.JsonConvert.DeserializeObject<Business.Entity.AuthTokenResponse>(reply.Response.Response);
+                        item.AuthTime = resp.TimeStamp;
+                        item.AuthToken = resp.Auth_Token;
+                        item.RefreshToken = resp.Refresh_Token;
+                        item.TokenExpires = resp.TimeStamp.AddSeconds(resp.Expires_In);
+                        item.ReExpiresTime = resp.TimeStamp.AddSeconds(resp.Re_Expires_In);
+                        new Business.MasterDAL().UpdateOperatorEntity(item);
+                    }
                     System.Threading.Thread.Sleep(1000);
                 });
             }

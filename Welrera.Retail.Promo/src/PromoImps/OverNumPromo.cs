@@ -231,11 +231,10 @@ namespace Welrera.Retail.Promo.PromoImps
             foreach (var pre in orderPromoPreferences)
             {
 
-                // Compares the amount Count * JPrice on the tagged lines with Num, not a quantity;
-                // e.g. 2 units at 15 gives 30, which drops a preference with Num 50.
-                decimal sumprice = ptypeEntityList.Where(x => x.PromoVchCode == pre.Key).Select(x => x.Count * x.JPrice).Sum();
+                // Compares the quantity on the tagged lines with the tier Num.
+                decimal sumcount = ptypeEntityList.Where(x => x.PromoVchCode == pre.Key).Select(x => x.Count).Sum();
 
-                if (sumprice < pre.Value.Num)
+                if (sumcount < pre.Value.Num)
                 {
                     // Keys are collected first and removed afterwards, because removing while
                     // enumerating the dictionary would throw.

@@ -44,28 +44,45 @@ namespace Welrera.Retail.Services.Core.Biz
         public SyncResultEntity SyncData(IBaseSyncBiz syncDataBiz, bool fullSync = false)
         {
             GetSyncDataBiz = syncDataBiz;
-            SyncCurrentStatusEntity syncStatusEntity = GetSyncStatus();
-            // A full sync resets the watermark to the epoch so every record is fetched again; for
-            // OrdersAdd the running flag is kept and the time is one second past the epoch, so the
-            // rule below does not treat it as a fresh instance.
-            if (fullSync)
+            SyncCurrentStatusEntity syncStatusEntity;
+            bool val;
+            // The status is read and the run marked under one lock, so two callers of the same
+            // type cannot both find it not running.
+            lock (obj)
             {
-                if (syncDataBiz.GetSyncType == SyncType.OrdersAdd)
+                syncStatusEntity = GetSyncStatus();
+                // A full sync resets the watermark to the epoch so every record is fetched again; for
+                // OrdersAdd the running flag is kept and the time is one second past the epoch, so the
+                // rule below does not treat it as a fresh instance.
+                if (fullSync)
                 {
-                    syncStatusEntity.LastSyncTime = new DateTime(1970, 1, 1, 0, 0, 1, DateTimeKind.Utc);
+                    if (syncDataBiz.GetSyncType == SyncType.OrdersAdd)
+                    {
+                        syncStatusEntity.LastSyncTime = new DateTime(1970, 1, 1, 0, 0, 1, DateTimeKind.Utc);
+                    }
+                    else
+                    {
+                        syncStatusEntity.IsRunning = false;
+                        syncStatusEntity.LastSyncTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                    }
                 }
-                else
+
+                //正在运行时，且时间为空，防止一直没有更新入口，1970 或没值都说明是初始化实例(其它不运行，需先清空数据)
+                val = !syncStatusEntity.IsRunning
+                       || (syncStatusEntity.IsRunning == true && (syncStatusEntity.LastSyncTime == new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc))
+                          || (syncStatusEntity.IsRunning == true && syncStatusEntity.LastEndTime == null && syncStatusEntity.LastBeginTime.AddMinutes(20) < DateTime.Now)
+                           ) ;
+                if (val)
                 {
-                    syncStatusEntity.IsRunning = false;
-                    syncStatusEntity.LastSyncTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                    syncStatusEntity.IsRunning = true;
+                    syncStatusEntity.LastBeginTime = DateTime.Now;
+                    syncStatusEntity.LastEndTime = null;
+                    using (IDbConnection conn = DbCreator.GetOpenConn())
+                    {
+                        conn.Update(syncStatusEntity);
+                    }
                 }
             }
-
-            //正在运行时，且时间为空，防止一直没有更新入口，1970 或没值都说明是初始化实例(其它不运行，需先清空数据)
-            var val = !syncStatusEntity.IsRunning
-                   || (syncStatusEntity.IsRunning == true && (syncStatusEntity.LastSyncTime == new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc))
-                      || (syncStatusEntity.IsRunning == true && syncStatusEntity.LastEndTime == null && syncStatusEntity.LastBeginTime.AddMinutes(20) < DateTime.Now)
-                       ) ;
 
             if (val )
             {
@@ -81,7 +98,7 @@ namespace Welrera.Retail.Services.Core.Biz
             }
         }
         /// <summary>
-        /// Shared lock object; nothing in this class locks on it.
+        /// Held while SyncData reads the status and marks the run.
         /// </summary>
         private static object obj = new object();
         /// <summary>

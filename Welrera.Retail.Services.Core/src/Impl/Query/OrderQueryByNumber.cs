@@ -185,7 +185,7 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                 #endregion
 
                 #region 为获取实时库存的参数准备
-                foreach (var goodsInfo in item.Details)
+                foreach (var goodsInfo in item.Details ?? new List<RetailBillDrafDetailEntity>())
                 {
                     // Each draft line is appended to the shared stock list on GetGoodsStcok, so
                     // repeated queries add to it rather than replace it; one entry is added per
@@ -392,8 +392,9 @@ namespace Welrera.Retail.Services.Core.Impl.Query
                             Pic_url=detail.Pic_url,
                             RetailTotal = detail.Qty * detail.Price,
                         };
-                        // Local product data overwrites the three Prop IDs and the Brand copied
-                        // from the server, and adds Prop names, Type, TypeID and SnEnabled.
+                        // Local product data, where the product is held locally, overwrites the
+                        // three Prop IDs and the Brand copied from the server, and adds Prop
+                        // names, Type, TypeID and SnEnabled.
                         ptypes = SetPtypeShowPropInfo(ptypes);
                         ptypeList.Add(ptypes);
                     });
@@ -458,10 +459,10 @@ namespace Welrera.Retail.Services.Core.Impl.Query
         /// <returns></returns>
         public PtypeShowEntity SetPtypeShowPropInfo(PtypeShowEntity pshowInfo)
         {
-            // GetPTypeModelBySku never returns null either; when no row matches the product, SKU
-            // and unit, empty default values replace the server's Prop IDs and Brand.
+            // GetPTypeModelBySku gives an empty entity (no Id) when no row matches the product,
+            // SKU and unit; then the server's Prop IDs and Brand are kept.
             PtypeShowEntity ptypeProInfo = GetPTypeModelBySku(pshowInfo.Id, pshowInfo.SkuId, pshowInfo.Unit);
-            if (ptypeProInfo != null)
+            if (ptypeProInfo != null && !string.IsNullOrEmpty(ptypeProInfo.Id))
             {
                 pshowInfo.Prop1Id = ptypeProInfo.Prop1Id;
                 pshowInfo.Prop2Id = ptypeProInfo.Prop2Id;
