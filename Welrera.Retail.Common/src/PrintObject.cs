@@ -346,6 +346,9 @@ namespace Welrera.Retail.Common
                 {
                     continue;
                 }
+                // Only the three 属性 columns take a title; a fourth titled property would
+                // overwrite the 品牌 column.
+                if (n > 3) break;
                 detailField = new DetailField(propItem.Title, "prop" + n.ToString() + "name");
                 // n + 6 maps n = 1, 2, 3 to indexes 7, 8, 9, which are the 属性1 to 属性3 columns.
                 // Keep this offset in step with the array order above.

@@ -155,6 +155,10 @@ namespace Welrera.Retail.Services.Core
         /// Adding new members at the end leaves the existing numbers unchanged.
         /// </summary>
         Forbid,
-        PtypeLimitScope
+        PtypeLimitScope,
+        /// <summary>
+        /// 推送的促销单（PromotionBiz），与促销活动各记各的同步时间
+        /// </summary>
+        PromotionNdx
     }
 }

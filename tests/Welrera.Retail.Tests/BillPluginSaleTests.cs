@@ -233,6 +233,8 @@ namespace Welrera.Retail.Tests
                 sale.VipcardAmount = 22m;
                 sale.BonusPoints = 22m;
                 Assert.True(new OrderBiz(C).SaveBill(sale, null, found.CustomerID));
+                // the receipt names the member's card type
+                Assert.Equal("普通会员卡", new OrderBiz(C).GetLastOrderPrintModel("501", (int)VchTypes.RetailBill).VipType);
 
                 // the background upload waits for the member's consumption, which SyncOrderAdd sends first
                 new SyncOrderAdd().IncrementSync();
@@ -340,7 +342,12 @@ namespace Welrera.Retail.Tests
         {
             using (var s = Till())
             {
-                Download(s, new PTypeBiz(C, s.Token, null), new PTypeComboBiz(C, s.Token, null), new PaymentTypeBiz(C, s.Token));
+                // four titled properties, the extra one a product property (TypeID 3)
+                foreach (var type in new[] { 0, 2, 3 })
+                {
+                    s.Server.Data.PTypeProps.Add(new PtypePropEntity { TypeID = type, Enabled = true, Title = "属性" + type, Remark = "", ModifiedTime = DateTime.Now });
+                }
+                Download(s, new PTypeBiz(C, s.Token, null), new PTypeComboBiz(C, s.Token, null), new PaymentTypeBiz(C, s.Token), new PTypePropBiz(C, s.Token));
                 var biz = new PtypeBiz(C);
                 var comboDal = new ComboDAL(C);
                 var combo = comboDal.GetComboByCode("TC01");
@@ -364,6 +371,7 @@ namespace Welrera.Retail.Tests
                 Assert.Equal((37m, 3m), (decimal.Parse(master["jsje"]), decimal.Parse(master["hjsl"])));
                 Assert.Equal(("现金", 30m, "银行卡", 7m), (master["zh1mc"], decimal.Parse(master["zh1je"]), master["zh2mc"], decimal.Parse(master["zh2je"])));
                 Assert.Equal(new[] { "全麦面包", "早餐套餐" }, data["detailData"]["itemList"].Select(i => (string)i["goodsname"]).OrderBy(n => n.Length));
+                Assert.Contains(data["detailFields"], f => (string)f["spell"] == "Brand");
             }
         }
 

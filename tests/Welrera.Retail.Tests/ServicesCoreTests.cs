@@ -369,6 +369,8 @@ namespace Welrera.Retail.Tests
                 rule.PromotionPtypes[0].PtypeId = 2001;
                 rule.PromotionWay[0].Discount = 0.8m;
                 rule.ModifyTime = DateTime.Now;
+                // a promotion push (PromotionMessage) in between keeps its own sync time
+                Assert.True(new SyncFactory(StandInServer.Company, s.Token).SyncData(new PromotionBiz(StandInServer.Company, s.Token, "10", null), true).IsSuccessed);
 
                 SyncResultEntity second = new SyncFactory(StandInServer.Company, s.Token).SyncData(biz);
 

@@ -448,7 +448,7 @@ left join BF_PtypeCombo pc on pc.id = oc.comboid
                         @"SELECT a.CreateTime as MakeInvoiceTime, op.Accountcode,d.fullname as ETypeName,a.id as Id,a.IntegralExchange,a.IntegralAmount,a.OrderType,a.LocalNumber,a.OrginalTotal as TotalPrice,a.Discount,a.BonusPoints as Points,c.Points as TotalPoints,c.Balance as VipBalance,ct.CardName as VipType,a.Preference,a.total,a.SettleTotal,a.ChangeMoney,e.FullName as ETypeName,c.CustomerName as UserName,c.CardNumber as UserCode ,a.CustomerID,a.createtime
                                  ,a.vipcardamount                                
                               FROM BF_Orders as a left join BF_Operator as e on a.ETypeID=e.id
-                              left join BF_Customer as c on a.CustomerID=c.id left join BF_OrderPayments as op on a.ID=op.OrderID left join BF_Employee as d on a.ETypeID=d.id left join BF_CardType ct on ct.ID=c.CardTypeID WHERE a.companyId=@companyid and a.workid=@workid and a.OrderType=@vchtype and a.IsDraft=0 order by CreateTime desc limit 1";
+                              left join BF_Customer as c on a.CustomerID=c.id left join BF_OrderPayments as op on a.ID=op.OrderID left join BF_Employee as d on a.ETypeID=d.id left join BF_CardType ct on ct.CardTypeID=c.CardTypeID WHERE a.companyId=@companyid and a.workid=@workid and a.OrderType=@vchtype and a.IsDraft=0 order by CreateTime desc limit 1";
                     var main =
                         conn.QueryFirstOrDefault<PrintJsonModel>(sql,
                             new { companyid = companyId, workid = workId, vchtype = vchType });
@@ -498,7 +498,7 @@ left join BF_PtypeCombo pc on pc.id = oc.comboid
                     const string sql =
                         @"SELECT a.CreateTime as MakeInvoiceTime, d.fullname as ETypeName,a.id as Id,a.IntegralExchange,a.IntegralAmount,a.OrderType,a.LocalNumber,a.OrginalTotal as TotalPrice,a.Discount,a.BonusPoints as Points,c.Points as TotalPoints,c.Balance as VipBalance,ct.CardName as VipType,a.Preference,a.total,a.SettleTotal,a.ChangeMoney,e.FullName as ETypeName,c.CustomerName as UserName,c.CardNumber as UserCode ,a.CustomerID
                                 FROM BF_Orders as a left join BF_Operator as e on a.ETypeID=e.id
-                              left join BF_Customer as c on a.CustomerID=c.id left join BF_Employee as d on a.ETypeID=d.id left join BF_CardType ct on ct.ID=c.CardTypeID WHERE a.companyId=@companyid  and a.IsDraft=0 and LocalNumber=@LocalNumber order by CreateTime desc limit 1";
+                              left join BF_Customer as c on a.CustomerID=c.id left join BF_Employee as d on a.ETypeID=d.id left join BF_CardType ct on ct.CardTypeID=c.CardTypeID WHERE a.companyId=@companyid  and a.IsDraft=0 and LocalNumber=@LocalNumber order by CreateTime desc limit 1";
                     var main =
                         conn.QueryFirstOrDefault<PrintJsonModel>(sql,
                             new { companyid = companyId, LocalNumber = localNumber });

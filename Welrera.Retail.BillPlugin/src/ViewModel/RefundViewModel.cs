@@ -243,6 +243,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
                 // Combos are applied before InitInfo, because InitInfo reorders the lines and
                 // keeps the bundle records as GetBillCombos.
                 SetCombos(bill, false);
+                // SetCombos clears the page when a line's product isn't held here; the load stops.
+                if (!PTypeModelList.Any(p => !string.IsNullOrEmpty(p.Id))) return;
                 InitInfo(bill);
                 RiseChange();
                 oldorderentity = bill;

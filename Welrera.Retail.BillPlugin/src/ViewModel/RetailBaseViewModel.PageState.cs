@@ -268,6 +268,8 @@ namespace Welrera.Retail.BillPlugin.ViewModel
             this.AddPoints = 0;
             this.NowPoints = 0;
             this.Balance = 0;
+            this.CutBalance = 0;
+            this.RefundLoadPoints = 0;
 
             number = string.Empty;
             orderid = string.Empty;

@@ -30,7 +30,7 @@ namespace Welrera.Retail.Services.Core.Biz
         {
             get
             {
-                return SyncType.Promotion;
+                return SyncType.PromotionNdx;
             }
         }
 
